@@ -1,0 +1,117 @@
+using UnityEngine;
+
+/// <summary>
+/// Leaderboard front end: scores are sent and rankings requested through CtrlTTS, and the result is
+/// read back from RankRecordArray.
+/// </summary>
+public class CtrlRankingBackend : MonoBehaviour
+{
+    public const string FirebaseDatabaseUrl = "https://ranking-db.example/";
+    private const string kDataBaseName = "Leaders";
+    private long _currentRankNumber;
+    private RankRecord[] _rankRecordArray = null;
+
+    public long LimitScoreValue = 200000;
+    static CtrlRankingBackend _instance = null;
+
+    public static CtrlRankingBackend GetInstance()
+    {
+        // When no instance is cached, falls back to the component held by GameSystem without
+        // caching it, so each call repeats the lookup.
+        if(!_instance)  return GameSystem.GetInstance().CtrlRankingBackend;
+        return _instance;
+    }
+
+
+    //========================================================================
+    // Property
+    //========================================================================
+    public CtrlRankingBackend.RankRecord[] RankRecordArray
+    {
+        get { return _rankRecordArray; }
+    }
+
+    //========================================================================
+    // Function
+    //========================================================================
+    public void Init()
+    {
+    }
+
+    public long GetCurrentRank()
+    {
+        return _currentRankNumber;
+    }
+
+    // ランキング送信
+    public void SendRanking(int score)
+    {
+        // Uses the leader name kept in save data, so the sent name follows whatever was last
+        // saved.
+        SendRanking(score, CtrlSaveData.GetInstance().LoadLeadersName());
+    }
+
+    public void SendRanking(int score, string name)
+    {
+        // A score of zero is never sent; _sendScore also drops negative scores.
+        if(score==0) return;
+
+        _sendScore(score, name);//ランキング送信
+
+    }
+
+    public void RequestRanking()
+    {
+        _requestRankingData();
+    }
+
+    public bool IsRequestRanking()
+    {
+        // True only once _rankRecordArray is non-null; nothing shown here ever assigns it, so
+        // callers waiting on this keep seeing false.
+        if(_rankRecordArray!=null) return true;
+        return false;
+    }
+
+    public bool IsCreateDataRanking()
+    {
+        return true;
+    }
+
+    public bool IsInitializeFirebase()
+    {
+        return true;
+    }
+
+    //========================================================================
+    // Privete Funciton
+    //========================================================================
+    void _sendScore(int score, string name)
+    {
+        if(0>=score) return;
+
+        CtrlTTS.GetInstance().SendRankScore(score, name);
+    }
+
+
+    void _requestRankingData()
+    {
+        Debug.LogError("_requestRankingData");
+        CtrlTTS.GetInstance().RequestRank();
+    }
+
+    public void CreateRankingData()
+    {
+        // Stops every coroutine running on this component, not only ranking ones.
+        StopAllCoroutines();
+    }
+
+    public struct RankRecord
+    {
+        public string key;
+        public string name;
+        public long score;
+        public long rank;
+        public bool mine;
+    }
+}

@@ -1,0 +1,111 @@
+using UnityEngine;
+
+using DG.Tweening;
+
+public class CtrlSimpleVisualLevel : MonoBehaviour
+{
+    private static CtrlSimpleVisualLevel _instance = null;
+
+	[SerializeField]
+	[Header("無効化するDoTweenAnimation")]
+    private DOTweenAnimation[] _disableDoTweenAnimations;
+
+	[SerializeField]
+	[Header("無効化するDoTweenAnimationのRoot Object")]
+    private GameObject[] _disableDoTweenAnimationRoots;
+    
+	//--------------------------------------------------------------------------
+
+	/// <summary>
+	/// インスタンス取得.
+	/// </summary>
+	public static CtrlSimpleVisualLevel GetInstance()
+	{
+        if (!_instance)
+		{
+			_instance = GameObject.Find("GameSystem").GetComponent<CtrlSimpleVisualLevel>();
+		}
+
+        return _instance;
+	}
+
+	public void DisableDoTweenAnimation(bool f)
+	{
+        foreach(var obj in _disableDoTweenAnimations)
+        {
+            if (f)
+            {
+                // Playing backwards returns each listed tween toward its start, and autoplay is
+                // switched off after.
+                obj.DOPlayBackwards();
+            }
+            else
+            {
+                obj.DOPlayForward();
+            }
+
+            // Autoplayを殺す.
+            obj.autoPlay = !f;
+        }
+
+        // 無効時はAnimationのコンポーネント自体を削除.
+        if (f)
+        {
+            foreach (var rootObj in _disableDoTweenAnimationRoots)
+            {
+                var animations = rootObj.GetComponentsInChildren<DOTweenAnimation>(true);
+                foreach(var a in animations)
+                {
+                    // Components under these roots are destroyed, so
+                    // DisableDoTweenAnimation(false) cannot bring them back. Only the listed
+                    // animations replay.
+                    Destroy(a);
+                }
+            }
+        }
+	}
+
+    public void DisableTextFxTextAnimations(GameObject root)
+    {
+		var animations = root.GetComponentsInChildren<TextFx.TextFxTextMeshProUGUI>(true);
+        foreach (var a in animations)
+        {
+            if (null != a.AnimationManager)
+            {
+                // Only components that have an AnimationManager are disabled.
+                a.ForceAnimationDisable(true);
+            }
+        }
+	}
+
+    public void DisableShinyReflect(GameObject root, bool f)
+    {
+		var animations = root.GetComponentsInChildren<_2dxFX_AL_Shiny_Reflect>(true);
+        foreach(var a in animations)
+        {
+            a.enabled = !f;
+            // Hides the object itself as well as turning off the component.
+            a.gameObject.SetActive(!f);
+        }
+	}
+	//--------------------------------------------------------------------------
+
+	public void ChangeVisualToSimpleLevel()
+	{
+        DisableTextFxTextAnimations(CtrlPause.Root());
+        DisableDoTweenAnimation(true);
+        DisableShinyReflect(CtrlPause.Root(), true);
+        // The simple level fixes the frame rate at 30 regardless of the serialized target.
+        CtrlScreen.GetInstance().ChangeTargetFps(30);
+        ObjMoon.GetInstance().SetDisplay(false);
+	}
+
+    public void ChangeVisualFromSimpleLevel()
+    {
+		DisableDoTweenAnimation(false);
+        DisableShinyReflect(CtrlPause.Root(), false);
+        CtrlScreen.GetInstance().ResetFps();
+        ObjMoon.GetInstance().SetDisplay(true);
+	}
+	//--------------------------------------------------------------------------
+}

@@ -1,0 +1,109 @@
+using UnityEngine;
+
+/// <summary>
+/// Shortcut panel whose buttons close the panel and then switch to a named menu.
+/// </summary>
+public class ObjMsgBoxMenuShortCut : MonoBehaviour
+{
+    #region Param
+
+    [SerializeField] private ObjMsgBoxBase _msgBoxBase = default(ObjMsgBoxBase);
+
+    private static ObjMsgBoxMenuShortCut _instance = null;
+    #endregion Param
+
+
+    #region Property
+
+    public static ObjMsgBoxMenuShortCut GetInstance()
+    {
+        if ( ! _instance) _instance = GameSystem.GetInstance().ObjMsgBoxMenuShortCut;
+        return _instance;
+    }
+
+    public ObjMsgBoxBase ObjMsgBoxBase { get { return _msgBoxBase; } }
+
+    #endregion Property
+
+    #region Method
+    #region Public
+
+    public void Close()
+    {
+        _msgBoxBase.Close();
+    }
+
+    public void Open()
+    {
+        // Removes the open delay so the panel appears as soon as it is tapped.
+        ObjMsgBoxBase.Delay = 0.0f;
+        ObjMsgBoxBase.Open();
+    }
+
+    public void ButtonOnClose()
+    {
+        Close();
+    }
+
+    public void ButtonOnTitle()
+    {
+        Close();
+        var next = ObjMenuTitle.GetInstance();
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, next);
+    }
+
+    public void ButtonOnMode()
+    {
+        Close();
+        var next = (ObjMenuBase)ObjMenuSelectMode.GetInstance();
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, next);
+    }
+
+    public void ButtonOnCategory()
+    {
+        Close();
+        var next = (ObjMenuBase)ObjMenuCategory.GetInstance();
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, next);
+    }
+
+    /// <summary>
+    /// Brush-up and ranking stages have no practice menu, so those stages go to the category menu
+    /// instead.
+    /// </summary>
+    public void ButtonOnStage()
+    {
+        Close();
+        
+        if (CtrlQuestion.GetInstance().IsBrushUpStage() ||
+            CtrlQuestion.GetInstance().IsRankingStage())
+        {
+            // Calls Close a second time; Close has to tolerate being called on a box that is
+            // already closed.
+            ButtonOnCategory();
+            return;
+        }
+        
+        var next = (ObjMenuBase)ObjMenuPractice.GetInstance();
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, next);
+    }
+
+    public void ButtonOnBrushUp()
+    {
+        Close();
+        // Clears the category label and sets the fixed brush-up category id before changing menus,
+        // so the brush-up menu starts from that id.
+        CtrlGameUi.GetInstance().SetCategoryLabel(string.Empty);
+        CtrlQuestion.GetInstance().CurrentCategoryId = 900000;
+        var next = (ObjMenuBase)ObjMenuBrushUp.GetInstance();
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, next);
+    }
+
+    public void ButtonOnRanking()
+    {
+        Close();
+        var next = (ObjMenuBase)ObjMenuRanking.GetInstance();
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, next);
+    }
+    #endregion Public
+    #endregion Method
+}

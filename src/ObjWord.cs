@@ -1,0 +1,186 @@
+using UnityEngine;
+
+/// <summary>
+/// Shared wrapper for a main text mesh and an optional sub text; every call that also touches the
+/// sub text checks _objWordSubText first.
+/// </summary>
+public class ObjWord : MonoBehaviour
+{
+	[SerializeField] private ObjWordTextMesh _objWordTextMesh;
+	[SerializeField] private TMPro.TextMeshPro _textmeshPro;
+
+	bool _objWordSubText;
+	[SerializeField] private ObjWordTextMesh _objWordSubTextMesh;
+	[SerializeField] private TMPro.TextMeshPro _subTextmeshPro;
+
+	// ワードインデックス. 
+	[SerializeField]
+	private int _index = -1;
+
+	/// <summary>
+	/// ワードインデックス
+	/// </summary>
+	public int Index
+	{
+		get { return _index; }
+		set { _index = value; }
+	}
+
+	// テキスト. 
+	[SerializeField]
+	private string _text = string.Empty;
+
+	/// <summary>
+	/// ワードのテキスト
+	/// </summary>
+	public string Text
+	{
+		get { return _text; }
+	}
+
+	/// <summary>
+	/// 親となるオブジェクトのリンク
+	/// </summary>
+	public void LinkParent(GameObject parent) {
+		// Both positions are zeroed before reparenting, so the word starts at the parent's origin.
+		parent.transform.position = Vector3.zero;
+		this.transform.position   = Vector3.zero;
+		this.transform.SetParent (parent.transform);
+		this.gameObject.SetActive (true);
+	}
+
+	public void EnableSubText(bool f) {
+		_objWordSubText = f;
+		_objWordSubTextMesh.gameObject.SetActive (f);
+	}
+
+	/// <summary>
+	/// テキスト情報の設定
+	/// </summary>
+	public void SetText(string text) {
+		// The mesh is rebuilt at once so that ObjWordTextMesh.Init reads the new glyph layout
+		// instead of the previous one.
+		_textmeshPro.SetText (text);
+		_textmeshPro.SetAllDirty ();
+		_textmeshPro.havePropertiesChanged = true;
+		_textmeshPro.ForceMeshUpdate();
+		_objWordTextMesh.Init (_textmeshPro);
+		_text				= text;
+	}
+
+	public void SetSubText(string text)
+	{
+		// Setting a sub text always switches it on, so later tag, layer and animation calls
+		// include it.
+		EnableSubText (true);
+
+		_subTextmeshPro.SetText (text);
+		_subTextmeshPro.SetAllDirty ();
+		_subTextmeshPro.havePropertiesChanged = true;
+		_subTextmeshPro.ForceMeshUpdate();
+		_objWordSubTextMesh.Init (_subTextmeshPro);
+	}
+
+	/// <summary>
+	/// テキスト情報の設定
+	/// </summary>
+	public void ChangeText(string text)
+	{
+		// Unlike SetText, this does not call Init again, so it fits only text with the same
+		// layout, such as a mask update of equal length.
+		_textmeshPro.SetText (text);
+		_textmeshPro.SetAllDirty ();
+		_textmeshPro.havePropertiesChanged	= true;
+		_textmeshPro.ForceMeshUpdate();
+		_text = text;
+	}
+
+	/// <summary>
+	/// アクティブの変更
+	/// </summary>
+	public void ChangeActive(bool f)
+	{
+		gameObject.SetActive (f);
+		_objWordTextMesh.gameObject.SetActive( f );
+		if (_objWordSubText) {
+			_objWordSubTextMesh.gameObject.SetActive (f);
+		}
+	}
+
+	/// <summary>
+	/// タグの変更
+	/// </summary>
+	public void ChangeTag(string tag)
+	{
+		_objWordTextMesh.gameObject.tag = tag;
+		if (_objWordSubText) {
+			_objWordSubTextMesh.gameObject.tag = tag;
+		}
+	}
+
+	/// <summary>
+	/// レイヤーの変更
+	/// </summary>
+	public void ChangeLayer(string layer)
+	{
+		this.gameObject.layer = LayerMask.NameToLayer (layer);
+		_objWordTextMesh.gameObject.layer = LayerMask.NameToLayer (layer);
+		if (_objWordSubText) {
+			_objWordSubTextMesh.gameObject.layer = _objWordTextMesh.gameObject.layer;
+		}
+	}
+
+	/// <summary>
+	/// タップ移動アニメーションの開始
+	/// </summary>
+	public void StartTapMoveAnimation()
+	{
+		_objWordTextMesh.StartTapMoveAnimation ();
+		if (_objWordSubText) {
+			_objWordSubTextMesh.StartTapMoveAnimation ();
+		}
+	}
+
+	/// <summary>
+	/// タップ移動アニメーションのリセット
+	/// </summary>
+	public void ResetTapMoveAnimation()
+	{
+		_objWordTextMesh.ResetTapMoveAnimation ();
+		if (_objWordSubText) {
+			_objWordSubTextMesh.ResetTapMoveAnimation ();
+		}
+	}
+
+	/// <summary>
+	/// フェードアニメーションの開始
+	/// </summary>
+	public void StartFadeAnimation(bool fadeIn, bool fastFade)
+	{
+		_objWordTextMesh.StartFadeAnimation (fadeIn, fastFade);
+		if (_objWordSubText) {
+			_objWordSubTextMesh.StartFadeAnimation (fadeIn, fastFade);
+		}
+	}
+
+	/// <summary>
+	/// フェードアニメーションのリセット
+	/// </summary>
+	public void ResetFadeAnimation(byte a)
+	{
+		_objWordTextMesh.ResetFadeAnimation (a);
+		if (_objWordSubText) {
+			_objWordSubTextMesh.ResetFadeAnimation (a);
+		}
+	}
+
+	public void ClearSubText()
+	{
+		// Only resets and hides the sub text when it is enabled; when it is off, this does
+		// nothing.
+		if (_objWordSubText) {
+			_objWordSubTextMesh.ResetTapMoveAnimation ();
+			EnableSubText (false);
+		}
+	}
+}
