@@ -631,7 +631,7 @@ public class CtrlSaveData : MonoBehaviour
     public int LoadScreenColor()
     {
         string key = "ScreenColor";
-        int valueDefault = (int)CtrlScreen.ScreenColor.White;
+        int valueDefault = (int)CtrlScreen.EScreenColor.White;
         return _loadInt(key, valueDefault);
     }
 

@@ -266,10 +266,10 @@ public class ObjMenuResultDetail : ObjMenuBase, IEnhancedScrollerDelegate
         CtrlQuestion ctrlQuestion = CtrlQuestion.GetInstance();
         ctrlQuestion.GetResultDataScrollViewUnit();
 
-        // Restores the saved sort order. Exam is the order the result data already comes in, so
+        // Restores the saved sort order. Normal is the order the result data already comes in, so
         // re-sorting is skipped for it.
         ObjMenuViewUnits.ESortOrder sortOrder = (ObjMenuViewUnits.ESortOrder)CtrlSaveData.GetInstance().LoadMenuResultViewUnitsSortOrder();
-        if (sortOrder != ObjMenuViewUnits.ESortOrder.Exam) {
+        if (sortOrder != ObjMenuViewUnits.ESortOrder.Normal) {
             ctrlQuestion.GetSortedDataScrollViewUnit(sortOrder);
         }
 

@@ -85,7 +85,7 @@ public class ObjModalSettingDataMove : ObjModalBase
       ObjMsgBoxDataMoveUpload.GetInstance().PasswordText = CtrlStorage.GetInstance().UploadSizeBytes.ToString();
       ObjMsgBoxDataMoveUpload.GetInstance().SetInputFieldActive(true);
     } else if (CtrlStorage.GetInstance().Status == CtrlStorage.EStatus.Error) {
-      ObjMsgBoxDataMoveUpload.GetInstance().SetMessage((int)ObjMsgBoxDataMoveUpload.EMessageIndex.DataMoveUploadFailure,
+      ObjMsgBoxDataMoveUpload.GetInstance().SetMessage((int)ObjMsgBoxDataMoveUpload.EMessageIndex.DataMoveeUploadError,
                                                        CtrlStorage.GetInstance().ErrorMsgStr);
     }
   }
@@ -136,7 +136,7 @@ public class ObjModalSettingDataMove : ObjModalBase
     } else if (CtrlStorage.GetInstance().Status == CtrlStorage.EStatus.Error) {
       // On failure button 0 is reenabled; on success button 1.
       ObjMsgBoxDataMoveDownload.GetInstance().SetButtonActive(true, 0);
-      ObjMsgBoxDataMoveDownload.GetInstance().SetMessage((int)ObjMsgBoxDataMoveDownload.EMessageIndex.DataMoveDownloadFailure,
+      ObjMsgBoxDataMoveDownload.GetInstance().SetMessage((int)ObjMsgBoxDataMoveDownload.EMessageIndex.DataMoveeDownloadError,
                                                          CtrlStorage.GetInstance().ErrorMsgStr);
     }
   }

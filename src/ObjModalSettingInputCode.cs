@@ -95,21 +95,21 @@ public class ObjModalSettingInputCode : ObjModalBase {
         // closes it.
         if( CtrlInputCode.GetInstance().Status == CtrlInputCode.EStatus.Error ||
             CtrlInputCode.GetInstance().Status == CtrlInputCode.EStatus.InvalidCode ){
-            ObjMsgBoxSimpleMessage.GetInstance().SetMessage( (int)ObjMsgBoxSimpleMessage.EMessageIndex.Code_Error );
+            ObjMsgBoxSimpleMessage.GetInstance().SetMessage( (int)ObjMsgBoxSimpleMessage.EMessageIndex.CodeError );
 
         } else if( CtrlInputCode.GetInstance().Status == CtrlInputCode.EStatus.PurchaseAllInPack ){
-            ObjMsgBoxSimpleMessage.GetInstance().SetMessage( (int)ObjMsgBoxSimpleMessage.EMessageIndex.Code_PurchaseAllInPack );
+            ObjMsgBoxSimpleMessage.GetInstance().SetMessage( (int)ObjMsgBoxSimpleMessage.EMessageIndex.CodeOkEditGetAllInPack );
             Close();
 
         } else if( CtrlInputCode.GetInstance().Status == CtrlInputCode.EStatus.EditWordMasterRate ){
-            ObjMsgBoxSimpleMessage.GetInstance().SetMessage( (int)ObjMsgBoxSimpleMessage.EMessageIndex.Code_EditWordMasterRate );
+            ObjMsgBoxSimpleMessage.GetInstance().SetMessage( (int)ObjMsgBoxSimpleMessage.EMessageIndex.CodeOkEditMasterRate );
             Close();
 
         } else if(
             CtrlInputCode.GetInstance().Status == CtrlInputCode.EStatus.FpsDisplay ||
             CtrlInputCode.GetInstance().Status == CtrlInputCode.EStatus.SwitchBloom ||
             CtrlInputCode.GetInstance().Status == CtrlInputCode.EStatus.SubscriptionEnable ){
-            ObjMsgBoxSimpleMessage.GetInstance().SetMessage( (int)ObjMsgBoxSimpleMessage.EMessageIndex.Code_Done );
+            ObjMsgBoxSimpleMessage.GetInstance().SetMessage( (int)ObjMsgBoxSimpleMessage.EMessageIndex.CodeOk );
             Close();
         }
     }

@@ -108,12 +108,12 @@ public class ObjModalSettingVisual : ObjModalBase {
         // The current level must be read before saving, so the simple-level switch runs only when
         // crossing into or out of SIMPLE.
         CtrlScreen.EVisualLevel currentLevel = CtrlScreen.GetInstance().GetCurrentVisualLevel();
-        if( currentLevel == CtrlScreen.EVisualLevel.SIMPLE ){
-            if( nextLevel != CtrlScreen.EVisualLevel.SIMPLE ){
+        if( currentLevel == CtrlScreen.EVisualLevel.Simple ){
+            if( nextLevel != CtrlScreen.EVisualLevel.Simple ){
                 CtrlSimpleVisualLevel.GetInstance().ChangeVisualFromSimpleLevel();
             }
         } else {
-            if( nextLevel == CtrlScreen.EVisualLevel.SIMPLE ){
+            if( nextLevel == CtrlScreen.EVisualLevel.Simple ){
                 CtrlSimpleVisualLevel.GetInstance().ChangeVisualToSimpleLevel();
             }
         }

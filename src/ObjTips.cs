@@ -119,7 +119,7 @@ public class ObjTips : MonoBehaviour
         }
 
         GameSystem.EMode gameMode = GameSystem.GetInstance().Mode;
-        if (ETips.Tips5_Reading00 == tipsIndex && GameSystem.EMode.Redaing != gameMode)
+        if (ETips.Tips5_Reading00 == tipsIndex && GameSystem.EMode.Reading != gameMode)
         {
             ++tipsIndex;
         }
