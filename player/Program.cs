@@ -20,10 +20,14 @@ public static class Program
 		}
 		Directory.CreateDirectory(dataDir);
 
-		StubHost.ResetWorld(dataDir);
-		// Scene files are not written: the host says what each scene's root carries.
-		StubHost.SetSceneRoot("GameSystem", "GameSystem", GameAssembly.GetType("GameSystem"));
-		StubHost.CreateRoot("Splash", "CtrlSplash", typeof(CtrlSplash));
+		// The servers the game names are stood in for on this machine, unless STUB_HOSTS already points elsewhere.
+		StubServers.StubServer server = null;
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("STUB_HOSTS"))) {
+			server = StubServers.StubServer.Start();
+			WWW.HostsOverride = server.HostsSetting;
+		}
+
+		Start(dataDir);
 
 		string line;
 		while (!StubHost.QuitRequested && (line = Console.ReadLine()) != null) {
@@ -36,8 +40,18 @@ public static class Program
 				Console.WriteLine("[Player] " + line + ": " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e));
 			}
 		}
+		if (server != null) server.Dispose();
 		Console.Out.Flush();
 		return 0;
+	}
+
+	/// <summary>A new world on that data folder, started from the splash scene as the engine would.</summary>
+	public static void Start(string dataDir)
+	{
+		StubHost.ResetWorld(dataDir);
+		// Scene files are not written: the host says what each scene's root carries.
+		StubHost.SetSceneRoot("GameSystem", "GameSystem", GameAssembly.GetType("GameSystem"));
+		StubHost.CreateRoot("Splash", "CtrlSplash", typeof(CtrlSplash));
 	}
 
 	private static Assembly GameAssembly { get { return typeof(CtrlSplash).Assembly; } }

@@ -7,8 +7,7 @@ public class SplashTests
 	[Test]
 	public void SplashLeavesTheGameScenesLoadedAfterItsMinimumTime()
 	{
-		World.Fresh();
-		StubHost.CreateRoot("Splash", "CtrlSplash", typeof(CtrlSplash));
+		Program.Start(World.NewDataDir());
 
 		Assert.IsTrue(StubHost.RunUntil(() => !SceneManager.GetSceneByName("Splash").isLoaded, 10f));
 

@@ -2,14 +2,13 @@ using System;
 using System.IO;
 using UnityEngine;
 
-/// <summary>A fresh engine world for a test: a new temp folder as persistentDataPath, time at 0.</summary>
+/// <summary>What the tests share: fresh data folders.</summary>
 public static class World
 {
-	public static string Fresh()
+	public static string NewDataDir()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
-		StubHost.ResetWorld(dir);
 		return dir;
 	}
 }

@@ -48,6 +48,7 @@ namespace UnityEngine
             copy.selfActive = source.selfActive;
             copy.tag = source.tag;
             copy.layer = source.layer;
+            copy.placeholder = source.placeholder;
             copy.hideFlags = source.hideFlags;
             map[source] = copy;
             Transform st = source.transform;

@@ -275,6 +275,11 @@ namespace UnityEngine
             Coroutines.Run(false);
             StubHost.RaiseFrameTick();
             Each("LateUpdate");
+            // Cameras render after LateUpdate: scripts on a camera's object get OnPostRender.
+            foreach (MonoBehaviour mb in LiveBehaviours())
+            {
+                if (mb.started && mb.IsActiveAndEnabled && mb.gameObject.components.Exists(c => c is Camera && !c.destroyed)) Send(mb, "OnPostRender");
+            }
             Coroutines.Run(true);
             ProcessDestroyQueue();
             Time.scaledTime += (double)StubHost.FrameTime * Time.scale;

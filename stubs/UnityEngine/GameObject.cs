@@ -12,6 +12,9 @@ namespace UnityEngine
         internal bool selfActive = true;
         internal SceneData sceneData;
         internal bool keepOnReset;
+        // A blank placeholder stands for a scene object nobody described: asked for an engine or plug-in
+        // component it lacks, it carries a blank one, as the real object would.
+        internal bool placeholder;
         private readonly RectTransform rect;
         private string tagName = "Untagged";
 
@@ -80,6 +83,11 @@ namespace UnityEngine
             foreach (Component c in components)
             {
                 if (!c.destroyed && c is T) return (T)(object)c;
+            }
+            if (placeholder && !destroyed && typeof(Component).IsAssignableFrom(typeof(T)) && typeof(T).Assembly == typeof(GameObject).Assembly)
+            {
+                Type concrete = SerializedFields.Concrete(typeof(T));
+                if (concrete != null) return (T)(object)AddComponent(concrete);
             }
             return default(T);
         }

@@ -161,6 +161,7 @@ namespace UnityEngine
             Type concrete = Concrete(ft);
             if (concrete == null) return null;
             GameObject go = new GameObject(fieldName);
+            go.placeholder = true;
             go.transform.SetParent(owner.transform, false);
             if (ft == typeof(GameObject)) return go;
             if (typeof(Transform).IsAssignableFrom(concrete)) return go.transform;
@@ -168,7 +169,7 @@ namespace UnityEngine
         }
 
         // The type itself, or for an abstract one the first concrete type derived from it in its assembly.
-        private static Type Concrete(Type t)
+        internal static Type Concrete(Type t)
         {
             if (!t.IsAbstract && !t.IsInterface) return t;
             foreach (Type c in t.Assembly.GetTypes())
