@@ -329,6 +329,7 @@ public class GameSystem : MonoBehaviour
         ObjMsgBoxDataMoveDownload = _createChild<ObjMsgBoxDataMoveDownload>(parent, true);
         ObjMsgBoxDataMoveUpload = _createChild<ObjMsgBoxDataMoveUpload>(parent, true);
         ObjMsgBoxDefault = _createChild<ObjMsgBoxDefault>(parent, true);
+        ObjMsgBoxDefault.gameObject.AddComponent<ObjMsgBoxBase>(); // ObjMsgBoxDefault shows the ObjMsgBoxBase on its own object
         ObjMsgBoxEditRankingName = _createChild<ObjMsgBoxEditRankingName>(parent, true);
         ObjMsgBoxExamFreeFirstDate = _createChild<ObjMsgBoxExamFreeFirstDate>(parent, true);
         ObjMsgBoxExamStageContinue = _createChild<ObjMsgBoxExamStageContinue>(parent, true);
@@ -355,6 +356,11 @@ public class GameSystem : MonoBehaviour
             if (null == box.GetComponent<CanvasFader>())
             {
                 box.gameObject.AddComponent<CanvasFader>();
+            }
+            // Each button of a box is an ObjMenuButton, whose label the box sets.
+            foreach (UnityEngine.UI.Button button in box.GetComponentsInChildren<UnityEngine.UI.Button>(true))
+            {
+                if (null == button.GetComponent<ObjMenuButton>()) button.gameObject.AddComponent<ObjMenuButton>();
             }
             box.gameObject.SetActive(false);
         }
