@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 public static class Program
 {
@@ -81,7 +82,7 @@ public static class Program
 		object[] arguments = new object[parameters.Length];
 		for (int i = 0; i < parameters.Length; i++) {
 			Type p = parameters[i].ParameterType;
-			if (i >= values.Length) arguments[i] = p.IsValueType ? Activator.CreateInstance(p) : null;
+			if (i >= values.Length) arguments[i] = p == typeof(PointerEventData) ? new PointerEventData(EventSystem.current) : p.IsValueType ? Activator.CreateInstance(p) : null;
 			else arguments[i] = p.IsEnum ? Enum.Parse(p, values[i]) : Convert.ChangeType(values[i], p, CultureInfo.InvariantCulture);
 		}
 		Console.WriteLine("[Player] " + line);

@@ -1595,7 +1595,8 @@ public class CtrlQuestion : MonoBehaviour
 
         StagePlayInfo stagePlayInfo = GetStageIdToStagePlayInfo(stageId);
 
-        if (0 > stagePlayInfo._playCount)
+        // A category the question data lacks (2000, 5000, 52000, 55000 here) has no play info.
+        if (null != stagePlayInfo && 0 > stagePlayInfo._playCount)
         {
             stagePlayInfo._playCount = 0;
         }

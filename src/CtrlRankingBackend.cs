@@ -62,7 +62,15 @@ public class CtrlRankingBackend : MonoBehaviour
 
     public void RequestRanking()
     {
+        _rankRecordArray = null;
         _requestRankingData();
+    }
+
+    /// <summary> The game server's answer to the rank request: the 1-based rank, or 0 when not ranked. </summary>
+    public void SetRequestRankingResult(long rank)
+    {
+        _currentRankNumber = rank;
+        _rankRecordArray = new RankRecord[0];
     }
 
     public bool IsRequestRanking()

@@ -1072,8 +1072,10 @@ public class CtrlTTS : MonoBehaviour {
                 UnityEngine.Debug.LogError("MyRank:" + getData.text);
                 int result = (int)js["result"];
                 ObjMenuRankingList.GetInstance().SetMyRank(result + 1);
+                CtrlRankingBackend.GetInstance().SetRequestRankingResult(result + 1);
             } else {
                 UnityEngine.Debug.LogError("Error Code :" + (string)js["key"]);
+                CtrlRankingBackend.GetInstance().SetRequestRankingResult(0);
                 yield break;
             }
         }

@@ -73,11 +73,11 @@ public class GameSystem : MonoBehaviour
     public CtrlStorage CtrlStorage { get; private set; }
     public CtrlTimer CtrlTimer { get; private set; }
     public CtrlTutorial CtrlTutorial { get; private set; }
+    public CtrlWordEn CtrlWordEn { get; private set; }
     public CtrlWordJp CtrlWordJp { get; private set; }
     public CtrlWritingMode CtrlWritingMode { get; private set; }
 
     // Waiting on classes not written yet (add with them, created under CtrlGame like CtrlWordJp):
-    //   public CtrlWordEn CtrlWordEn { get; private set; }                    + its Init in _loadWords
     //   public CtrlWordDataHistory CtrlWordDataHistory { get; private set; }   + its Init in _startUp
 
     // The two input lanes: [0..1] reading mode, [2..3] writing mode.
@@ -259,6 +259,7 @@ public class GameSystem : MonoBehaviour
         _ctrlInputAreas[1] = _createLane<CtrlInputArea>("CtrlInputArea1", 1);
         _ctrlInputAreas[2] = _createLane<CtrlInputAreaForWritingMode>("CtrlInputAreaForWritingMode0", 0);
         _ctrlInputAreas[3] = _createLane<CtrlInputAreaForWritingMode>("CtrlInputAreaForWritingMode1", 1);
+        CtrlWordEn = _createChild<CtrlWordEn>(CtrlGame.transform, true);
         CtrlWordJp = _createChild<CtrlWordJp>(CtrlGame.transform, true);
     }
 
@@ -346,6 +347,17 @@ public class GameSystem : MonoBehaviour
         ObjMsgBoxSlowMode = _createChild<ObjMsgBoxSlowMode>(parent, true);
         ObjMsgBoxSns = _createChild<ObjMsgBoxSns>(parent, true);
 
+        // A box and the ObjMsgBoxBase it shows share one object, as in the
+        // prefab, so hiding the base hides the box (CtrlTutorial waits on the box's own object).
+        foreach (MonoBehaviour box in canvasMsgBox.GetComponentsInChildren<MonoBehaviour>(true))
+        {
+            FieldInfo baseField = box.GetType().GetField("_msgBoxBase", BindingFlags.Instance | BindingFlags.NonPublic);
+            if (null == baseField || box is ObjMsgBoxBase) continue;
+            Component placeholderBase = (Component)baseField.GetValue(box);
+            if (placeholderBase) Destroy(placeholderBase.gameObject);
+            baseField.SetValue(box, box.gameObject.AddComponent<ObjMsgBoxBase>());
+        }
+
         // ObjMsgBoxBase fades with the CanvasFader and CanvasGroup on its own object.
         foreach (ObjMsgBoxBase box in canvasMsgBox.GetComponentsInChildren<ObjMsgBoxBase>(true))
         {
@@ -412,6 +424,7 @@ public class GameSystem : MonoBehaviour
 
     private IEnumerator _loadWords()
     {
+        yield return CtrlWordEn.Init();
         yield return CtrlWordJp.Init();
         _isWordLoadFinish = true;
         Debug.Log("GameSystem : word load finish " + Time.realtimeSinceStartup);

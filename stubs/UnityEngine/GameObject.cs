@@ -15,6 +15,8 @@ namespace UnityEngine
         // A blank placeholder stands for a scene object nobody described: asked for an engine or plug-in
         // component it lacks, it carries a blank one, as the real object would.
         internal bool placeholder;
+        // Made for an empty field (often a prefab), not copied from one: never the live object a command means.
+        internal bool blank;
         private readonly RectTransform rect;
         private string tagName = "Untagged";
 

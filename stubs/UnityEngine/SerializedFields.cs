@@ -162,6 +162,7 @@ namespace UnityEngine
             if (concrete == null) return null;
             GameObject go = new GameObject(fieldName);
             go.placeholder = true;
+            go.blank = true;
             go.transform.SetParent(owner.transform, false);
             if (ft == typeof(GameObject)) return go;
             if (typeof(Transform).IsAssignableFrom(concrete)) return go.transform;

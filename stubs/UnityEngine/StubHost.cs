@@ -98,7 +98,7 @@ namespace UnityEngine
             Component fallback = null;
             foreach (GameObject go in Engine.LiveObjects())
             {
-                if (!go.activeInHierarchy) continue;
+                if (!go.activeInHierarchy || go.blank) continue;
                 foreach (Component c in go.components)
                 {
                     if (c.destroyed || !type.IsInstanceOfType(c)) continue;

@@ -79,6 +79,14 @@ namespace UnityEngine
                 {
                     if (!c.destroyed && c.name == part) { next = c; break; }
                 }
+                if (next == null && current.gameObject.placeholder)
+                {
+                    // A placeholder has whatever child the code looks for, itself a blank placeholder.
+                    GameObject child = new GameObject(part);
+                    child.placeholder = true;
+                    child.transform.SetParent(current, false);
+                    next = child.transform;
+                }
                 if (next == null) return null;
                 current = next;
             }
