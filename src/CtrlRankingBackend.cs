@@ -75,8 +75,7 @@ public class CtrlRankingBackend : MonoBehaviour
 
     public bool IsRequestRanking()
     {
-        // True only once _rankRecordArray is non-null; nothing shown here ever assigns it, so
-        // callers waiting on this keep seeing false.
+        // True once the game server's rank reply has set _rankRecordArray.
         if(_rankRecordArray!=null) return true;
         return false;
     }
