@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 // デバッグコード管理クラス
 public class CtrlInputCode : MonoBehaviour
@@ -59,6 +60,8 @@ public class CtrlInputCode : MonoBehaviour
 
 	// Use this for initialization
 	public void Init(){
+		_instance = this;
+		_status = EStatus.None;
 	}
 
     /// <summary>
@@ -70,5 +73,62 @@ public class CtrlInputCode : MonoBehaviour
 
     // コードの入力
     public void CheckInputCode( long code ){
+        // 呼び出し側はすぐに Status を見るので、コルーチンの前に実行中にしておく
+        _status = EStatus.Running;
+        _inputCode = code;
+        StartCoroutine( _checkInputCode( code ) );
+    }
+
+    // データベースのレコードのURL
+    private string _getCodeRecordUrl( long code ){
+        return CtrlRankingBackend.FirebaseDatabaseUrl + kDataBaseName + "/" + code.ToString();
+    }
+
+    private IEnumerator _checkInputCode( long code ){
+        string url = _getCodeRecordUrl( code );
+        Debug.Log( "CheckInputCode Start: " + url );
+        WWW www = new WWW( url );
+        yield return www;
+
+        // レコードが無いコードは無効
+        if( !string.IsNullOrEmpty( www.error ) ){
+            _status = www.error.StartsWith( "404" ) ? EStatus.InvalidCode : EStatus.Error;
+            Debug.Log( "CheckInputCode : " + _status + " " + www.error );
+            yield break;
+        }
+
+        CodeRecord record;
+        try {
+            record = JsonUtility.FromJson<CodeRecord>( www.text );
+        } catch( System.Exception e ){
+            _status = EStatus.Error;
+            Debug.Log( "CheckInputCode : Error " + e.Message );
+            yield break;
+        }
+
+        // 結果として使える種別(InvalidCode より後)のみ。使用回数の上限に達したコードは無効
+        EStatus type = EStatus.InvalidCode;
+        if( System.Enum.IsDefined( typeof( EStatus ), record.type ?? "" ) ){
+            type = (EStatus)System.Enum.Parse( typeof( EStatus ), record.type );
+        }
+        if( type <= EStatus.InvalidCode || record.countLimit <= 0 ){
+            _status = EStatus.InvalidCode;
+            Debug.Log( "CheckInputCode : InvalidCode type:" + record.type + " countLimit:" + record.countLimit );
+            yield break;
+        }
+
+        // 使用回数を1つ減らしてデータベースに書き戻す
+        WWWForm form = new WWWForm();
+        form.AddField( "countLimit", ( record.countLimit - 1 ).ToString() );
+        WWW wwwUpdate = new WWW( url, form );
+        yield return wwwUpdate;
+        if( !string.IsNullOrEmpty( wwwUpdate.error ) ){
+            _status = EStatus.Error;
+            Debug.Log( "CheckInputCode : Error " + wwwUpdate.error );
+            yield break;
+        }
+
+        _status = type;
+        Debug.Log( "CheckInputCode : " + _status + " countLimit:" + ( record.countLimit - 1 ) );
     }
 }

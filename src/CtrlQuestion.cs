@@ -719,6 +719,8 @@ public class CtrlQuestion : MonoBehaviour
         _initDataScrollViewUnit();
 
         InitStagePlayInfos();
+        // The word list can open from the title before any stage is chosen: stage 0's play info.
+        ResetStagePlayInfo(CurrentStageIndex);
     }
 
     public void InitStageData()

@@ -128,6 +128,9 @@ public class CtrlStorage : MonoBehaviour
 	/// </summary>
 	public void Init()
 	{
+		_instance = this;
+		_status = EStatus.None;
+		_errorMsgStr = string.Empty;
 	}
 
 	/// <summary>
@@ -135,6 +138,10 @@ public class CtrlStorage : MonoBehaviour
 	/// </summary>
 	public void UploadBackupSaveDataFile()
 	{
+		// 呼び出し側はすぐに Status を見るので、コルーチンの前に実行中にしておく
+		_status = EStatus.Running;
+		_errorMsgStr = string.Empty;
+		StartCoroutine(_uploadBackupSaveDataFile());
 	}
 
 	/// <summary>
@@ -144,6 +151,98 @@ public class CtrlStorage : MonoBehaviour
 	/// <param name="fileSize">File size.</param>
 	public void DownloadBackupSaveDataFile( string dateTimeStr, long fileSize )
 	{
+		_status = EStatus.Running;
+		_errorMsgStr = string.Empty;
+		StartCoroutine(_downloadBackupSaveDataFile(dateTimeStr, fileSize));
+	}
+
+	#endregion
+
+	#region Private
+
+	/// <summary>
+	/// バックアップファイルのURL (バケット/BackupSaveData/saveData日時)
+	/// </summary>
+	string _getBackupSaveDataFileUrl( string dateTimeStr )
+	{
+		string bucket = _firebaseStorageBucket.Substring(_firebaseStorageBucket.IndexOf(Uri.SchemeDelimiter) + Uri.SchemeDelimiter.Length);
+		return "https://" + bucket + "storage/" + kBackupSaveDataFolderName + kSaveDataFileNamePrefix + Uri.EscapeDataString(dateTimeStr);
+	}
+
+	System.Collections.IEnumerator _uploadBackupSaveDataFile()
+	{
+		string localPath = CtrlSaveData.GetInstance().GetSaveFileFullPath();
+		byte[] bytes = null;
+		try
+		{
+			bytes = File.ReadAllBytes(localPath);
+		}
+		catch (Exception e)
+		{
+			_setError("Upload SaveData Error: " + e.Message);
+			yield break;
+		}
+
+		// IDはアップロード日時、パスワードはファイルサイズ(バイト)
+		string dateTimeStr = DateTime.Now.ToString("yyyyMMddHHmmss");
+		string url = _getBackupSaveDataFileUrl(dateTimeStr);
+		WWWForm form = new WWWForm();
+		form.AddField("data", Convert.ToBase64String(bytes));
+		Debug.Log("Upload SaveData Start: " + url + " (" + bytes.Length + " bytes)");
+		WWW www = new WWW(url, form);
+		yield return www;
+
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			_setError("Upload SaveData Error: " + www.error);
+			yield break;
+		}
+
+		_uploadDateTimeStr = dateTimeStr;
+		_uploadSizeBytes = bytes.Length;
+		_status = EStatus.Ok;
+		Debug.Log("Upload SaveData Success! id: " + _uploadDateTimeStr + " pass: " + _uploadSizeBytes);
+	}
+
+	System.Collections.IEnumerator _downloadBackupSaveDataFile( string dateTimeStr, long fileSize )
+	{
+		string url = _getBackupSaveDataFileUrl(dateTimeStr);
+		Debug.Log("Download SaveData Start: " + url);
+		WWW www = new WWW(url);
+		yield return www;
+
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			_setError("Download SaveData Error: " + www.error);
+			yield break;
+		}
+		// パスワード(ファイルサイズ)が一致しなければ復元しない
+		byte[] bytes = www.bytes;
+		if (bytes.Length != fileSize)
+		{
+			_setError("Download SaveData Error: password mismatch");
+			yield break;
+		}
+
+		string localPath = CtrlSaveData.GetInstance().GetSaveFileFullPath();
+		try
+		{
+			File.WriteAllBytes(localPath, bytes);
+		}
+		catch (Exception e)
+		{
+			_setError("Download SaveData Error: " + e.Message);
+			yield break;
+		}
+		_status = EStatus.Ok;
+		Debug.Log("Download SaveData Success! " + localPath + " (" + bytes.Length + " bytes)");
+	}
+
+	void _setError( string msg )
+	{
+		_errorMsgStr = msg;
+		_status = EStatus.Error;
+		Debug.LogWarning(msg);
 	}
 
 	#endregion

@@ -76,9 +76,9 @@ public class GameSystem : MonoBehaviour
     public CtrlWordEn CtrlWordEn { get; private set; }
     public CtrlWordJp CtrlWordJp { get; private set; }
     public CtrlWritingMode CtrlWritingMode { get; private set; }
+    public CtrlWordDataHistory CtrlWordDataHistory { get; private set; }
 
     // Waiting on classes not written yet (add with them, created under CtrlGame like CtrlWordJp):
-    //   public CtrlWordDataHistory CtrlWordDataHistory { get; private set; }   + its Init in _startUp
 
     // The two input lanes: [0..1] reading mode, [2..3] writing mode.
     private CtrlInputArea[] _ctrlInputAreas = new CtrlInputArea[4];
@@ -195,6 +195,7 @@ public class GameSystem : MonoBehaviour
 
         CtrlQuestion = gameObject.AddComponent<CtrlQuestion>();
         CtrlWritingMode = gameObject.AddComponent<CtrlWritingMode>();
+        CtrlWordDataHistory = gameObject.AddComponent<CtrlWordDataHistory>();
         CtrlAnalytics = gameObject.AddComponent<CtrlAnalytics>();
         CtrlRankingBackend = gameObject.AddComponent<CtrlRankingBackend>();
         CtrlInputCode = gameObject.AddComponent<CtrlInputCode>();
@@ -293,6 +294,11 @@ public class GameSystem : MonoBehaviour
         ObjMenuShop = _createPanel<ObjMenuShop>(parent, false);
         ObjMenuInformation = _createPanel<ObjMenuInformation>(parent, false);
         ObjMenuViewUnits = _createPanel<ObjMenuViewUnits>(parent, false);
+        // The word lists' cell prefab (an inspector reference) is an object carrying ObjMenuViewUnitsCell.
+        foreach (ObjMenuBase menu in new ObjMenuBase[] { ObjMenuViewUnits, ObjMenuResultDetail })
+        {
+            menu.GetType().GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menu, _createChild<ObjMenuViewUnitsCell>(menu.transform, false));
+        }
     }
 
     private void _createModals()
@@ -330,7 +336,6 @@ public class GameSystem : MonoBehaviour
         ObjMsgBoxDataMoveDownload = _createChild<ObjMsgBoxDataMoveDownload>(parent, true);
         ObjMsgBoxDataMoveUpload = _createChild<ObjMsgBoxDataMoveUpload>(parent, true);
         ObjMsgBoxDefault = _createChild<ObjMsgBoxDefault>(parent, true);
-        ObjMsgBoxDefault.gameObject.AddComponent<ObjMsgBoxBase>(); // ObjMsgBoxDefault shows the ObjMsgBoxBase on its own object
         ObjMsgBoxEditRankingName = _createChild<ObjMsgBoxEditRankingName>(parent, true);
         ObjMsgBoxExamFreeFirstDate = _createChild<ObjMsgBoxExamFreeFirstDate>(parent, true);
         ObjMsgBoxExamStageContinue = _createChild<ObjMsgBoxExamStageContinue>(parent, true);
@@ -354,7 +359,7 @@ public class GameSystem : MonoBehaviour
             FieldInfo baseField = box.GetType().GetField("_msgBoxBase", BindingFlags.Instance | BindingFlags.NonPublic);
             if (null == baseField || box is ObjMsgBoxBase) continue;
             Component placeholderBase = (Component)baseField.GetValue(box);
-            if (placeholderBase) Destroy(placeholderBase.gameObject);
+            if (placeholderBase && placeholderBase.gameObject != box.gameObject) Destroy(placeholderBase.gameObject);
             baseField.SetValue(box, box.gameObject.AddComponent<ObjMsgBoxBase>());
         }
 
@@ -399,6 +404,7 @@ public class GameSystem : MonoBehaviour
 
         _step("CtrlQuestion.Init", () => CtrlQuestion.Init());
         _step("CtrlWritingMode.Init", () => CtrlWritingMode.Init());
+        _step("CtrlWordDataHistory.Init", () => CtrlWordDataHistory.Init());
         _step("CtrlExploder.Init", () => CtrlExploder.Init());
         _step("CtrlTrail.Init", () => CtrlTrail.GetInstance().Init());
         _step("CtrlAnalytics.Init", () => CtrlAnalytics.Init());

@@ -199,7 +199,7 @@ namespace StubServers
             }
             if (path.StartsWith("/InputCode/", StringComparison.Ordinal))
             {
-                InputCode(res, path.Substring("/InputCode/".Length));
+                InputCode(req, res, path.Substring("/InputCode/".Length), body);
                 return;
             }
             if (path == "/store/apps/details")
@@ -415,12 +415,23 @@ namespace StubServers
         }
 
         // GET /InputCode/<code> -> {"code":..,"type":"..","countLimit":..}, 404 when absent.
-        void InputCode(HttpListenerResponse res, string codeText)
+        // POST /InputCode/<code> with the form field countLimit writes that field back (the client counts a use).
+        void InputCode(HttpListenerRequest req, HttpListenerResponse res, string codeText, byte[] body)
         {
-            long code;
+            long code, countLimit = 0;
             CodeRecord r = null;
+            bool write = req.HttpMethod == "POST";
+            if (write && !long.TryParse(Fields(req, body)["countLimit"], NumberStyles.Integer, CultureInfo.InvariantCulture, out countLimit))
+            {
+                Reply(res, 400, "text/plain", Encoding.UTF8.GetBytes("Bad Request"));
+                return;
+            }
             if (long.TryParse(codeText, NumberStyles.Integer, CultureInfo.InvariantCulture, out code))
-                lock (_lock) _codes.TryGetValue(code, out r);
+                lock (_lock)
+                {
+                    _codes.TryGetValue(code, out r);
+                    if (r != null && write) r.CountLimit = countLimit;
+                }
             if (r == null)
             {
                 Reply(res, 404, "application/json", Encoding.UTF8.GetBytes("{\"error\":\"not found\"}"));

@@ -21,7 +21,7 @@ namespace UnityEngine
         {
             get
             {
-                if (instance == null && shared != null)
+                if (instance == null && sharedMaterial != null)
                 {
                     instance = new Material(shared);
                     shared = instance;

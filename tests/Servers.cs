@@ -1,0 +1,23 @@
+using NUnit.Framework;
+using StubServers;
+using UnityEngine;
+
+/// <summary>The stand-in servers for the whole test run, on a free port; the game's hosts point at them.</summary>
+[SetUpFixture]
+public class Servers
+{
+	public static StubServer Server;
+
+	[OneTimeSetUp]
+	public void Start()
+	{
+		Server = StubServer.Start();
+		WWW.HostsOverride = Server.HostsSetting;
+	}
+
+	[OneTimeTearDown]
+	public void Stop()
+	{
+		Server.Dispose();
+	}
+}
