@@ -164,6 +164,7 @@ public class GameSystem : MonoBehaviour
         _createMenus();
         _createModals();
         _createMsgBoxes();
+        _createToggles();
 
         StartCoroutine(_startUp());
     }
@@ -248,6 +249,7 @@ public class GameSystem : MonoBehaviour
         _createObject("CtrlWordParticle", transform, true).AddComponent<CtrlWordParticle>();
 
         GameObject moon = _createObject("ObjMoon", transform, true);
+        moon.AddComponent<SpriteRenderer>();
         moon.AddComponent<UnityEngine.UI.Image>();
         moon.AddComponent<ObjMoon>();
 
@@ -326,31 +328,31 @@ public class GameSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// Each message box object stays active; the ObjMsgBoxBase it shows is hidden until opened.
+    /// Each message box shows the ObjMsgBoxBase on its own object; both stay hidden until opened.
     /// </summary>
     private void _createMsgBoxes()
     {
         GameObject canvasMsgBox = _createObject("CanvasMsgBox", transform, true);
         Transform parent = canvasMsgBox.transform;
 
-        ObjMsgBoxDataMoveDownload = _createChild<ObjMsgBoxDataMoveDownload>(parent, true);
-        ObjMsgBoxDataMoveUpload = _createChild<ObjMsgBoxDataMoveUpload>(parent, true);
-        ObjMsgBoxDefault = _createChild<ObjMsgBoxDefault>(parent, true);
-        ObjMsgBoxEditRankingName = _createChild<ObjMsgBoxEditRankingName>(parent, true);
-        ObjMsgBoxExamFreeFirstDate = _createChild<ObjMsgBoxExamFreeFirstDate>(parent, true);
-        ObjMsgBoxExamStageContinue = _createChild<ObjMsgBoxExamStageContinue>(parent, true);
-        ObjMsgBoxInGame = _createChild<ObjMsgBoxInGame>(parent, true);
-        ObjMsgBoxInTutorial = _createChild<ObjMsgBoxInTutorial>(parent, true);
-        ObjMsgBoxInformation = _createChild<ObjMsgBoxInformation>(parent, true);
-        ObjMsgBoxMenuShortCut = _createChild<ObjMsgBoxMenuShortCut>(parent, true);
-        ObjMsgBoxPurchaseInfo = _createChild<ObjMsgBoxPurchaseInfo>(parent, true);
-        ObjMsgBoxPurchaseScreenColor = _createChild<ObjMsgBoxPurchaseScreenColor>(parent, true);
-        ObjMsgBoxReview = _createChild<ObjMsgBoxReview>(parent, true);
-        ObjMsgBoxReviewDescription = _createChild<ObjMsgBoxReviewDescription>(parent, true);
-        ObjMsgBoxSimpleBottomMessage = _createChild<ObjMsgBoxSimpleBottomMessage>(parent, true);
-        ObjMsgBoxSimpleMessage = _createChild<ObjMsgBoxSimpleMessage>(parent, true);
-        ObjMsgBoxSlowMode = _createChild<ObjMsgBoxSlowMode>(parent, true);
-        ObjMsgBoxSns = _createChild<ObjMsgBoxSns>(parent, true);
+        ObjMsgBoxDataMoveDownload = _createChild<ObjMsgBoxDataMoveDownload>(parent, false);
+        ObjMsgBoxDataMoveUpload = _createChild<ObjMsgBoxDataMoveUpload>(parent, false);
+        ObjMsgBoxDefault = _createChild<ObjMsgBoxDefault>(parent, false);
+        ObjMsgBoxEditRankingName = _createChild<ObjMsgBoxEditRankingName>(parent, false);
+        ObjMsgBoxExamFreeFirstDate = _createChild<ObjMsgBoxExamFreeFirstDate>(parent, false);
+        ObjMsgBoxExamStageContinue = _createChild<ObjMsgBoxExamStageContinue>(parent, false);
+        ObjMsgBoxInGame = _createChild<ObjMsgBoxInGame>(parent, false);
+        ObjMsgBoxInTutorial = _createChild<ObjMsgBoxInTutorial>(parent, false);
+        ObjMsgBoxInformation = _createChild<ObjMsgBoxInformation>(parent, false);
+        ObjMsgBoxMenuShortCut = _createChild<ObjMsgBoxMenuShortCut>(parent, false);
+        ObjMsgBoxPurchaseInfo = _createChild<ObjMsgBoxPurchaseInfo>(parent, false);
+        ObjMsgBoxPurchaseScreenColor = _createChild<ObjMsgBoxPurchaseScreenColor>(parent, false);
+        ObjMsgBoxReview = _createChild<ObjMsgBoxReview>(parent, false);
+        ObjMsgBoxReviewDescription = _createChild<ObjMsgBoxReviewDescription>(parent, false);
+        ObjMsgBoxSimpleBottomMessage = _createChild<ObjMsgBoxSimpleBottomMessage>(parent, false);
+        ObjMsgBoxSimpleMessage = _createChild<ObjMsgBoxSimpleMessage>(parent, false);
+        ObjMsgBoxSlowMode = _createChild<ObjMsgBoxSlowMode>(parent, false);
+        ObjMsgBoxSns = _createChild<ObjMsgBoxSns>(parent, false);
 
         // A box and the ObjMsgBoxBase it shows share one object, as in the
         // prefab, so hiding the base hides the box (CtrlTutorial waits on the box's own object).
@@ -380,6 +382,28 @@ public class GameSystem : MonoBehaviour
                 if (null == button.GetComponent<ObjMenuButton>()) button.gameObject.AddComponent<ObjMenuButton>();
             }
             box.gameObject.SetActive(false);
+        }
+    }
+
+    /// <summary>
+    /// Each toggle group gets the option toggles its prefab holds: toggle i carries value i, enough
+    /// for the longest option list (the screen colours).
+    /// </summary>
+    private void _createToggles()
+    {
+        const int toggleNum = 16;
+        FieldInfo groupField = typeof(ObjToggle).GetField("_objToggleGroup", BindingFlags.Instance | BindingFlags.NonPublic);
+        FieldInfo valueField = typeof(ObjToggle).GetField("_value", BindingFlags.Instance | BindingFlags.NonPublic);
+        foreach (ObjToggleGroup group in GetComponentsInChildren<ObjToggleGroup>(true))
+        {
+            for (int i = 0; i < toggleNum; i++)
+            {
+                GameObject obj = _createObject("ObjToggle" + i, group.transform, true);
+                obj.AddComponent<UnityEngine.UI.Toggle>();
+                ObjToggle toggle = obj.AddComponent<ObjToggle>();
+                groupField.SetValue(toggle, group);
+                valueField.SetValue(toggle, i);
+            }
         }
     }
 

@@ -12,7 +12,7 @@ namespace UnityEngine
 
         public Material sharedMaterial
         {
-            get { if (shared == null && gameObject != null && gameObject.placeholder) shared = new Material(Shader.Find("Standard")); return shared; }
+            get { if (shared == null && (this is SpriteRenderer || gameObject != null && gameObject.placeholder)) shared = new Material(Shader.Find("Standard")); return shared; }
             set { shared = value; instance = null; }
         }
 
