@@ -301,6 +301,13 @@ public class GameSystem : MonoBehaviour
         {
             menu.GetType().GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menu, _createChild<ObjMenuViewUnitsCell>(menu.transform, false));
         }
+        // The information list's cell prefab carries ObjMenuInformationCell.
+        typeof(ObjMenuInformation).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuInformation, _createChild<ObjMenuInformationCell>(ObjMenuInformation.transform, false));
+        // The result screen's tips hold one root object per tip, in ETips order.
+        ObjTips tips = (ObjTips)typeof(ObjMenuResult).GetField("_objTips", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuResult);
+        GameObject[] tipRoots = new GameObject[(int)ObjTips.ETips.Tips_Max];
+        for (int i = 0; i < tipRoots.Length; i++) tipRoots[i] = _createObject("Tips" + i, tips.transform, false);
+        typeof(ObjTips).GetField("_tipsObjects", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tips, tipRoots);
     }
 
     private void _createModals()
@@ -424,6 +431,8 @@ public class GameSystem : MonoBehaviour
         _step("CtrlScreen.Init", () => CtrlScreen.GetInstance().Init());
         _step("CtrlSound.Init", () => CtrlSound.GetInstance().Init());
         _step("CtrlTTS.Init", () => CtrlTTS.GetInstance().Init());
+        // The speech engine and Sharp emopar checks (their dates keep them from running every start).
+        _step("CtrlTTS.CheckPkg", () => { CtrlTTS.GetInstance().CheckPkg(); CtrlTTS.GetInstance().IsCheckEmoparMessage(); });
         yield return null;
 
         _step("CtrlQuestion.Init", () => CtrlQuestion.Init());
@@ -458,6 +467,12 @@ public class GameSystem : MonoBehaviour
         yield return CtrlWordJp.Init();
         _isWordLoadFinish = true;
         Debug.Log("GameSystem : word load finish " + Time.realtimeSinceStartup);
+    }
+
+    // Leaving the app schedules the come-back reminders and the review-unlock notice, if notices are on.
+    void OnApplicationQuit()
+    {
+        if (CtrlSaveData.LoadNotice()) CtrlLocalNotification.GetInstance().CreateSchedule();
     }
 
     /// <summary>

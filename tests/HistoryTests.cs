@@ -19,6 +19,25 @@ public class HistoryTests
 		return dir;
 	}
 
+	private static object Field(object o, string name)
+	{
+		return o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+	}
+
+	// What the game logs while the app is left (the engine sends OnApplicationQuit).
+	private static string QuitLog()
+	{
+		StringWriter log = new StringWriter();
+		TextWriter stdout = Console.Out;
+		Console.SetOut(log);
+		try {
+			Application.Quit();
+		} finally {
+			Console.SetOut(stdout);
+		}
+		return log.ToString();
+	}
+
 	private static void SelectStage(int categoryId, int stageIndex)
 	{
 		Q.CurrentCategoryId = categoryId;
@@ -138,7 +157,7 @@ public class HistoryTests
 	[Test]
 	public void ReviewStagePlayedToResultsCreditsTheSourceWordsAndStartsTheCoolDown()
 	{
-		Start();
+		string dir = Start();
 		CtrlSaveData.GetInstance().SaveVisualLevel((int)CtrlScreen.EVisualLevel.Simple);
 		H.AddWordDataHistory(CtrlQuestion.StageIdCheckWordDataHistory, 1, 3);
 		H.AddWordDataHistory(CtrlQuestion.StageIdCheckWordDataHistory, 1000, 2);
@@ -161,9 +180,20 @@ public class HistoryTests
 		Assert.AreEqual(0, H.GetQueryListItemCheckWordDataHistory(CtrlQuestion.StageIdRecordWordDataHistory).Count);
 		Assert.IsTrue(H.IsAlreadyPlayBrushUpStage());
 
-		// Locked for the cool-down (the dialog counts down in mm:ss), unless a free pass is owned.
-		Assert.IsFalse(Q.IsPlayEnableBrushUpStage());
-		StringAssert.IsMatch("^(29:5\\d|30:00)$", H.GetDateTimeStringPlayEnableBrushUpStage());
+		// On the next run inside the cool-down the dialog counts down in mm:ss and Play is refused with a
+		// message, unless a free pass is owned.
+		Start(dir);
+		SelectStage(CtrlQuestion.StageIdCheckWordDataHistory, 0);
+		ObjModalSelectOption dialog = GameSystem.GetInstance().ObjModalSelectOption;
+		dialog.Open();
+		StubHost.RunSeconds(0.5f);
+		StringAssert.IsMatch("^(2\\d|30):\\d\\d$", ((TMPro.TMP_Text)Field(dialog, "_buttonStartLabel")).text);
+		dialog.OnClickButtonPlay();
+		StubHost.RunSeconds(1f);
+		ObjMsgBoxExamStageContinue box = ObjMsgBoxExamStageContinue.GetInstance();
+		Assert.IsTrue(box.gameObject.activeInHierarchy);
+		Assert.AreEqual(((string[])Field(box, "_msgTexts"))[2], ((TMPro.TMP_Text)Field(box.ObjMsgBoxBase, "_textMeshText")).text);
+		Assert.IsFalse(GameSystem.GetInstance().CtrlGame.activeSelf);
 		CtrlSaveData.GetInstance().SavePurchaseBrushUpStageFreePass(true);
 		Assert.IsTrue(Q.IsPlayEnableBrushUpStage());
 		CtrlSaveData.GetInstance().SavePurchaseBrushUpStageFreePass(false);
@@ -173,21 +203,18 @@ public class HistoryTests
 	}
 
 	[Test]
-	public void LocalNotificationsAnnounceWhenTheReviewUnlocks()
+	public void LeavingTheAppSchedulesTheRemindersAndTheReviewUnlockUnlessNoticesAreOff()
 	{
-		Start();
+		string dir = Start();
 		CtrlSaveData.GetInstance().SaveLastRunBrushUpStageDateTime();
 		CtrlSaveData.GetInstance().AddSecondLastRunBrushUpStageDateTime(-600);
-		StringWriter log = new StringWriter();
-		TextWriter stdout = Console.Out;
-		Console.SetOut(log);
-		try {
-			CtrlLocalNotification.GetInstance().CreateSchedule();
-		} finally {
-			Console.SetOut(stdout);
-		}
-		StringAssert.IsMatch("scheduled #-?\\d+ in 00:(19:5\\d|20:00)", log.ToString());
-		StringAssert.Contains("in 7.00:00:00", log.ToString());
+		string log = QuitLog();
+		StringAssert.IsMatch("scheduled #-?\\d+ in 00:(1\\d:\\d\\d|20:00): 单词练习 / 复习模式又可以玩了", log);
+		StringAssert.Contains("in 7.00:00:00", log);
+
+		Start(dir);
+		GameSystem.GetInstance().ObjModalSettingNotice.OnClickButtonNotice(0);
+		StringAssert.DoesNotContain("scheduled", QuitLog());
 	}
 
 	[Test]

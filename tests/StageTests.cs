@@ -95,4 +95,27 @@ public class StageTests
 		save.SaveLastChangeWordSpeedDateTime();
 		Assert.IsFalse(CtrlWordSpeed.GetInstance().IsChangeWordSpeed());
 	}
+
+	[Test]
+	public void TutorialPlaysItsFourStepsAndSavesItsClear()
+	{
+		World.StartGame(World.NewDataDir());
+		Assert.IsTrue(StubHost.RunUntil(() => StubHost.FindLive<ObjMenuTitle>() != null, 20f));
+		ObjMenuTitle.GetInstance().OnClickButtonPractice(); // signs in first
+		StubHost.RunSeconds(1f);
+		ObjMenuTitle.GetInstance().OnClickButtonPractice();
+		// Each hint is closed with its button; every lane's right word (every letter, in writing) is tapped at
+		// once. Step 1 needs both lanes answered fast enough for a combo: a tutorial lane gets no next word.
+		Assert.IsTrue(StubHost.RunUntil(() => {
+			if (ObjMsgBoxInTutorial.GetInstance().gameObject.activeSelf) ObjMsgBoxInTutorial.GetInstance().Close();
+			foreach (ObjWordJp w in GameSystem.GetInstance().CtrlGame.GetComponentsInChildren<ObjWordJp>(false)) {
+				if (w.name != "_prefab" && (GameSystem.GetInstance().Mode == GameSystem.EMode.Writing || w.IsCorrect())) w.OnPointerClick(new PointerEventData(null));
+			}
+			StubHost.RunSeconds(0.25f);
+			return CtrlSaveData.GetInstance().LoadClearTutorial();
+		}, 90f));
+		StubHost.RunSeconds(1f);
+		Assert.IsTrue(ObjMenuTitle.GetInstance().gameObject.activeSelf);
+		Assert.IsFalse(GameSystem.GetInstance().CtrlGame.activeSelf);
+	}
 }

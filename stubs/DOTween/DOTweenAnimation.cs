@@ -11,27 +11,9 @@ namespace DG.Tweening
     public class DOTweenAnimation : ABSAnimationComponent
     {
         public DOTweenAnimationType animationType;
-        public float duration = 1f;
-        public float delay;
-        public Ease easeType = Ease.OutQuad;
-        public int loops = 1;
-        public LoopType loopType;
         public bool isFrom;
-        public bool autoPlay = true;
-        public bool autoKill;
         public float endValueFloat;
         public Vector3 endValueV3;
-
-        private void Awake()
-        {
-            CreateTween();
-            if (autoPlay) tween.Play();
-        }
-
-        private void OnDestroy()
-        {
-            if (tween != null) tween.Kill();
-        }
 
         public void DOPlayForward()
         {
@@ -83,36 +65,14 @@ namespace DG.Tweening
 
         protected override void Configure(Tweener t)
         {
-            t.delay = delay;
-            t.ease = easeType;
-            t.loops = loops;
-            t.loopType = loopType;
-            t.autoKill = autoKill;
+            base.Configure(t);
             if (isFrom) t.MakeFrom();
         }
     }
 
     public class DOTweenPath : ABSAnimationComponent
     {
-        public float duration = 1f;
-        public float delay;
-        public Ease easeType = Ease.OutQuad;
-        public int loops = 1;
-        public LoopType loopType;
-        public bool autoPlay = true;
-        public bool autoKill;
         public List<Vector3> wps = new List<Vector3>();
-
-        private void Awake()
-        {
-            CreateTween();
-            if (autoPlay) tween.Play();
-        }
-
-        private void OnDestroy()
-        {
-            if (tween != null) tween.Kill();
-        }
 
         public void DOPlay()
         {
@@ -139,14 +99,6 @@ namespace DG.Tweening
             return transform.DOPath(wps.ToArray(), duration, PathType.CatmullRom);
         }
 
-        protected override void Configure(Tweener t)
-        {
-            t.delay = delay;
-            t.ease = easeType;
-            t.loops = loops;
-            t.loopType = loopType;
-            t.autoKill = autoKill;
-        }
     }
 }
 
@@ -155,9 +107,35 @@ namespace DG.Tweening.Core
     public abstract class ABSAnimationComponent : MonoBehaviour
     {
         public Tween tween;
+        public float duration = 1f;
+        public float delay;
+        public Ease easeType = Ease.OutQuad;
+        public int loops = 1;
+        public LoopType loopType;
+        public bool autoPlay = true;
+        public bool autoKill;
+
+        private void Awake()
+        {
+            CreateTween();
+            if (autoPlay) tween.Play();
+        }
+
+        private void OnDestroy()
+        {
+            if (tween != null) tween.Kill();
+        }
 
         protected abstract Tweener Build();
-        protected abstract void Configure(Tweener t);
+
+        protected virtual void Configure(Tweener t)
+        {
+            t.delay = delay;
+            t.ease = easeType;
+            t.loops = loops;
+            t.loopType = loopType;
+            t.autoKill = autoKill;
+        }
 
         // Builds the tween paused; a killed tween is built again when the component is played.
         protected void CreateTween()
