@@ -2,6 +2,9 @@
 // creates the splash scene, runs the loop, and feeds it the commands read from standard input:
 //   wait <seconds>            runs the loop for that much game time
 //   <Type>.<Method> [args]    calls that method on the live component of that type, as a wired button would
+//   tap <text> [n]            taps what shows that text, or the object of that name (the n-th such, default
+//                             the first): the nearest pointer-click handler on or above it gets the click
+//   type <Type>.<field> <text> types the text into that input field of the live component of that type
 //   quit                      ends (so does the end of input, or Application.Quit)
 using System;
 using System.Globalization;
@@ -9,6 +12,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using TMPro;
 using UnityEngine.EventSystems;
 
 public static class Program
@@ -20,6 +24,14 @@ public static class Program
 			if (args[i] == "--data-dir") dataDir = args[i + 1];
 		}
 		Directory.CreateDirectory(dataDir);
+		if (args.Contains("--serve")) {
+			// The stand-in servers alone, for several player runs to share through the STUB_HOSTS value printed here.
+			using (StubServers.StubServer alone = StubServers.StubServer.Start()) {
+				Console.WriteLine("STUB_HOSTS=" + alone.HostsSetting);
+				while (Console.ReadLine() != null) { }
+			}
+			return 0;
+		}
 
 		// The servers the game names are stood in for on this machine, unless STUB_HOSTS already points elsewhere.
 		StubServers.StubServer server = null;
@@ -41,6 +53,7 @@ public static class Program
 				Console.WriteLine("[Player] " + line + ": " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e));
 			}
 		}
+		Application.Quit(); // the engine's quit: OnApplicationQuit to every script, unless the game quit already
 		if (server != null) server.Dispose();
 		Console.Out.Flush();
 		return 0;
@@ -64,6 +77,19 @@ public static class Program
 			StubHost.RunSeconds(float.Parse(parts[1], CultureInfo.InvariantCulture));
 			return;
 		}
+		if (parts[0] == "tap") {
+			Tap(parts[1], parts.Length > 2 ? int.Parse(parts[2]) : 1);
+			return;
+		}
+		if (parts[0] == "type") {
+			Type owner = GameAssembly.GetType(parts[1].Substring(0, parts[1].LastIndexOf('.'))) ?? throw new ArgumentException("no such type");
+			FieldInfo field = owner.GetField(parts[1].Substring(parts[1].LastIndexOf('.') + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+				?? throw new ArgumentException("no such field");
+			Console.WriteLine("[Player] " + line);
+			((TMP_InputField)field.GetValue(StubHost.FindLive(owner) ?? throw new InvalidOperationException("no live " + owner.Name))).text =
+				line.Substring(line.IndexOf(parts[1]) + parts[1].Length).Trim();
+			return;
+		}
 		int dot = parts[0].LastIndexOf('.');
 		if (dot <= 0) throw new ArgumentException("unknown command");
 		Type type = GameAssembly.GetType(parts[0].Substring(0, dot)) ?? throw new ArgumentException("no such type");
@@ -75,7 +101,8 @@ public static class Program
 			?? throw new ArgumentException("no such method");
 		object target = null;
 		if (!method.IsStatic) {
-			target = StubHost.FindLive(type) ?? throw new InvalidOperationException("no live " + type.Name);
+			// A wired button reaches its target even on an inactive object (a closed modal's Open).
+			target = StubHost.FindAllLive(type, false, true).FirstOrDefault() ?? throw new InvalidOperationException("no live " + type.Name);
 		}
 		ParameterInfo[] parameters = method.GetParameters();
 		// Arguments the line leaves out (an event's data) are given as their type's default.
@@ -87,5 +114,26 @@ public static class Program
 		}
 		Console.WriteLine("[Player] " + line);
 		method.Invoke(target, arguments);
+	}
+
+	// The event system gives a tap on a shown text (or a named object: the scene's labels are missing) to the
+	// nearest pointer-click handler on or above it.
+	private static void Tap(string text, int nth)
+	{
+		IPointerClickHandler handler = StubHost.FindAllLive(typeof(TMP_Text), true).Where(c => ((TMP_Text)c).text == text)
+			.Concat(StubHost.FindAllLive(typeof(Component), true).Where(c => c.gameObject.name == text))
+			.Select(c => HandlerAbove(c.transform)).Where(h => h != null).Distinct().Skip(nth - 1).FirstOrDefault()
+			?? throw new ArgumentException("nothing to tap shows " + text);
+		Console.WriteLine("[Player] tap " + text + (nth > 1 ? " " + nth : ""));
+		handler.OnPointerClick(new PointerEventData(EventSystem.current));
+	}
+
+	private static IPointerClickHandler HandlerAbove(Transform t)
+	{
+		for (; t != null; t = t.parent) {
+			IPointerClickHandler handler = t.gameObject.GetComponent<IPointerClickHandler>();
+			if (handler != null) return handler;
+		}
+		return null;
 	}
 }

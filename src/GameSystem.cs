@@ -310,6 +310,31 @@ public class GameSystem : MonoBehaviour
         typeof(ObjTips).GetField("_tipsObjects", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tips, tipRoots);
     }
 
+    /// <summary>
+    /// The category menu's buttons, one per reading category (writing mode adds 50000 to the id),
+    /// each with the label its click copies; and the stage list's buttons, enough for the longest
+    /// category (the practice menu hides the rest). Made once the question tables are read.
+    /// </summary>
+    private void _createMenuButtons()
+    {
+        const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+        GameObject categoryRoot = (GameObject)typeof(ObjMenuCategory).GetField("_categoryButtonRoot", flags).GetValue(ObjMenuCategory);
+        GameObject stageRoot = (GameObject)typeof(ObjMenuPractice).GetField("_stageButtonRoot", flags).GetValue(ObjMenuPractice);
+        int stageNum = 0;
+        foreach (int categoryId in (int[])typeof(CtrlQuestion).GetField("_categoryIdArray", flags).GetValue(CtrlQuestion))
+        {
+            stageNum = System.Math.Max(stageNum, CtrlQuestion.GetStageNumberWithinCategory(categoryId));
+            if (CtrlQuestion.ThresholdWritingModeStageId <= categoryId) continue;
+            ObjMenuButtonCategory button = _createChild<ObjMenuButtonCategory>(categoryRoot.transform, true);
+            typeof(ObjMenuButtonCategory).GetField("_stageId", flags).SetValue(button, categoryId);
+            _createObject("mainText", button.transform, true).AddComponent<TMPro.TextMeshProUGUI>();
+        }
+        for (int i = 0; i < stageNum; i++)
+        {
+            _createChild<ObjMenuButtonStage>(stageRoot.transform, true).StageIndex = i;
+        }
+    }
+
     private void _createModals()
     {
         GameObject canvasModal = _createObject("CanvasModal", transform, true);
@@ -436,6 +461,7 @@ public class GameSystem : MonoBehaviour
         yield return null;
 
         _step("CtrlQuestion.Init", () => CtrlQuestion.Init());
+        _step("GameSystem._createMenuButtons", () => _createMenuButtons());
         _step("CtrlWritingMode.Init", () => CtrlWritingMode.Init());
         _step("CtrlWordDataHistory.Init", () => CtrlWordDataHistory.Init());
         _step("CtrlExploder.Init", () => CtrlExploder.Init());

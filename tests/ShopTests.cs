@@ -30,10 +30,7 @@ public class ShopTests
 	string Launch(string dir = null, bool sdk = true)
 	{
 		dir = dir ?? World.NewDataDir();
-		CtrlTTS.iSSDK = sdk;
-		typeof(ObjMenuTitle).GetField("IsLogin", Any).SetValue(null, false);
-		typeof(CtrlIap).GetField("_StoreController", Any).SetValue(null, null);
-		typeof(CtrlIap).GetField("_StoreExtensionProvider", Any).SetValue(null, null);
+		World.NewProcess(sdk);
 		Program.Start(dir);
 		Assert.IsTrue(StubHost.RunUntil(() => StubHost.FindLive<ObjMenuTitle>() != null && (!sdk || LoggedIn()), 20f));
 		StubHost.RunSeconds(sdk ? 6f : 1f);

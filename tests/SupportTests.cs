@@ -25,10 +25,7 @@ public class SupportTests
 	static string Launch(string dir = null, bool sdk = false)
 	{
 		dir = dir ?? World.NewDataDir();
-		CtrlTTS.iSSDK = sdk;
-		typeof(ObjMenuTitle).GetField("IsLogin", Any).SetValue(null, false);
-		typeof(CtrlIap).GetField("_StoreController", Any).SetValue(null, null);
-		typeof(CtrlIap).GetField("_StoreExtensionProvider", Any).SetValue(null, null);
+		World.NewProcess(sdk);
 		Program.Start(dir);
 		Assert.IsTrue(StubHost.RunUntil(() => StubHost.FindLive<ObjMenuTitle>() != null
 			&& (!sdk || (bool)typeof(ObjMenuTitle).GetField("IsLogin", Any).GetValue(null)), 20f));

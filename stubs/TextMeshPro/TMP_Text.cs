@@ -248,7 +248,8 @@ namespace TMPro
         public string text
         {
             get { return _text; }
-            set { _text = value ?? string.Empty; }
+            // What an input field shows is logged, as it would be seen (an id or password the game fills in).
+            set { _text = value ?? string.Empty; UnityEngine.Debug.Log("[TMP_InputField] " + name + ": " + _text); }
         }
     }
 }

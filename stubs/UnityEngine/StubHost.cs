@@ -110,6 +110,26 @@ namespace UnityEngine
             return fallback;
         }
 
+        // Every active, live component of that type, the enabled ones first; blanks: also on objects made for
+        // empty fields (a scene's buttons as well as prefabs); inactive: also on inactive objects (after the rest).
+        public static System.Collections.Generic.List<Component> FindAllLive(Type type, bool blanks = false, bool inactive = false)
+        {
+            var enabled = new System.Collections.Generic.List<Component>();
+            var disabled = new System.Collections.Generic.List<Component>();
+            foreach (GameObject go in Engine.LiveObjects())
+            {
+                if ((!go.activeInHierarchy && !inactive) || (go.blank && !blanks)) continue;
+                foreach (Component c in go.components)
+                {
+                    if (c.destroyed || !type.IsInstanceOfType(c)) continue;
+                    Behaviour b = c as Behaviour;
+                    (go.activeInHierarchy && (b == null || b.enabled) ? enabled : disabled).Add(c);
+                }
+            }
+            enabled.AddRange(disabled);
+            return enabled;
+        }
+
         public static T FindLive<T>() where T : Component { return (T)FindLive(typeof(T)); }
 
         internal static void RaiseFrameTick()
