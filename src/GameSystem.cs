@@ -187,7 +187,12 @@ public class GameSystem : MonoBehaviour
         gameObject.AddComponent<CtrlMsgBox>();
         gameObject.AddComponent<CtrlRanking>();
         gameObject.AddComponent<CtrlScore>();
-        gameObject.AddComponent<CtrlEffect>();
+        CtrlEffect effect = gameObject.AddComponent<CtrlEffect>();
+        // The effect prefabs carry ObjEffect, which hands a finished particle back to its pool.
+        foreach (string prefab in new[] { "_prefabObjEffectparticleTap", "_prefabObjEffectparticleArrowHit", "_prefabObjEffectparticleHintNavi" })
+        {
+            ((ParticleSystem)typeof(CtrlEffect).GetField(prefab, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(effect)).gameObject.AddComponent<ObjEffect>();
+        }
         gameObject.AddComponent<CtrlSns>();
         gameObject.AddComponent<CtrlWordSpeed>();
         gameObject.AddComponent<CtrlCombo>();

@@ -130,11 +130,14 @@ namespace UnityEngine
     {
         internal int emitted;
 
-        public bool isPlaying { get; private set; }
+        // A play lasts the engine's default duration, 5 s of game time; nothing is drawn.
+        private float playEnd = float.NegativeInfinity;
+
+        public bool isPlaying { get { return Time.time < playEnd; } }
 
         public int maxParticles { get; set; } = 1000;
 
-        public void Play() { isPlaying = true; }
+        public void Play() { playEnd = Time.time + 5f; }
 
         public void Emit(int count) { emitted += count; }
     }
