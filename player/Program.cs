@@ -82,18 +82,15 @@ public static class Program
 			return;
 		}
 		if (parts[0] == "type") {
-			Type owner = GameAssembly.GetType(parts[1].Substring(0, parts[1].LastIndexOf('.'))) ?? throw new ArgumentException("no such type");
-			FieldInfo field = owner.GetField(parts[1].Substring(parts[1].LastIndexOf('.') + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+			Type owner = TypeOf(parts[1], out string fieldName);
+			FieldInfo field = owner.GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
 				?? throw new ArgumentException("no such field");
 			Console.WriteLine("[Player] " + line);
 			((TMP_InputField)field.GetValue(StubHost.FindLive(owner) ?? throw new InvalidOperationException("no live " + owner.Name))).text =
 				line.Substring(line.IndexOf(parts[1]) + parts[1].Length).Trim();
 			return;
 		}
-		int dot = parts[0].LastIndexOf('.');
-		if (dot <= 0) throw new ArgumentException("unknown command");
-		Type type = GameAssembly.GetType(parts[0].Substring(0, dot)) ?? throw new ArgumentException("no such type");
-		string name = parts[0].Substring(dot + 1);
+		Type type = TypeOf(parts[0], out string name);
 		string[] values = parts.Skip(1).ToArray();
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
 			.Where(m => m.Name == name && m.GetParameters().Length >= values.Length)
@@ -114,6 +111,15 @@ public static class Program
 		}
 		Console.WriteLine("[Player] " + line);
 		method.Invoke(target, arguments);
+	}
+
+	// "<Type>.<member>": the game's type, and the member's name.
+	private static Type TypeOf(string word, out string member)
+	{
+		int dot = word.LastIndexOf('.');
+		if (dot <= 0) throw new ArgumentException("unknown command");
+		member = word.Substring(dot + 1);
+		return GameAssembly.GetType(word.Substring(0, dot)) ?? throw new ArgumentException("no such type");
 	}
 
 	// The event system gives a tap on a shown text (or a named object: the scene's labels are missing) to the

@@ -77,6 +77,15 @@ public class StageTests
 		return PressPlay();
 	}
 
+	/// <summary>Play in the open dialog: the once-a-day box opens instead of the game.</summary>
+	private static void PlayIsRefusedForTheDay()
+	{
+		ObjModalSelectOption.GetInstance().OnClickButtonPlay();
+		StubHost.RunSeconds(1f);
+		Assert.IsTrue(ObjMsgBoxExamStageContinue.GetInstance().gameObject.activeInHierarchy);
+		Assert.IsFalse(GameSystem.GetInstance().CtrlGame.activeSelf);
+	}
+
 	private static bool PressPlay()
 	{
 		StubHost.RunSeconds(1.1f); // the dialog takes no second tap within a second
@@ -167,10 +176,7 @@ public class StageTests
 		Assert.AreEqual(4, CtrlSaveData.GetInstance().LoadLastRunExamStageId());
 
 		ChooseStage(4);
-		ObjModalSelectOption.GetInstance().OnClickButtonPlay();
-		StubHost.RunSeconds(1f);
-		Assert.IsTrue(ObjMsgBoxExamStageContinue.GetInstance().gameObject.activeInHierarchy);
-		Assert.IsFalse(GameSystem.GetInstance().CtrlGame.activeSelf);
+		PlayIsRefusedForTheDay();
 	}
 
 	[Test]
@@ -260,10 +266,7 @@ public class StageTests
 
 		board.ChangeNext(); // once a day without a pass
 		StubHost.RunSeconds(1.1f);
-		ObjModalSelectOption.GetInstance().OnClickButtonPlay();
-		StubHost.RunSeconds(1f);
-		Assert.IsTrue(ObjMsgBoxExamStageContinue.GetInstance().gameObject.activeInHierarchy);
-		Assert.IsFalse(GameSystem.GetInstance().CtrlGame.activeSelf);
+		PlayIsRefusedForTheDay();
 	}
 
 	[Test]

@@ -95,27 +95,16 @@ namespace UnityEngine
         // An active, live component of that type (an enabled one first).
         public static Component FindLive(Type type)
         {
-            Component fallback = null;
-            foreach (GameObject go in Engine.LiveObjects())
-            {
-                if (!go.activeInHierarchy || go.blank) continue;
-                foreach (Component c in go.components)
-                {
-                    if (c.destroyed || !type.IsInstanceOfType(c)) continue;
-                    Behaviour b = c as Behaviour;
-                    if (b == null || b.enabled) return c;
-                    if (fallback == null) fallback = c;
-                }
-            }
-            return fallback;
+            foreach (Component c in FindAllLive(type)) return c;
+            return null;
         }
 
-        // Every active, live component of that type, the enabled ones first; blanks: also on objects made for
-        // empty fields (a scene's buttons as well as prefabs); inactive: also on inactive objects (after the rest).
-        public static System.Collections.Generic.List<Component> FindAllLive(Type type, bool blanks = false, bool inactive = false)
+        // Every active, live component of that type, the enabled ones first (met lazily, so FindLive stops at the
+        // first); blanks: also on objects made for empty fields (a scene's buttons as well as prefabs); inactive:
+        // also on inactive objects (after the rest).
+        public static System.Collections.Generic.IEnumerable<Component> FindAllLive(Type type, bool blanks = false, bool inactive = false)
         {
-            var enabled = new System.Collections.Generic.List<Component>();
-            var disabled = new System.Collections.Generic.List<Component>();
+            var later = new System.Collections.Generic.List<Component>();
             foreach (GameObject go in Engine.LiveObjects())
             {
                 if ((!go.activeInHierarchy && !inactive) || (go.blank && !blanks)) continue;
@@ -123,11 +112,11 @@ namespace UnityEngine
                 {
                     if (c.destroyed || !type.IsInstanceOfType(c)) continue;
                     Behaviour b = c as Behaviour;
-                    (go.activeInHierarchy && (b == null || b.enabled) ? enabled : disabled).Add(c);
+                    if (go.activeInHierarchy && (b == null || b.enabled)) yield return c;
+                    else later.Add(c);
                 }
             }
-            enabled.AddRange(disabled);
-            return enabled;
+            foreach (Component c in later) yield return c;
         }
 
         public static T FindLive<T>() where T : Component { return (T)FindLive(typeof(T)); }
