@@ -1,10 +1,13 @@
 // The start: does the engine's part and no more. It names what the GameSystem scene's root carries,
 // creates the splash scene, runs the loop, and feeds it the commands read from standard input:
 //   wait <seconds>            runs the loop for that much game time
-//   <Type>.<Method> [args]    calls that method on the live component of that type, as a wired button would
+//   <Type>.<Method> [args]    calls that public method on the live UI component of that type (Obj*, CtrlGameUi,
+//                             the web view's UniWebView.OnClickCloseButton), as a button wired in a scene would
+//   look                      prints every shown text and button, in the order tap counts them
 //   tap <text> [n]            taps what shows that text, or the object of that name (the n-th such, default
 //                             the first): the nearest pointer-click handler on or above it gets the click
 //   type <Type>.<field> <text> types the text into that input field of the live component of that type
+//   key <KeyCode>             that key reads as pressed for the next frame (the back key is Escape)
 //   quit                      ends (so does the end of input, or Application.Quit)
 using System;
 using System.Globalization;
@@ -70,7 +73,7 @@ public static class Program
 
 	private static Assembly GameAssembly { get { return typeof(CtrlSplash).Assembly; } }
 
-	private static void Execute(string line)
+	public static void Execute(string line)
 	{
 		string[] parts = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		if (parts[0] == "wait") {
@@ -79,6 +82,15 @@ public static class Program
 		}
 		if (parts[0] == "tap") {
 			Tap(parts[1], parts.Length > 2 ? int.Parse(parts[2]) : 1);
+			return;
+		}
+		if (parts[0] == "look") {
+			Look();
+			return;
+		}
+		if (parts[0] == "key") {
+			StubHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1]));
+			Console.WriteLine("[Player] " + line);
 			return;
 		}
 		if (parts[0] == "type") {
@@ -92,15 +104,19 @@ public static class Program
 		}
 		Type type = TypeOf(parts[0], out string name);
 		string[] values = parts.Skip(1).ToArray();
-		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
-			.Where(m => m.Name == name && m.GetParameters().Length >= values.Length)
-			.OrderBy(m => m.GetParameters().Length).FirstOrDefault()
-			?? throw new ArgumentException("no such method");
-		object target = null;
-		if (!method.IsStatic) {
-			// A wired button reaches its target even on an inactive object (a closed modal's Open).
-			target = StubHost.FindAllLive(type, false, true).FirstOrDefault() ?? throw new InvalidOperationException("no live " + type.Name);
+		// A scene's button is wired to a public method of a UI component: the web view's close button, or a
+		// game method of an Obj* component or CtrlGameUi, but not one that a button calls after its own lock check.
+		bool ui = type == typeof(UniWebView) ? name == "OnClickCloseButton"
+			: typeof(Component).IsAssignableFrom(type) && (type.Name.StartsWith("Obj") || type == typeof(CtrlGameUi)) && !ReachedThroughLockedButton.Contains(parts[0]);
+		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+			.Where(m => ui && m.Name == name && !m.IsSpecialName && m.DeclaringType.Assembly == type.Assembly && m.GetParameters().Length >= values.Length)
+			.OrderBy(m => m.GetParameters().Length).FirstOrDefault();
+		if (method == null) {
+			Console.WriteLine("[Player] refused: " + parts[0] + " is no button's public method of a UI component");
+			return;
 		}
+		// A wired button reaches its target even on an inactive object (a closed modal's Open).
+		object target = StubHost.FindAllLive(type, false, true).FirstOrDefault() ?? throw new InvalidOperationException("no live " + type.Name);
 		ParameterInfo[] parameters = method.GetParameters();
 		// Arguments the line leaves out (an event's data) are given as their type's default.
 		object[] arguments = new object[parameters.Length];
@@ -113,13 +129,36 @@ public static class Program
 		method.Invoke(target, arguments);
 	}
 
-	// "<Type>.<member>": the game's type, and the member's name.
+	// The stage and category buttons check their lock, then call these; the word list's ChangeNext, which nothing
+	// calls, would open any stage's dialog without one.
+	private static readonly string[] ReachedThroughLockedButton = {
+		"ObjMenuPractice.ChangeNext", "ObjMenuBrushUp.ChangeNext", "ObjMenuCategory.OnClickButtonCategory", "ObjMenuViewUnits.ChangeNext",
+	};
+
+	// "<Type>.<member>": the game's type (or the web view's), and the member's name.
 	private static Type TypeOf(string word, out string member)
 	{
 		int dot = word.LastIndexOf('.');
 		if (dot <= 0) throw new ArgumentException("unknown command");
 		member = word.Substring(dot + 1);
-		return GameAssembly.GetType(word.Substring(0, dot)) ?? throw new ArgumentException("no such type");
+		string name = word.Substring(0, dot);
+		return GameAssembly.GetType(name) ?? typeof(UniWebView).Assembly.GetType(name) ?? throw new ArgumentException("no such type");
+	}
+
+	// What the screen shows, as tap searches it: each shown text, then each shown button, in tap's order.
+	private static void Look()
+	{
+		foreach (TMP_Text text in StubHost.FindAllLive(typeof(TMP_Text), true).Cast<TMP_Text>().Where(t => t.text.Length > 0)) {
+			Console.WriteLine("[Look] " + PathOf(text.transform) + ": " + text.text.Replace("\r\n", " | ").Replace("\n", " | "));
+		}
+		foreach (GameObject button in StubHost.FindAllLive(typeof(IPointerClickHandler), true).Select(c => c.gameObject).Distinct()) {
+			Console.WriteLine("[Look] button " + PathOf(button.transform));
+		}
+	}
+
+	private static string PathOf(Transform t)
+	{
+		return t.parent == null ? t.gameObject.name : PathOf(t.parent) + "/" + t.gameObject.name;
 	}
 
 	// The event system gives a tap on a shown text (or a named object: the scene's labels are missing) to the

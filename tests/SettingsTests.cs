@@ -29,7 +29,7 @@ public class SettingsTests
 	static object Get(object o, string field) { return o.GetType().GetField(field, Any).GetValue(o); }
 	static void Until(Func<bool> done) { Assert.IsTrue(StubHost.RunUntil(done, 15f)); StubHost.RunSeconds(0.5f); }
 	static void Shown(ObjMenuBase menu) { Until(() => Menu.NewMenu == menu && menu.gameObject.activeSelf && null == Get(Menu, "_coroutine")); } // change done
-	static void Back() { Menu.ProcessBackKey(); StubHost.RunSeconds(1f); }
+	static void Back() { StubHost.PressKey(KeyCode.Escape); StubHost.RunSeconds(1f); }
 	static void Open(ObjModalBase modal, Action open) { open(); Until(() => modal.gameObject.activeSelf); StubHost.RunSeconds(1f); }
 	static void Close(ObjModalBase modal) { G.ObjMenuNavigation.OnClickButtonPrev(); Until(() => !modal.gameObject.activeSelf); }
 

@@ -33,4 +33,16 @@ public class StartTests
 		saved._isLoad = true;
 		Assert.AreEqual(JsonUtility.ToJson(saved), JsonUtility.ToJson(loaded));
 	}
+
+	[Test]
+	public void ThePlayerReachesOnlyWhatASceneButtonCould()
+	{
+		World.StartGame(World.NewDataDir());
+		StubHost.RunSeconds(3f);
+		Program.Execute("CtrlSaveData.SavePurchaseAllInPack true");
+		Program.Execute("ObjMenuPractice.ChangeNext 2");
+		StubHost.RunSeconds(1f);
+		Assert.IsFalse(CtrlSaveData.GetInstance().LoadPurchaseAllInPack());
+		Assert.IsFalse(ObjModalSelectOption.GetInstance().gameObject.activeSelf);
+	}
 }

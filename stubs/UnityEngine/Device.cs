@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's device side: Screen (a 1080x1920 phone), Input (nothing is ever pressed), KeyCode, SystemInfo, ScreenCapture (logs), Gizmos (no-op).
+// Stand-in for UnityEngine's device side: Screen (a 1080x1920 phone), Input (a key the host presses reads as down for the next frame; no pointer), KeyCode, SystemInfo, ScreenCapture (logs), Gizmos (no-op).
 namespace UnityEngine
 {
     public static class Screen
@@ -29,7 +29,11 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        internal static KeyCode pressed;
+        internal static int pressedFrame = -1;
+
+        // Down during the frame after StubHost.PressKey only.
+        public static bool GetKeyDown(KeyCode key) { return key == pressed && Time.frames == pressedFrame; }
         public static bool GetMouseButtonDown(int button) { return false; }
     }
 

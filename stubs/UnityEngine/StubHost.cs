@@ -33,6 +33,7 @@ namespace UnityEngine
             Time.scale = 1f;
             Time.frames = 0;
             Screen.Reset();
+            Input.pressedFrame = -1;
             Application.targetFrameRate = 0;
             Application.persistentPath = persistentDataPath ?? "";
             Application.dataFolder = dataPath == null ? null : Path.GetFullPath(dataPath);
@@ -117,6 +118,13 @@ namespace UnityEngine
                 }
             }
             foreach (Component c in later) yield return c;
+        }
+
+        // The key reads as pressed (Input.GetKeyDown) during the next frame only.
+        public static void PressKey(KeyCode key)
+        {
+            Input.pressed = key;
+            Input.pressedFrame = Time.frames + 1;
         }
 
         public static T FindLive<T>() where T : Component { return (T)FindLive(typeof(T)); }
