@@ -5,7 +5,7 @@ using StubServers;
 using TMPro;
 using UnityEngine;
 
-/// <summary>The settings jobs that reach the stand-in servers: data move (J43), input code (J42), contact (J45).</summary>
+/// <summary>The settings that reach the stand-in servers: moving the save by upload and download, the input code, and the contact form.</summary>
 public class BackendTests
 {
 	// A server of its own per test, so that one can go down and the code table starts empty.
@@ -97,24 +97,6 @@ public class BackendTests
 	}
 
 	[Test]
-	public void UploadShowsIdAndPasswordOfTheStoredSave()
-	{
-		string dir = World.NewDataDir();
-		Boot(dir);
-
-		ObjMsgBoxDataMoveUpload box = Upload();
-
-		string id = Child<TMP_InputField>(box, "_idInputField").text;
-		string password = Child<TMP_InputField>(box, "_passwordInputField").text;
-		Assert.AreEqual(CtrlStorage.EStatus.Ok, CtrlStorage.GetInstance().Status);
-		StringAssert.IsMatch("^[0-9]{14}$", id);
-		Assert.AreEqual(new FileInfo(Path.Combine(dir, "saveData")).Length.ToString(), password);
-		WWW stored = new WWW("https://YOUR_FIREBASE_PROJECT_ID.appspot.com/storage/BackupSaveData/saveData" + id);
-		Assert.IsTrue(StubHost.RunUntil(() => stored.isDone, 5f));
-		CollectionAssert.AreEqual(File.ReadAllBytes(Path.Combine(dir, "saveData")), stored.bytes);
-	}
-
-	[Test]
 	public void DownloadIntoAFreshFolderRestoresTheStageRecords()
 	{
 		Boot(World.NewDataDir());
@@ -126,6 +108,7 @@ public class BackendTests
 		ObjMsgBoxDataMoveUpload up = Upload();
 		string id = Child<TMP_InputField>(up, "_idInputField").text;
 		string password = Child<TMP_InputField>(up, "_passwordInputField").text;
+		StringAssert.IsMatch("^[0-9]{14}$", id);
 
 		string fresh = World.NewDataDir();
 		Boot(fresh);

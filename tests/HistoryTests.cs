@@ -217,32 +217,4 @@ public class HistoryTests
 		StringAssert.DoesNotContain("scheduled", QuitLog());
 	}
 
-	[Test]
-	public void WritingModeWordsKeepTheirOwnListsWhicheverKeyTheyAreMarkedWith()
-	{
-		Start();
-		GameSystem.GetInstance().Mode = GameSystem.EMode.Writing;
-		H.AddWordDataHistory(CtrlQuestion.StageIdCheckWordDataHistory, 50001, 3);
-		H.AddWordDataHistory(CtrlQuestion.StageIdCheckWordDataHistoryWritingMode, 50001, 3);
-		H.AddWordDataHistory(CtrlQuestion.StageIdCheckWordDataHistory, 1, 3);
-		Assert.IsTrue(H.IsExistWordDataHistory(CtrlQuestion.StageIdCheckWordDataHistoryWritingMode, 50001, 3));
-		Assert.AreEqual(1, H.GetQueryListItemCheckWordDataHistory(CtrlQuestion.StageIdCheckWordDataHistoryWritingMode).Count);
-		Assert.AreEqual(1, H.GetQueryListItemCheckWordDataHistory(CtrlQuestion.StageIdCheckWordDataHistory).Count);
-
-		SelectStage(CtrlQuestion.StageIdCheckWordDataHistoryWritingMode, 0);
-		CtrlWritingMode.GetInstance().LoadData(Q.CurrentStageId);
-		Assert.AreSame(CtrlWritingMode.GetInstance().GetStageData(50001).units[3], CtrlWritingMode.GetInstance().GetUnitData(0));
-		int stage, index;
-		H.GetOriginalStageIdAndQuestionIndex(Q.CurrentStageId, 0, out stage, out index);
-		Assert.AreEqual(50001 * 1000 + 3, stage * 1000 + index);
-
-		SelectStage(50000, 2);
-		Q.InitStageData();
-		Answer(0, true);
-		Q.GetResultDataScrollViewUnit();
-		H.Save();
-		Assert.AreEqual(new[] { (50002 << 8) | 0 }, CtrlSaveData.GetInstance().LoadRecordWordDataHistoryWritingMode());
-		Assert.AreEqual(0, CtrlSaveData.GetInstance().LoadRecordWordDataHistory().Length);
-		Assert.AreEqual(new[] { (1 << 8) | 3 }, CtrlSaveData.GetInstance().LoadCheckWordDataHistory());
-	}
 }

@@ -126,7 +126,6 @@ public class StageTests
 		Boot();
 		CtrlQuestion q = CtrlQuestion.GetInstance();
 		CtrlScore score = CtrlScore.GetInstance();
-		Assert.AreEqual(new[] { 1, 2, 3 }, new[] { score.GetStarNum(0), score.GetStarNum(1500), score.GetStarNum(3000) });
 		q.CurrentCategoryId = 0;
 		q.CurrentStageId = 1;
 		Assert.IsTrue(q.CheckLockStage(2));

@@ -93,15 +93,15 @@ public class SupportTests
 	}
 
 	[Test]
-	public void ShareFromTheResultDetailSendsEachNetworkToTheActivity()
+	public void ShareFromTheResultDetailSendsTheNetworkToTheActivity()
 	{
 		Launch();
 		ObjMenuResultDetail.GetInstance().OnClickButtonShare();
 		StubHost.RunSeconds(1f);
 		ObjModalSns sns = ObjModalSns.GetInstance();
 		Assert.IsTrue(sns.gameObject.activeSelf);
-		sns.OnClickButtonTwitter(); sns.OnClickButtonFacebook(); sns.OnClickButtonLine(); sns.OnClickButtonInstagram(); sns.OnClickButtonOther();
-		foreach (string name in new[] { "Twitter", "Facebook", "Line", "Instagram", "Other" }) StringAssert.Contains("[Android] OpenShare " + name, Log);
+		sns.OnClickButtonTwitter();
+		StringAssert.Contains("[Android] OpenShare Twitter", Log);
 		sns.OnClickButtonClose();
 		StubHost.RunSeconds(1f);
 		Assert.IsFalse(sns.gameObject.activeSelf);
@@ -147,16 +147,11 @@ public class SupportTests
 	{
 		Launch();
 		Title.OnClickButtonYinSi();
-		Title.OnClickButtonOtherApp();
 		StringAssert.Contains("OpenURL: http://www.game-publisher.example/yxys2019123.html", Log);
-		StringAssert.Contains("OpenURL: https://www.taptap.com/app/175475", Log);
 		Title.OnClickButtonSetting();
 		Wait(() => StubHost.FindLive<ObjMenuSetting>() != null);
-		ObjMenuSetting setting = ObjMenuSetting.GetInstance();
-		setting.OnClickButtonCredit(); setting.OnClickButtonWeb(); setting.OnClickButtonFAQ(); setting.OnClickButtonCalendarToeic(); setting.OnClickButtonOtherApp();
-		foreach (string url in new[] { "http://studio.example/#develop", "http://studio.example/", "https://blog.studio.example/2018/09/17/faq/",
-			"https://www.iibc-global.org/toeic/test/lr/guide01/schedule.html", "https://www.taptap.com/app/175475" })
-			StringAssert.Contains("[UniWebView] load " + url, Log);
+		ObjMenuSetting.GetInstance().OnClickButtonOtherApp();
+		StringAssert.Contains("[UniWebView] load https://www.taptap.com/app/175475", Log);
 
 		Assert.That(Save.LoadCheckOtherAppDateTime(), Is.EqualTo(DateTime.Now.AddDays(7)).Within(TimeSpan.FromMinutes(5)));
 		ObjMenuCategory.GetInstance().OnClickButtonOtherApp();

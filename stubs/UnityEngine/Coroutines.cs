@@ -168,7 +168,6 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string method;
             public double due;
-            public float repeat;
             public int setFrame;
         }
 
@@ -176,9 +175,9 @@ namespace UnityEngine
 
         internal static void Clear() { entries.Clear(); }
 
-        internal static void Add(MonoBehaviour target, string method, float delay, float repeat)
+        internal static void Add(MonoBehaviour target, string method, float delay)
         {
-            entries.Add(new Entry { target = target, method = method, due = Time.scaledTime + delay, repeat = repeat, setFrame = Time.frames });
+            entries.Add(new Entry { target = target, method = method, due = Time.scaledTime + delay, setFrame = Time.frames });
         }
 
         internal static void Cancel(MonoBehaviour target, string method)
@@ -192,8 +191,7 @@ namespace UnityEngine
             {
                 if (e.target.destroyed) { entries.Remove(e); continue; }
                 if (Time.frames <= e.setFrame || Time.scaledTime < e.due) continue;
-                if (e.repeat > 0f) { e.due += e.repeat; e.setFrame = Time.frames; }
-                else entries.Remove(e);
+                entries.Remove(e);
                 MethodInfo m = Engine.FindMethod(e.target.GetType(), e.method, null);
                 if (m == null)
                 {

@@ -28,9 +28,7 @@ namespace UnityEngine
 
         public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
-        public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
+        public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time); }
 
         public void CancelInvoke() { Invokes.Cancel(this, null); }
 

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float deltaTime { get { return StubHost.FrameTime * scale; } }
         public static float unscaledDeltaTime { get { return StubHost.FrameTime; } }
         public static float realtimeSinceStartup { get { return (float)unscaledTime; } }
-        public static int frameCount { get { return frames; } }
 
         public static float timeScale
         {

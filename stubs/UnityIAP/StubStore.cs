@@ -157,25 +157,13 @@ namespace UnityEngine.Purchasing
 		{
 			_transactionCount++;
 			string transactionId = "STUB." + _transactionCount;
-			var developerPayload = new Dictionary<string, object>
-			{
-				{ "is_free_trial", false },
-				{ "has_introductory_price_trial", false },
-			};
 			var json = new Dictionary<string, object>
 			{
 				{ "orderId", transactionId },
 				{ "productId", definition.id },
 				{ "purchaseTime", _toMillis(bought) },
 				{ "purchaseState", 0 },
-				{ "developerPayload", JsonSerializer.Serialize(developerPayload) },
 			};
-			if (definition.type == ProductType.Subscription)
-			{
-				// A granted subscription runs one 30-day period from when it was bought.
-				json["autoRenewing"] = true;
-				json["expiryTimeMillis"] = _toMillis(bought.AddDays(30));
-			}
 			var payload = new Dictionary<string, object>
 			{
 				{ "json", JsonSerializer.Serialize(json) },
