@@ -1,9 +1,11 @@
+using System.Collections.Generic;
 using UnityEngine;
+using DG.Tweening;
 
 /// <summary>
 /// ゲーム中のポーズ状態.
 /// Time.timeScale は変えない(ポーズ画面の WaitForSeconds やフェードが止まってしまうため)。
-/// ポーズ中は各処理が Pausing を見て止まる. 残り時間のカウントダウンはここで止める.
+/// ポーズ中は各処理が Pausing を見て止まる. 残り時間のカウントダウンと単語の移動(DOTween)はここで止める.
 /// </summary>
 public class CtrlPause : MonoBehaviour
 {
@@ -13,6 +15,8 @@ public class CtrlPause : MonoBehaviour
 	private bool _pausing = false;
 	// ポーズで止めたタイマー(再開時に戻す)
 	private CtrlTimer _stoppedTimer = null;
+	// ポーズで移動を止めた単語(再開時にその移動だけ戻す)
+	private List<Transform> _stoppedWords = new List<Transform>();
 
 	public static CtrlPause GetInstance()
 	{
@@ -61,6 +65,10 @@ public class CtrlPause : MonoBehaviour
 					timer.enabled = false;
 					_stoppedTimer = timer;
 				}
+				// 単語の移動を止める(ポーズ画面のフェードは止めない)
+				GameObject game = GameSystem.GetInstance().CtrlGame;
+				_stopWords( game.GetComponentsInChildren<ObjWordEn>( false ) );
+				_stopWords( game.GetComponentsInChildren<ObjWordJp>( false ) );
 			}
 			else
 			{
@@ -69,6 +77,22 @@ public class CtrlPause : MonoBehaviour
 					_stoppedTimer.enabled = true;
 				}
 				_stoppedTimer = null;
+				foreach( Transform word in _stoppedWords )
+				{
+					DOTween.Play( word );
+				}
+				_stoppedWords.Clear();
+			}
+		}
+	}
+
+	private void _stopWords( Component[] words )
+	{
+		foreach( Component word in words )
+		{
+			if( 0 < DOTween.Pause( word.transform ) )
+			{
+				_stoppedWords.Add( word.transform );
 			}
 		}
 	}

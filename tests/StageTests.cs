@@ -204,7 +204,7 @@ public class StageTests
 	}
 
 	[Test]
-	public void PauseHoldsTheClockContinueRunsItAndEndSavesThePlay()
+	public void PauseHoldsTheClockAndTheWordsContinueRunsThemAndEndSavesThePlay()
 	{
 		Boot();
 		Assert.IsTrue(StartFromDialog(0));
@@ -212,13 +212,17 @@ public class StageTests
 		CtrlTimer timer = CtrlTimer.GetInstance();
 		GameSystem.GetInstance().CtrlGameUi.OnClickButtonPause();
 		float rate = timer.GetGameTimeProgressRate();
+		Transform word = Array.Find(GameSystem.GetInstance().CtrlGame.GetComponentsInChildren<ObjWordEn>(false), w => w.name != "_prefab").transform;
+		float y = word.position.y;
 		StubHost.RunSeconds(3f);
 		Assert.IsTrue(CtrlPause.GetInstance().Pausing);
 		Assert.AreEqual(rate, timer.GetGameTimeProgressRate());
+		Assert.AreEqual(y, word.position.y); // the falling word stands still
 		ObjModalPause.GetInstance().OnClickButtonContinue();
 		StubHost.RunSeconds(2f);
 		Assert.IsFalse(ObjModalPause.GetInstance().gameObject.activeSelf);
 		Assert.Greater(timer.GetGameTimeProgressRate(), rate);
+		Assert.Less(word.position.y, y);
 
 		GameSystem.GetInstance().CtrlGameUi.OnClickButtonPause();
 		StubHost.RunSeconds(1f);
