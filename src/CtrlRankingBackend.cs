@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +11,8 @@ public class CtrlRankingBackend : MonoBehaviour
     private const string kDataBaseName = "Leaders";
     private long _currentRankNumber;
     private RankRecord[] _rankRecordArray = null;
+    // The top list's rows, kept until the rank reply has come.
+    private RankRecord[] _topRankRecords = null;
 
     public long LimitScoreValue = 200000;
     static CtrlRankingBackend _instance = null;
@@ -63,6 +66,7 @@ public class CtrlRankingBackend : MonoBehaviour
     public void RequestRanking()
     {
         _rankRecordArray = null;
+        _topRankRecords = null;
         _requestRankingData();
     }
 
@@ -70,7 +74,29 @@ public class CtrlRankingBackend : MonoBehaviour
     public void SetRequestRankingResult(long rank)
     {
         _currentRankNumber = rank;
-        _rankRecordArray = new RankRecord[0];
+        _rankRecordArray = _topRankRecords ?? new RankRecord[0];
+    }
+
+    /// <summary>
+    /// The game server's top list (role id to score, best first): one record a row; the player's own
+    /// row carries the name saved for the ranking.
+    /// </summary>
+    public void SetRankRecords(Dictionary<int, int> scores)
+    {
+        List<RankRecord> records = new List<RankRecord>();
+        foreach (KeyValuePair<int, int> row in scores)
+        {
+            RankRecord record = new RankRecord();
+            record.key = row.Key.ToString();
+            record.score = row.Value;
+            record.rank = records.Count + 1;
+            record.mine = row.Key == CtrlTTS.GetInstance().GetPlayerId;
+            record.name = record.mine ? CtrlSaveData.GetInstance().LoadLeadersName() : string.Empty;
+            records.Add(record);
+        }
+        _topRankRecords = records.ToArray();
+        // After the rank reply the list reads the rows at once.
+        if (_rankRecordArray != null) _rankRecordArray = _topRankRecords;
     }
 
     public bool IsRequestRanking()

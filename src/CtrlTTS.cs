@@ -1045,6 +1045,7 @@ public class CtrlTTS : MonoBehaviour {
                     double maxScore = (double)temp["maxScore"];
                     myDictionary.Add(roleId, (int)maxScore);
                 }
+                CtrlRankingBackend.GetInstance().SetRankRecords(myDictionary);
                 if (result.Count > 0) {
                     ObjMenuRankingList.GetInstance().SetRankData(myDictionary);
                 }

@@ -308,6 +308,8 @@ public class GameSystem : MonoBehaviour
         }
         // The information list's cell prefab carries ObjMenuInformationCell.
         typeof(ObjMenuInformation).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuInformation, _createChild<ObjMenuInformationCell>(ObjMenuInformation.transform, false));
+        // The ranking list's cell prefab carries ObjMenuRankingListCell.
+        typeof(ObjMenuRankingList).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuRankingList, _createChild<ObjMenuRankingListCell>(ObjMenuRankingList.transform, false));
         // The result screen's tips hold one root object per tip, in ETips order.
         ObjTips tips = (ObjTips)typeof(ObjMenuResult).GetField("_objTips", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuResult);
         GameObject[] tipRoots = new GameObject[(int)ObjTips.ETips.Tips_Max];

@@ -234,7 +234,7 @@ public class StageTests
 	}
 
 	[Test]
-	public void RankingRoundSendsItsScoreAndTheBoardShowsTheRankAndTheTopList()
+	public void RankingRoundSendsItsScoreAndTheBoardShowsTheRankAndTheTopListWhoseOwnRowTakesANewName()
 	{
 		World.NewProcess(true); // signs in at the title
 		Boot();
@@ -267,6 +267,19 @@ public class StageTests
 		ObjMenuRankingList list = ObjMenuRankingList.GetInstance();
 		Assert.AreEqual("1", Text(list, "textRankNew"));
 		StringAssert.IsMatch("^ +1 +" + score + "$", Text(list, "text0New"));
+		// One cell a row of the top list; the player's own row takes a new name.
+		ObjMenuRankingListCell[] cells = Array.FindAll(list.GetComponentsInChildren<ObjMenuRankingListCell>(false), c => c.gameObject.activeInHierarchy);
+		Assert.AreEqual(1, cells.Length);
+		Assert.AreEqual(score.ToString("0,0"), Text(cells[0], "_scoreText"));
+		Assert.IsTrue(((Button)Get(cells[0], "_buttonNameEdit")).interactable); // mine
+		cells[0].OnClickNameEdit();
+		StubHost.RunSeconds(1f);
+		ObjMsgBoxEditRankingName edit = ObjMsgBoxEditRankingName.GetInstance();
+		((TMP_InputField)Get(edit, "_inputField")).text = "Mika";
+		((Button[])Get(edit.ObjMsgBoxBase, "_buttons"))[1].OnPointerClick(new PointerEventData(null));
+		StubHost.RunSeconds(1f);
+		Assert.AreEqual("Mika", Text(cells[0], "_nameText"));
+		Assert.AreEqual("Mika", CtrlSaveData.GetInstance().LoadLeadersName());
 
 		board.ChangeNext(); // once a day without a pass
 		StubHost.RunSeconds(1.1f);
