@@ -130,5 +130,9 @@ public class CtrlInputCode : MonoBehaviour
 
         _status = type;
         Debug.Log( "CheckInputCode : " + _status + " countLimit:" + ( record.countLimit - 1 ) );
+        // 単語リストで習得度を編集できるようにする(デバッグパネルと同じ)
+        if( EStatus.EditWordMasterRate == type ){
+            ObjMenuViewUnits.GetInstance().EditWordMasterRate = true;
+        }
     }
 }

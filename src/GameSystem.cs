@@ -306,6 +306,8 @@ public class GameSystem : MonoBehaviour
         {
             menu.GetType().GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menu, _createChild<ObjMenuViewUnitsCell>(menu.transform, false));
         }
+        // The word list's mastery palette stays hidden until EditWordMasterRate opens it.
+        ((GameObject)typeof(ObjMenuViewUnits).GetField("_rootEditWordMasterRate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuViewUnits)).SetActive(false);
         // The information list's cell prefab carries ObjMenuInformationCell.
         typeof(ObjMenuInformation).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuInformation, _createChild<ObjMenuInformationCell>(ObjMenuInformation.transform, false));
         // The ranking list's cell prefab carries ObjMenuRankingListCell.

@@ -208,6 +208,22 @@ public class BackendTests
 	}
 
 	[Test]
+	public void MasteryEditCodeShowsTheWordListsPaletteThatEditsTheStage()
+	{
+		_server.AddInputCode(555, "EditWordMasterRate", 1);
+		Boot(World.NewDataDir());
+		EnterCode("555");
+
+		ObjMenuTitle.GetInstance().OnClickButtonMyViewUnits();
+		Assert.IsTrue(StubHost.RunUntil(() => StubHost.FindLive<ObjMenuViewUnits>() != null, 10f));
+		StubHost.RunSeconds(1f);
+		Assert.IsTrue(Child<Transform>(ObjMenuViewUnits.GetInstance(), "_rootEditWordMasterRate").gameObject.activeSelf);
+		ObjMenuViewUnits.GetInstance().OnClickButtoneEitWordMasterRate(1);
+		Assert.AreEqual(100, CtrlQuestion.GetInstance().GetStagePlayInfoStageMasterRate());
+		Assert.AreEqual(30000, CtrlQuestion.GetInstance().GetStagePlayInfoHighScore());
+	}
+
+	[Test]
 	public void CodeOverItsCountLimitIsRefused()
 	{
 		_server.AddInputCode(888, "FpsDisplay", 1);
