@@ -417,11 +417,13 @@ public class GameSystem : MonoBehaviour
             {
                 box.gameObject.AddComponent<CanvasFader>();
             }
-            // Each button of a box is an ObjMenuButton, whose label the box sets.
+            // Each button of a box is an ObjMenuButton, whose label the box sets; the box is their button root,
+            // which enables them again at each opening (closing disables them).
             foreach (UnityEngine.UI.Button button in box.GetComponentsInChildren<UnityEngine.UI.Button>(true))
             {
                 if (null == button.GetComponent<ObjMenuButton>()) button.gameObject.AddComponent<ObjMenuButton>();
             }
+            typeof(ObjMenuBase).GetField("_buttonRoot", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(box, box.gameObject);
             box.gameObject.SetActive(false);
         }
     }

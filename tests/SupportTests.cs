@@ -35,7 +35,7 @@ public class SupportTests
 	}
 
 	static object Get(object o, string field) { return o.GetType().GetField(field, Any).GetValue(o); }
-	static void Press(ObjMsgBoxBase box, int button) { ((Button[])Get(box, "_buttons"))[button].onClick.Invoke(); StubHost.RunSeconds(1f); }
+	static void Press(ObjMsgBoxBase box, int button) { ((Button[])Get(box, "_buttons"))[button].OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null)); StubHost.RunSeconds(1f); }
 	static void Wait(Func<bool> shown) { Assert.IsTrue(StubHost.RunUntil(shown, 5f)); StubHost.RunSeconds(1f); }
 	static T[] Live<T>(Component root) where T : Component { return Array.FindAll(root.GetComponentsInChildren<T>(false), c => c.gameObject.activeInHierarchy); }
 
