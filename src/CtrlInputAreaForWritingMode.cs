@@ -123,7 +123,7 @@ public class CtrlInputAreaForWritingMode : CtrlInputArea
                 // あたり(文字数が1以上のため継続)
                 State = EState.Wait;
                 scoreAddTime = tapedObjWordJp.TapMoveSmallCorrect( _wordEn.transform.position );
-                tapedObjWordJp.ObjWord.ResetFadeAnimation(0);
+                tapedObjWordJp.ObjWord.ResetFadeAnimation(255);
                 // The animation time is split between explosion speed and scale; for example 0.8 s
                 // with a rate of 0.25 gives 0.2 speed and 0.6 scale.
                 speedRate = scoreAddTime * _wordEnExplodeDurationRate;
@@ -139,7 +139,7 @@ public class CtrlInputAreaForWritingMode : CtrlInputArea
                 CtrlSound.GetInstance().PlayTrail();
                 CtrlSound.GetInstance().ResetAlphabetComboForWritingMode();
                 scoreAddTime = tapedObjWordJp.TapMove( _wordEn.transform.position, true );
-                tapedObjWordJp.ObjWord.ResetFadeAnimation(0);
+                tapedObjWordJp.ObjWord.ResetFadeAnimation(255);
                 speedRate = scoreAddTime * _wordEnExplodeDurationRate;
                 scaleRate = scoreAddTime - speedRate;
                 // The rating is the accumulated penalty time from misses plus the combo count time
@@ -184,7 +184,7 @@ public class CtrlInputAreaForWritingMode : CtrlInputArea
             CtrlCombo.GetInstance().Reset();
             CtrlSound.GetInstance().ResetAlphabetComboForWritingMode();
             tapedObjWordJp.TapMove( _wordEn.transform.position, false );
-            tapedObjWordJp.ObjWord.ResetFadeAnimation(0);
+            tapedObjWordJp.ObjWord.ResetFadeAnimation(255);
             // The bit for the character currently being asked is set before GetFirstMaskCharIndex
             // can change.
             _missCharNumber = Utility.SetFlag( _missCharNumber,
