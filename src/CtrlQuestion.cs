@@ -719,8 +719,6 @@ public class CtrlQuestion : MonoBehaviour
         _initDataScrollViewUnit();
 
         InitStagePlayInfos();
-        // The word list can open from the title before any stage is chosen: stage 0's play info.
-        ResetStagePlayInfo(CurrentStageIndex);
     }
 
     public void InitStageData()

@@ -78,8 +78,6 @@ public class GameSystem : MonoBehaviour
     public CtrlWritingMode CtrlWritingMode { get; private set; }
     public CtrlWordDataHistory CtrlWordDataHistory { get; private set; }
 
-    // Waiting on classes not written yet (add with them, created under CtrlGame like CtrlWordJp):
-
     // The two input lanes: [0..1] reading mode, [2..3] writing mode.
     private CtrlInputArea[] _ctrlInputAreas = new CtrlInputArea[4];
 
@@ -459,29 +457,32 @@ public class GameSystem : MonoBehaviour
         yield return null;
 
         // Save data comes first; the controllers below read it in their Init.
-        _step("CtrlSaveData.CheckSaveDataEnv", () => CtrlSaveData.CheckSaveDataEnv());
-        _step("CtrlSaveData.CacheSaveData", () => CtrlSaveData.CacheSaveData());
-        _step("CtrlSaveData.SetBackupSaveData", () => CtrlSaveData.SetBackupSaveData());
+        CtrlSaveData.CheckSaveDataEnv();
+        CtrlSaveData.CacheSaveData();
+        CtrlSaveData.SetBackupSaveData();
         yield return null;
 
-        _step("CtrlScreen.Init", () => CtrlScreen.GetInstance().Init());
-        _step("CtrlSound.Init", () => CtrlSound.GetInstance().Init());
-        _step("CtrlTTS.Init", () => CtrlTTS.GetInstance().Init());
+        CtrlScreen.GetInstance().Init();
+        CtrlSound.GetInstance().Init();
+        CtrlTTS.GetInstance().Init();
         // The speech engine and Sharp emopar checks (their dates keep them from running every start).
-        _step("CtrlTTS.CheckPkg", () => { CtrlTTS.GetInstance().CheckPkg(); CtrlTTS.GetInstance().IsCheckEmoparMessage(); });
+        CtrlTTS.GetInstance().CheckPkg();
+        CtrlTTS.GetInstance().IsCheckEmoparMessage();
         yield return null;
 
-        _step("CtrlQuestion.Init", () => CtrlQuestion.Init());
-        _step("GameSystem._createMenuButtons", () => _createMenuButtons());
-        _step("CtrlWritingMode.Init", () => CtrlWritingMode.Init());
-        _step("CtrlWordDataHistory.Init", () => CtrlWordDataHistory.Init());
-        _step("CtrlExploder.Init", () => CtrlExploder.Init());
-        _step("CtrlTrail.Init", () => CtrlTrail.GetInstance().Init());
-        _step("CtrlAnalytics.Init", () => CtrlAnalytics.Init());
-        _step("CtrlRemoteConfig.Init", () => CtrlRemoteConfig.GetInstance().Init());
-        _step("CtrlRankingBackend.Init", () => CtrlRankingBackend.Init());
-        _step("CtrlInputCode.Init", () => CtrlInputCode.Init());
-        _step("CtrlStorage.Init", () => CtrlStorage.Init());
+        CtrlQuestion.Init();
+        // The word list can open from the title before any stage is chosen: stage 0's play info.
+        CtrlQuestion.ResetStagePlayInfo(CtrlQuestion.CurrentStageIndex);
+        _createMenuButtons();
+        CtrlWritingMode.Init();
+        CtrlWordDataHistory.Init();
+        CtrlExploder.Init();
+        CtrlTrail.GetInstance().Init();
+        CtrlAnalytics.Init();
+        CtrlRemoteConfig.GetInstance().Init();
+        CtrlRankingBackend.Init();
+        CtrlInputCode.Init();
+        CtrlStorage.Init();
         yield return null;
 
         yield return ObjMenuViewUnits.InitScrollInstances();
@@ -510,23 +511,6 @@ public class GameSystem : MonoBehaviour
     void OnApplicationQuit()
     {
         if (CtrlSaveData.LoadNotice()) CtrlLocalNotification.GetInstance().CreateSchedule();
-    }
-
-    /// <summary>
-    /// One start-up step; a failure is logged and the start-up goes on, as the engine does with a
-    /// failing message.
-    /// </summary>
-    private void _step(string name, System.Action action)
-    {
-        try
-        {
-            action();
-        }
-        catch (System.Exception e)
-        {
-            Debug.LogError("GameSystem : start-up step failed : " + name);
-            Debug.LogException(e);
-        }
     }
 
     // =====================================================================
