@@ -42,7 +42,7 @@ public class CtrlInputCode : MonoBehaviour
 
 	public static CtrlInputCode GetInstance()
 	{
-		// Falls back to the reference held by GameSystem when no instance has been set here.
+		// Falls back to the reference held by GameSystem until Init sets the instance.
 		if( !_instance ){
 			return GameSystem.GetInstance().CtrlInputCode;
 		}

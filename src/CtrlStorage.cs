@@ -27,7 +27,7 @@ public class CtrlStorage : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shown in the Inspector but not changed by this class; callers set it through Status.
+	/// Shown in the Inspector; the upload and the download set it, and callers may through Status.
 	/// </summary>
 	[SerializeField] EStatus _status;
 	string	_errorMsgStr = string.Empty;
@@ -58,8 +58,8 @@ public class CtrlStorage : MonoBehaviour
 	{
 		if (!_instance)
 		{
-            // Falls back to the reference held by GameSystem, but does not store it in _instance,
-            // so every call repeats the lookup.
+            // Falls back to the reference held by GameSystem until Init stores the instance in
+            // _instance.
             return GameSystem.GetInstance().CtrlStorage;
 		}
 
