@@ -12,6 +12,8 @@ public class Servers
 	public void Start()
 	{
 		Server = StubServer.Start();
+		// The store lists the app at a newer version, which the first commit's store-version test reads.
+		Server.PublishListing("com.example.wordapp", "1.2.3");
 		WWW.HostsOverride = Server.HostsSetting;
 	}
 

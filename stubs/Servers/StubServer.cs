@@ -1,5 +1,6 @@
 // Stand-in for the servers the game names: the publisher's game server (login, orders, owned items, ranking),
-// the backup-save storage bucket, the InputCode database and the store pages the version check reads.
+// the backup-save storage bucket, the InputCode database and the store pages the version check reads (a listing
+// only once a test publishes it).
 // One HttpListener on 127.0.0.1; state in memory; nothing is paid or granted except by a test's own call.
 using System;
 using System.Collections.Generic;
@@ -71,6 +72,7 @@ namespace StubServers
         readonly Dictionary<string, Dictionary<int, Score>> _ranks = new Dictionary<string, Dictionary<int, Score>>();
         readonly Dictionary<string, byte[]> _files = new Dictionary<string, byte[]>();
         readonly Dictionary<long, CodeRecord> _codes = new Dictionary<long, CodeRecord>();
+        readonly Dictionary<string, string> _listings = new Dictionary<string, string>();
         int _nextPlayerId = 1001;
         long _nextOrderNo = 10000001;
         long _scoreSeq;
@@ -79,9 +81,6 @@ namespace StubServers
 
         /// <summary>The STUB_HOSTS value sending every host the code names to this server.</summary>
         public string HostsSetting { get; private set; }
-
-        /// <summary>The version the store pages show.</summary>
-        public string StoreVersion { get; set; } = "1.2.3";
 
         StubServer(HttpListener listener, int port)
         {
@@ -157,6 +156,15 @@ namespace StubServers
             }
         }
 
+        /// <summary>Publishes an app's store listing at that version; the store pages show only published listings.</summary>
+        public void PublishListing(string appId, string version)
+        {
+            lock (_lock)
+            {
+                _listings[appId] = version;
+            }
+        }
+
         // ---- serving ----
 
         void Loop()
@@ -202,15 +210,18 @@ namespace StubServers
                 InputCode(req, res, path.Substring("/InputCode/".Length), body);
                 return;
             }
-            if (path == "/store/apps/details")
+            if (path == "/store/apps/details" || path == "/lookup")
             {
-                string html = "<html><body><div itemprop=\"softwareVersion\"> " + StoreVersion + " </div></body></html>";
-                Reply(res, 200, "text/html; charset=utf-8", Encoding.UTF8.GetBytes(html));
-                return;
-            }
-            if (path == "/lookup")
-            {
-                Json(res, "{\"resultCount\":1,\"results\":[{\"version\":" + Str(StoreVersion) + "}]}");
+                // The Android page is asked by id, the iOS lookup by bundleId; an unpublished app is not found.
+                bool ios = path == "/lookup";
+                string version;
+                lock (_lock) _listings.TryGetValue(req.QueryString[ios ? "bundleId" : "id"] ?? "", out version);
+                if (version == null)
+                    Reply(res, 404, "text/plain", Encoding.UTF8.GetBytes("Not Found"));
+                else if (ios)
+                    Json(res, "{\"resultCount\":1,\"results\":[{\"version\":" + Str(version) + "}]}");
+                else
+                    Reply(res, 200, "text/html; charset=utf-8", Encoding.UTF8.GetBytes("<html><body><div itemprop=\"softwareVersion\"> " + version + " </div></body></html>"));
                 return;
             }
 
