@@ -42,7 +42,7 @@ public class CtrlInputCode : MonoBehaviour
 
 	public static CtrlInputCode GetInstance()
 	{
-		// Falls back to the reference held by GameSystem when no instance has been set here.
+		// Falls back to the reference held by GameSystem until Init sets the instance.
 		if( !_instance ){
 			return GameSystem.GetInstance().CtrlInputCode;
 		}
@@ -130,5 +130,9 @@ public class CtrlInputCode : MonoBehaviour
 
         _status = type;
         Debug.Log( "CheckInputCode : " + _status + " countLimit:" + ( record.countLimit - 1 ) );
+        // 単語リストで習得度を編集できるようにする(デバッグパネルと同じ)
+        if( EStatus.EditWordMasterRate == type ){
+            ObjMenuViewUnits.GetInstance().EditWordMasterRate = true;
+        }
     }
 }

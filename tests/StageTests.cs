@@ -203,7 +203,7 @@ public class StageTests
 	}
 
 	[Test]
-	public void PauseHoldsTheClockContinueRunsItAndEndSavesThePlay()
+	public void PauseHoldsTheClockAndTheWordsContinueRunsThemAndEndSavesThePlay()
 	{
 		Boot();
 		Assert.IsTrue(StartFromDialog(0));
@@ -211,13 +211,17 @@ public class StageTests
 		CtrlTimer timer = CtrlTimer.GetInstance();
 		GameSystem.GetInstance().CtrlGameUi.OnClickButtonPause();
 		float rate = timer.GetGameTimeProgressRate();
+		Transform word = Array.Find(GameSystem.GetInstance().CtrlGame.GetComponentsInChildren<ObjWordEn>(false), w => w.name != "_prefab").transform;
+		float y = word.position.y;
 		StubHost.RunSeconds(3f);
 		Assert.IsTrue(CtrlPause.GetInstance().Pausing);
 		Assert.AreEqual(rate, timer.GetGameTimeProgressRate());
+		Assert.AreEqual(y, word.position.y); // the falling word stands still
 		ObjModalPause.GetInstance().OnClickButtonContinue();
 		StubHost.RunSeconds(2f);
 		Assert.IsFalse(ObjModalPause.GetInstance().gameObject.activeSelf);
 		Assert.Greater(timer.GetGameTimeProgressRate(), rate);
+		Assert.Less(word.position.y, y);
 
 		GameSystem.GetInstance().CtrlGameUi.OnClickButtonPause();
 		StubHost.RunSeconds(1f);
@@ -229,7 +233,7 @@ public class StageTests
 	}
 
 	[Test]
-	public void RankingRoundSendsItsScoreAndTheBoardShowsTheRankAndTheTopList()
+	public void RankingRoundSendsItsScoreAndTheBoardShowsTheRankAndTheTopListWhoseOwnRowTakesANewName()
 	{
 		World.NewProcess(true); // signs in at the title
 		Boot();
@@ -262,6 +266,19 @@ public class StageTests
 		ObjMenuRankingList list = ObjMenuRankingList.GetInstance();
 		Assert.AreEqual("1", Text(list, "textRankNew"));
 		StringAssert.IsMatch("^ +1 +" + score + "$", Text(list, "text0New"));
+		// One cell a row of the top list; the player's own row takes a new name.
+		ObjMenuRankingListCell[] cells = Array.FindAll(list.GetComponentsInChildren<ObjMenuRankingListCell>(false), c => c.gameObject.activeInHierarchy);
+		Assert.AreEqual(1, cells.Length);
+		Assert.AreEqual(score.ToString("0,0"), Text(cells[0], "_scoreText"));
+		Assert.IsTrue(((Button)Get(cells[0], "_buttonNameEdit")).interactable); // mine
+		cells[0].OnClickNameEdit();
+		StubHost.RunSeconds(1f);
+		ObjMsgBoxEditRankingName edit = ObjMsgBoxEditRankingName.GetInstance();
+		((TMP_InputField)Get(edit, "_inputField")).text = "Mika";
+		((Button[])Get(edit.ObjMsgBoxBase, "_buttons"))[1].OnPointerClick(new PointerEventData(null));
+		StubHost.RunSeconds(1f);
+		Assert.AreEqual("Mika", Text(cells[0], "_nameText"));
+		Assert.AreEqual("Mika", CtrlSaveData.GetInstance().LoadLeadersName());
 
 		board.ChangeNext(); // once a day without a pass
 		StubHost.RunSeconds(1.1f);
