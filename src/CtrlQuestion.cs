@@ -1597,8 +1597,7 @@ public class CtrlQuestion : MonoBehaviour
 
         StagePlayInfo stagePlayInfo = GetStageIdToStagePlayInfo(stageId);
 
-        // A category the question data lacks (2000, 5000, 52000, 55000 here) has no play info.
-        if (null != stagePlayInfo && 0 > stagePlayInfo._playCount)
+        if (0 > stagePlayInfo._playCount)
         {
             stagePlayInfo._playCount = 0;
         }

@@ -65,7 +65,7 @@ public class HistoryTests
 		string dir = Start();
 		SelectStage(0, 1);
 		ObjMenuViewUnitsCell[] cells = OpenWordList();
-		Assert.AreEqual(4, cells.Length);
+		Assert.AreEqual(25, cells.Length);
 		cells[2].OnToggleChangeCheck(true);
 		GameSystem.GetInstance().ObjMenuViewUnits.Close();
 
@@ -105,7 +105,7 @@ public class HistoryTests
 		GameSystem.GetInstance().ObjMenuViewUnits.Close();
 		ObjMenuViewUnitsCell[] cells = OpenWordList();
 		Assert.AreEqual(1, Q.ViewDatas[0]._questionIndex);
-		Assert.AreEqual(4, cells.Length);
+		Assert.AreEqual(25, cells.Length);
 	}
 
 	[Test]

@@ -112,7 +112,7 @@ public class SettingsTests
 		Shown(G.ObjMenuPractice);
 		Assert.AreEqual(1000, CtrlQuestion.GetInstance().CurrentCategoryId);
 		ObjMenuButtonStage[] stages = G.ObjMenuPractice.GetComponentsInChildren<ObjMenuButtonStage>(false);
-		Assert.AreEqual(new[] { false, true, true, true, true }, Array.ConvertAll(stages, s => s.IsLock));
+		Assert.AreEqual(new[] { false, true, true, true, true, true, true, true, true, true }, Array.ConvertAll(stages, s => s.IsLock));
 		stages[1].OnClickButton();
 		StubHost.RunSeconds(1f);
 		Assert.AreSame(G.ObjMsgBoxDefault.ObjMsgBoxBase, CtrlMsgBox.GetInstance().ActiveMsgBox);
@@ -125,9 +125,7 @@ public class SettingsTests
 		Categories()[1].OnClick();
 		Shown(G.ObjMenuPractice);
 		Assert.IsFalse(stages[1].IsLock);
-		// The dialog's Open ends in CtrlQuestion.TestQuestionData, a developer check that reads stages 3, 1500 and 8023
-		// of the full word tables, which data/ does not hold; the exception ends the tap with the dialog open.
-		Assert.Throws<IndexOutOfRangeException>(stages[1].OnClickButton);
+		stages[1].OnClickButton();
 		ObjModalSelectOption dialog = G.ObjModalSelectOption;
 		Open(dialog, () => { });
 		Assert.AreEqual(CtrlSound.GetInstance().BgmId + 1, Selected(dialog, "_toggleGroup"));

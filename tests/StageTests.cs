@@ -61,8 +61,7 @@ public class StageTests
 		return StubHost.RunUntil(() => { TapWord(true, all); StubHost.RunSeconds(0.5f); return done(); }, seconds);
 	}
 
-	/// <summary>The stage list's button for that stage of category 0 (reading), as the engine delivers it: the dialog's
-	/// Open ends in a debug print of words these data lack, which throws and is logged.</summary>
+	/// <summary>The stage list's button for that stage of category 0 (reading), as the engine delivers it.</summary>
 	private static void ChooseStage(int stageIndex)
 	{
 		GameSystem.GetInstance().Mode = GameSystem.EMode.Reading;
@@ -242,8 +241,7 @@ public class StageTests
 		Assert.IsFalse(((Component)Get(board, "_loadingText")).gameObject.activeSelf);
 		Assert.IsTrue(((Component)Get(board, "_noDataText")).gameObject.activeSelf); // not on the board yet
 
-		// Both lanes answered fast pass the 64 words in data/ within the round: CtrlRanking then steps back
-		// 500-1500 words, below the first, and the lanes get no new word; the timer still ends the round.
+		// Both lanes answered fast until the timer ends the round.
 		board.ChangeNext();
 		Assert.IsTrue(PressPlay());
 		Assert.IsTrue(TapUntil(ResultsShown, 200f, true));
@@ -344,8 +342,8 @@ public class StageTests
 		q.UpdateStagePlayInfoStageMasterRate();
 		q.UpdateStagePlayInfoStageMasterRateRefNormalStagesOrExamStage();
 		CollectionAssert.AreEqual(new[] { 100, 20, 0, 10 }, Array.ConvertAll(new[] { 0, 1, 2, 3 }, i => q.GetStagePlayInfoWordMasterRate(q.CurrentStagePlayInfo, i)));
-		Assert.AreEqual(32, q.GetStagePlayInfoStageMasterRate(1));
-		Assert.AreEqual(130 / 16, q.GetStagePlayInfoStageMasterRate(4));
-		Assert.AreEqual(8, q.GetCategoryTotalMasterRate(0));
+		Assert.AreEqual(130 / 25, q.GetStagePlayInfoStageMasterRate(1));
+		Assert.AreEqual(130 / 100, q.GetStagePlayInfoStageMasterRate(4));
+		Assert.AreEqual(1, q.GetCategoryTotalMasterRate(0)); // (5 + 1) / 10 stages, rounded up
 	}
 }
