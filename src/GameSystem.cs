@@ -306,8 +306,10 @@ public class GameSystem : MonoBehaviour
         {
             menu.GetType().GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menu, _createChild<ObjMenuViewUnitsCell>(menu.transform, false));
         }
-        // The information list's cell prefab carries ObjMenuInformationCell.
-        typeof(ObjMenuInformation).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuInformation, _createChild<ObjMenuInformationCell>(ObjMenuInformation.transform, false));
+        // The information list's cell prefab carries ObjMenuInformationCell and the Button wired to its OnClick.
+        ObjMenuInformationCell cell = _createChild<ObjMenuInformationCell>(ObjMenuInformation.transform, false);
+        cell.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(cell.OnClick);
+        typeof(ObjMenuInformation).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuInformation, cell);
         // The result screen's tips hold one root object per tip, in ETips order.
         ObjTips tips = (ObjTips)typeof(ObjMenuResult).GetField("_objTips", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuResult);
         GameObject[] tipRoots = new GameObject[(int)ObjTips.ETips.Tips_Max];
@@ -317,8 +319,9 @@ public class GameSystem : MonoBehaviour
 
     /// <summary>
     /// The category menu's buttons, one per reading category (writing mode adds 50000 to the id),
-    /// each with the label its click copies; and the stage list's buttons, enough for the longest
-    /// category (the practice menu hides the rest). Made once the question tables are read.
+    /// each with the label its click copies ("第2册"); and the stage list's buttons, enough for the
+    /// longest category (the practice menu hides the rest), labelled by their place ("第2关"). Each
+    /// carries the Button wired to its click. Made once the question tables are read.
     /// </summary>
     private void _createMenuButtons()
     {
@@ -326,17 +329,22 @@ public class GameSystem : MonoBehaviour
         GameObject categoryRoot = (GameObject)typeof(ObjMenuCategory).GetField("_categoryButtonRoot", flags).GetValue(ObjMenuCategory);
         GameObject stageRoot = (GameObject)typeof(ObjMenuPractice).GetField("_stageButtonRoot", flags).GetValue(ObjMenuPractice);
         int stageNum = 0;
+        int categoryNum = 0;
         foreach (int categoryId in (int[])typeof(CtrlQuestion).GetField("_categoryIdArray", flags).GetValue(CtrlQuestion))
         {
             stageNum = System.Math.Max(stageNum, CtrlQuestion.GetStageNumberWithinCategory(categoryId));
             if (CtrlQuestion.ThresholdWritingModeStageId <= categoryId) continue;
             ObjMenuButtonCategory button = _createChild<ObjMenuButtonCategory>(categoryRoot.transform, true);
             typeof(ObjMenuButtonCategory).GetField("_stageId", flags).SetValue(button, categoryId);
-            _createObject("mainText", button.transform, true).AddComponent<TMPro.TextMeshProUGUI>();
+            _createObject("mainText", button.transform, true).AddComponent<TMPro.TextMeshProUGUI>().text = "第" + (++categoryNum) + "册";
+            button.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(button.OnClick);
         }
         for (int i = 0; i < stageNum; i++)
         {
-            _createChild<ObjMenuButtonStage>(stageRoot.transform, true).StageIndex = i;
+            ObjMenuButtonStage button = _createChild<ObjMenuButtonStage>(stageRoot.transform, true);
+            button.StageIndex = i;
+            button.SetText("第" + (i + 1) + "关");
+            button.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(button.OnClickButton);
         }
     }
 

@@ -3,6 +3,7 @@ using System.Reflection;
 using NUnit.Framework;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>Menu navigation, mode/category/stage selection and the settings modals, through the menus' handlers.</summary>
@@ -50,6 +51,7 @@ public class SettingsTests
 	}
 
 	static ObjMenuButtonCategory[] Categories() { return G.ObjMenuCategory.GetComponentsInChildren<ObjMenuButtonCategory>(false); } // ids 0, 1000
+	static void Tap(Component button) { button.GetComponent<Button>().OnPointerClick(new PointerEventData(null)); } // as the event system delivers it
 
 	[Test]
 	public void TitleMenusOpenAndBackReturnsAlongTheMenuStack()
@@ -108,12 +110,12 @@ public class SettingsTests
 		ToCategories(false);
 		Back();
 		Assert.IsFalse(Categories()[1].IsLock);
-		Categories()[1].OnClick();
+		Tap(Categories()[1]);
 		Shown(G.ObjMenuPractice);
 		Assert.AreEqual(1000, CtrlQuestion.GetInstance().CurrentCategoryId);
 		ObjMenuButtonStage[] stages = G.ObjMenuPractice.GetComponentsInChildren<ObjMenuButtonStage>(false);
 		Assert.AreEqual(new[] { false, true, true, true, true, true, true, true, true, true }, Array.ConvertAll(stages, s => s.IsLock));
-		stages[1].OnClickButton();
+		Tap(stages[1]);
 		StubHost.RunSeconds(1f);
 		Assert.AreSame(G.ObjMsgBoxDefault.ObjMsgBoxBase, CtrlMsgBox.GetInstance().ActiveMsgBox);
 		Back();
@@ -125,7 +127,7 @@ public class SettingsTests
 		Categories()[1].OnClick();
 		Shown(G.ObjMenuPractice);
 		Assert.IsFalse(stages[1].IsLock);
-		stages[1].OnClickButton();
+		Tap(stages[1]);
 		ObjModalSelectOption dialog = G.ObjModalSelectOption;
 		Open(dialog, () => { });
 		Assert.AreEqual(CtrlSound.GetInstance().BgmId + 1, Selected(dialog, "_toggleGroup"));

@@ -4,6 +4,7 @@ using System.Reflection;
 using NUnit.Framework;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>Information, review, share, word look-up, web pages, ads, speech, hints, tips, backup and the debug panel.</summary>
@@ -51,7 +52,7 @@ public class SupportTests
 		ObjMenuInformationCell newest = Array.Find(cells, c => c.name == "Cell0");
 		Assert.IsTrue(((TMP_Text)Get(newest, "_newText")).gameObject.activeSelf);
 		Assert.IsFalse(((TMP_Text)Get(Array.Find(cells, c => c.name == "Cell1"), "_newText")).gameObject.activeSelf);
-		newest.OnClick();
+		newest.GetComponent<Button>().OnPointerClick(new PointerEventData(null));
 		StubHost.RunSeconds(1f);
 		Assert.AreSame(ObjMsgBoxInformation.GetInstance().ObjMsgBoxBase, CtrlMsgBox.GetInstance().ActiveMsgBox);
 		CollectionAssert.AreEqual(new[] { true, true }, Save.LoadInformationHistory());

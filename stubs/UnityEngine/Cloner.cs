@@ -112,6 +112,7 @@ namespace UnityEngine
             }
             Type t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || t.IsValueType || v is string) return v;
+            if (v is Events.UnityEvent) return ((Events.UnityEvent)v).CopyWired(map);
             if (depth > 10) return strict ? Keep : v;
             Array array = v as Array;
             if (array != null && array.Rank == 1)

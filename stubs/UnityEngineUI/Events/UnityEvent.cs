@@ -1,5 +1,8 @@
 // Stand-in for UnityEngine.Events (Unity UI events): listener lists that call their listeners when invoked.
+using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine.Events
 {
@@ -34,6 +37,24 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call)
         {
             _listeners.Remove(call);
+        }
+
+        /// <summary>
+        /// For Instantiate: a listener that is a named method of an object inside the copied tree (as a scene or
+        /// prefab wires it) calls that object's copy; other listeners (lambdas, outside objects) are not copied.
+        /// </summary>
+        internal UnityEvent CopyWired(IDictionary<Object, Object> copies)
+        {
+            UnityEvent copy = (UnityEvent)Activator.CreateInstance(GetType(), true);
+            foreach (UnityAction call in _listeners)
+            {
+                Object target = call.Target as Object, copied;
+                if (!call.Method.IsDefined(typeof(CompilerGeneratedAttribute)) && !ReferenceEquals(target, null) && copies.TryGetValue(target, out copied))
+                {
+                    copy._listeners.Add((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), copied, call.Method));
+                }
+            }
+            return copy;
         }
 
         public void Invoke()

@@ -34,8 +34,7 @@ namespace UnityEngine.UI
         {
         }
 
-        // Listeners are added at run time, so a copy (Instantiate) starts with none.
-        [NonSerialized]
+        // A copy (Instantiate) keeps only the listeners wired to objects inside the copy, as a prefab's are.
         private ButtonClickedEvent _onClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick
