@@ -310,6 +310,8 @@ public class GameSystem : MonoBehaviour
         ObjMenuInformationCell cell = _createChild<ObjMenuInformationCell>(ObjMenuInformation.transform, false);
         cell.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(cell.OnClick);
         typeof(ObjMenuInformation).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuInformation, cell);
+        // The result screen's stage-clear label, which it also speaks.
+        ((TMPro.TMP_Text)typeof(ObjMenuResult).GetField("_textStageClearLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuResult)).text = "过关！";
         // The result screen's tips hold one root object per tip, in ETips order.
         ObjTips tips = (ObjTips)typeof(ObjMenuResult).GetField("_objTips", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuResult);
         GameObject[] tipRoots = new GameObject[(int)ObjTips.ETips.Tips_Max];
@@ -428,6 +430,9 @@ public class GameSystem : MonoBehaviour
             }
             box.gameObject.SetActive(false);
         }
+
+        // The purchase-info box's text is a template: {0} the products owned, {1} the purchase log.
+        ((TMPro.TMP_InputField)typeof(ObjMsgBoxPurchaseInfo).GetField("_inputField", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMsgBoxPurchaseInfo)).text = "已购买的商品：\n{0}\n\n购买记录：\n{1}";
     }
 
     /// <summary>
