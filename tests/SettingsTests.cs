@@ -60,7 +60,12 @@ public class SettingsTests
 		G.ObjMenuTitle.OnClickButtonSetting();
 		Shown(G.ObjMenuSetting);
 		Assert.AreEqual(version.bundleversion, ((TMP_Text)Get(G.ObjMenuSetting, "_textVersion")).text);
-		G.ObjMenuNavigation.OnClickButtonPrev();
+		// The back key closes the purchase modal (and the input-code modal it opens), then leaves the settings.
+		Open(G.ObjModalSettingIap, G.ObjMenuSetting.OnClickButtonIap);
+		Back();
+		Back();
+		Until(() => null == CtrlModal.GetInstance().ActiveModal && !G.ObjModalSettingIap.gameObject.activeSelf);
+		Back();
 		Shown(G.ObjMenuTitle);
 
 		// The first category menu shows its hint: the back key closes the hint before it leaves a menu.
