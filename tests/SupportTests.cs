@@ -255,6 +255,7 @@ public class SupportTests
 	{
 		Launch();
 		ObjTips tips = (ObjTips)Get(ObjMenuResult.GetInstance(), "_objTips");
+		Assert.IsFalse(tips.gameObject.activeSelf); // closed until its button opens it
 		GameSystem.GetInstance().Mode = GameSystem.EMode.Reading;
 		Save.SaveTipsIndex((int)ObjTips.ETips.Tips6_Writing00);
 		tips.Open();
