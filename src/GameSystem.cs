@@ -312,9 +312,12 @@ public class GameSystem : MonoBehaviour
         typeof(ObjMenuInformation).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuInformation, cell);
         // The result screen's stage-clear label, which it also speaks.
         ((TMPro.TMP_Text)typeof(ObjMenuResult).GetField("_textStageClearLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuResult)).text = "过关！";
-        // The result screen's tips, closed until their button opens them, hold one root object per tip, in ETips order.
-        ObjTips tips = (ObjTips)typeof(ObjMenuResult).GetField("_objTips", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuResult);
-        tips.gameObject.SetActive(false);
+        // The result screen's tips, a scene object closed until its button opens it, hold one root object per tip,
+        // in ETips order.
+        FieldInfo tipsField = typeof(ObjMenuResult).GetField("_objTips", BindingFlags.Instance | BindingFlags.NonPublic);
+        Destroy(((ObjTips)tipsField.GetValue(ObjMenuResult)).gameObject);
+        ObjTips tips = _createChild<ObjTips>(ObjMenuResult.transform, false);
+        tipsField.SetValue(ObjMenuResult, tips);
         GameObject[] tipRoots = new GameObject[(int)ObjTips.ETips.Tips_Max];
         for (int i = 0; i < tipRoots.Length; i++) tipRoots[i] = _createObject("Tips" + i, tips.transform, false);
         typeof(ObjTips).GetField("_tipsObjects", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tips, tipRoots);
