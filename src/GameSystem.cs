@@ -306,12 +306,20 @@ public class GameSystem : MonoBehaviour
         }
         // The word list's mastery palette stays hidden until EditWordMasterRate opens it.
         ((GameObject)typeof(ObjMenuViewUnits).GetField("_rootEditWordMasterRate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuViewUnits)).SetActive(false);
-        // The information list's cell prefab carries ObjMenuInformationCell.
-        typeof(ObjMenuInformation).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuInformation, _createChild<ObjMenuInformationCell>(ObjMenuInformation.transform, false));
+        // The information list's cell prefab carries ObjMenuInformationCell and the Button wired to its OnClick.
+        ObjMenuInformationCell cell = _createChild<ObjMenuInformationCell>(ObjMenuInformation.transform, false);
+        cell.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(cell.OnClick);
+        typeof(ObjMenuInformation).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuInformation, cell);
         // The ranking list's cell prefab carries ObjMenuRankingListCell.
         typeof(ObjMenuRankingList).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuRankingList, _createChild<ObjMenuRankingListCell>(ObjMenuRankingList.transform, false));
-        // The result screen's tips hold one root object per tip, in ETips order.
-        ObjTips tips = (ObjTips)typeof(ObjMenuResult).GetField("_objTips", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuResult);
+        // The result screen's stage-clear label, which it also speaks.
+        ((TMPro.TMP_Text)typeof(ObjMenuResult).GetField("_textStageClearLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuResult)).text = "过关！";
+        // The result screen's tips, a scene object closed until its button opens it, hold one root object per tip,
+        // in ETips order.
+        FieldInfo tipsField = typeof(ObjMenuResult).GetField("_objTips", BindingFlags.Instance | BindingFlags.NonPublic);
+        Destroy(((ObjTips)tipsField.GetValue(ObjMenuResult)).gameObject);
+        ObjTips tips = _createChild<ObjTips>(ObjMenuResult.transform, false);
+        tipsField.SetValue(ObjMenuResult, tips);
         GameObject[] tipRoots = new GameObject[(int)ObjTips.ETips.Tips_Max];
         for (int i = 0; i < tipRoots.Length; i++) tipRoots[i] = _createObject("Tips" + i, tips.transform, false);
         typeof(ObjTips).GetField("_tipsObjects", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tips, tipRoots);
@@ -319,8 +327,9 @@ public class GameSystem : MonoBehaviour
 
     /// <summary>
     /// The category menu's buttons, one per reading category (writing mode adds 50000 to the id),
-    /// each with the label its click copies; and the stage list's buttons, enough for the longest
-    /// category (the practice menu hides the rest). Made once the question tables are read.
+    /// each with the label its click copies ("第2册"); and the stage list's buttons, enough for the
+    /// longest category (the practice menu hides the rest), labelled by their place ("第2关"). Each
+    /// carries the Button wired to its click. Made once the question tables are read.
     /// </summary>
     private void _createMenuButtons()
     {
@@ -328,17 +337,22 @@ public class GameSystem : MonoBehaviour
         GameObject categoryRoot = (GameObject)typeof(ObjMenuCategory).GetField("_categoryButtonRoot", flags).GetValue(ObjMenuCategory);
         GameObject stageRoot = (GameObject)typeof(ObjMenuPractice).GetField("_stageButtonRoot", flags).GetValue(ObjMenuPractice);
         int stageNum = 0;
+        int categoryNum = 0;
         foreach (int categoryId in (int[])typeof(CtrlQuestion).GetField("_categoryIdArray", flags).GetValue(CtrlQuestion))
         {
             stageNum = System.Math.Max(stageNum, CtrlQuestion.GetStageNumberWithinCategory(categoryId));
             if (CtrlQuestion.ThresholdWritingModeStageId <= categoryId) continue;
             ObjMenuButtonCategory button = _createChild<ObjMenuButtonCategory>(categoryRoot.transform, true);
             typeof(ObjMenuButtonCategory).GetField("_stageId", flags).SetValue(button, categoryId);
-            _createObject("mainText", button.transform, true).AddComponent<TMPro.TextMeshProUGUI>();
+            _createObject("mainText", button.transform, true).AddComponent<TMPro.TextMeshProUGUI>().text = "第" + (++categoryNum) + "册";
+            button.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(button.OnClick);
         }
         for (int i = 0; i < stageNum; i++)
         {
-            _createChild<ObjMenuButtonStage>(stageRoot.transform, true).StageIndex = i;
+            ObjMenuButtonStage button = _createChild<ObjMenuButtonStage>(stageRoot.transform, true);
+            button.StageIndex = i;
+            button.SetText("第" + (i + 1) + "关");
+            button.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(button.OnClickButton);
         }
     }
 
@@ -424,6 +438,9 @@ public class GameSystem : MonoBehaviour
             typeof(ObjMenuBase).GetField("_buttonRoot", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(box, box.gameObject);
             box.gameObject.SetActive(false);
         }
+
+        // The purchase-info box's text is a template: {0} the products owned, {1} the purchase log.
+        ((TMPro.TMP_InputField)typeof(ObjMsgBoxPurchaseInfo).GetField("_inputField", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMsgBoxPurchaseInfo)).text = "已购买的商品：\n{0}\n\n购买记录：\n{1}";
     }
 
     /// <summary>

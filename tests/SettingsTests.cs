@@ -3,6 +3,7 @@ using System.Reflection;
 using NUnit.Framework;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>Menu navigation, mode/category/stage selection and the settings modals, through the menus' handlers.</summary>
@@ -50,6 +51,7 @@ public class SettingsTests
 	}
 
 	static ObjMenuButtonCategory[] Categories() { return G.ObjMenuCategory.GetComponentsInChildren<ObjMenuButtonCategory>(false); } // ids 0, 1000
+	static void Tap(Component button) { button.GetComponent<Button>().OnPointerClick(new PointerEventData(null)); } // as the event system delivers it
 
 	[Test]
 	public void TitleMenusOpenAndBackReturnsAlongTheMenuStack()
@@ -58,7 +60,12 @@ public class SettingsTests
 		G.ObjMenuTitle.OnClickButtonSetting();
 		Shown(G.ObjMenuSetting);
 		Assert.AreEqual(version.bundleversion, ((TMP_Text)Get(G.ObjMenuSetting, "_textVersion")).text);
-		G.ObjMenuNavigation.OnClickButtonPrev();
+		// The back key closes the purchase modal (and the input-code modal it opens), then leaves the settings.
+		Open(G.ObjModalSettingIap, G.ObjMenuSetting.OnClickButtonIap);
+		Back();
+		Back();
+		Until(() => null == CtrlModal.GetInstance().ActiveModal && !G.ObjModalSettingIap.gameObject.activeSelf);
+		Back();
 		Shown(G.ObjMenuTitle);
 
 		// The first category menu shows its hint: the back key closes the hint before it leaves a menu.
@@ -108,12 +115,12 @@ public class SettingsTests
 		ToCategories(false);
 		Back();
 		Assert.IsFalse(Categories()[1].IsLock);
-		Categories()[1].OnClick();
+		Tap(Categories()[1]);
 		Shown(G.ObjMenuPractice);
 		Assert.AreEqual(1000, CtrlQuestion.GetInstance().CurrentCategoryId);
 		ObjMenuButtonStage[] stages = G.ObjMenuPractice.GetComponentsInChildren<ObjMenuButtonStage>(false);
-		Assert.AreEqual(new[] { false, true, true, true, true }, Array.ConvertAll(stages, s => s.IsLock));
-		stages[1].OnClickButton();
+		Assert.AreEqual(new[] { false, true, true, true, true, true, true, true, true, true }, Array.ConvertAll(stages, s => s.IsLock));
+		Tap(stages[1]);
 		StubHost.RunSeconds(1f);
 		Assert.AreSame(G.ObjMsgBoxDefault.ObjMsgBoxBase, CtrlMsgBox.GetInstance().ActiveMsgBox);
 		Back();
@@ -125,9 +132,7 @@ public class SettingsTests
 		Categories()[1].OnClick();
 		Shown(G.ObjMenuPractice);
 		Assert.IsFalse(stages[1].IsLock);
-		// The dialog's Open ends in CtrlQuestion.TestQuestionData, a developer check that reads stages 3, 1500 and 8023
-		// of the full word tables, which data/ does not hold; the exception ends the tap with the dialog open.
-		Assert.Throws<IndexOutOfRangeException>(stages[1].OnClickButton);
+		Tap(stages[1]);
 		ObjModalSelectOption dialog = G.ObjModalSelectOption;
 		Open(dialog, () => { });
 		Assert.AreEqual(CtrlSound.GetInstance().BgmId + 1, Selected(dialog, "_toggleGroup"));
