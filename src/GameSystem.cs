@@ -328,8 +328,8 @@ public class GameSystem : MonoBehaviour
     /// <summary>
     /// The category menu's buttons, one per reading category (writing mode adds 50000 to the id),
     /// each with the label its click copies ("第2册"); and the stage list's buttons, enough for the
-    /// longest category (the practice menu hides the rest), labelled by their place ("第2关"). Each
-    /// carries the Button wired to its click. Made once the question tables are read.
+    /// longest category (the practice menu hides the rest), labelled by their place ("第2关"), and the
+    /// review menu's. Each carries the Button wired to its click. Made once the question tables are read.
     /// </summary>
     private void _createMenuButtons()
     {
@@ -352,6 +352,15 @@ public class GameSystem : MonoBehaviour
             ObjMenuButtonStage button = _createChild<ObjMenuButtonStage>(stageRoot.transform, true);
             button.StageIndex = i;
             button.SetText("第" + (i + 1) + "关");
+            button.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(button.OnClickButton);
+        }
+        // The review menu's two stages: the checked words (900000 + 0) and the answer record (+ 1).
+        string[] brushUpLabels = { "勾选单词", "答题记录" };
+        for (int i = 0; i < brushUpLabels.Length; i++)
+        {
+            ObjMenuButtonStageBrushUp button = _createChild<ObjMenuButtonStageBrushUp>(ObjMenuBrushUp.transform, true);
+            button.StageIndex = i;
+            button.SetText(brushUpLabels[i]);
             button.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(button.OnClickButton);
         }
     }
