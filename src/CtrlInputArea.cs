@@ -95,7 +95,7 @@ public class CtrlInputArea : MonoBehaviour, IPointerClickHandler
 
     protected float _wordJpSlideOutFinishDuration = 0.5f;
 
-    protected ObjWordJp[] _wordJps = null;
+    protected ObjWordJp[] _wordJps = new ObjWordJp[0];
 
     protected ObjWordEn _wordEn = null;
 
