@@ -135,14 +135,31 @@ public class StageTests
 		Assert.IsFalse(q.CheckLockStage(2));
 	}
 
-	[Test]
-	public void TutorialPlaysItsFourStepsAndSavesItsClear()
+	/// <summary>A fresh game's Play on the title: it signs in first, then the tutorial starts.</summary>
+	private static void StartTutorial()
 	{
 		World.StartGame(World.NewDataDir());
 		Assert.IsTrue(StubHost.RunUntil(() => StubHost.FindLive<ObjMenuTitle>() != null, 20f));
-		ObjMenuTitle.GetInstance().OnClickButtonPractice(); // signs in first
+		ObjMenuTitle.GetInstance().OnClickButtonPractice();
 		StubHost.RunSeconds(1f);
 		ObjMenuTitle.GetInstance().OnClickButtonPractice();
+	}
+
+	[Test]
+	public void EndingTheTutorialFromThePauseWhileOneLanePlaysOpensTheResults()
+	{
+		StartTutorial();
+		Assert.IsTrue(StubHost.RunUntil(() => GameSystem.GetInstance().CtrlGame.activeSelf, 10f));
+		GameSystem.GetInstance().CtrlGameUi.OnClickButtonPause();
+		StubHost.RunSeconds(1f);
+		ObjModalPause.GetInstance().OnClickButtonEnd();
+		Assert.IsTrue(StubHost.RunUntil(ResultsShown, 10f));
+	}
+
+	[Test]
+	public void TutorialPlaysItsFourStepsAndSavesItsClear()
+	{
+		StartTutorial();
 		// Each hint is closed with its button; every lane's right word (every letter, in writing) is tapped at
 		// once. Step 1 needs both lanes answered fast enough for a combo: a tutorial lane gets no next word.
 		Assert.IsTrue(StubHost.RunUntil(() => {
