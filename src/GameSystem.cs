@@ -310,8 +310,10 @@ public class GameSystem : MonoBehaviour
         ObjMenuInformationCell cell = _createChild<ObjMenuInformationCell>(ObjMenuInformation.transform, false);
         cell.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(cell.OnClick);
         typeof(ObjMenuInformation).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuInformation, cell);
-        // The ranking list's cell prefab carries ObjMenuRankingListCell.
-        typeof(ObjMenuRankingList).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuRankingList, _createChild<ObjMenuRankingListCell>(ObjMenuRankingList.transform, false));
+        // The ranking list's cell prefab carries ObjMenuRankingListCell, its name-edit button wired to OnClickNameEdit.
+        ObjMenuRankingListCell rankingCell = _createChild<ObjMenuRankingListCell>(ObjMenuRankingList.transform, false);
+        ((UnityEngine.UI.Button)typeof(ObjMenuRankingListCell).GetField("_buttonNameEdit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rankingCell)).onClick.AddListener(rankingCell.OnClickNameEdit);
+        typeof(ObjMenuRankingList).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuRankingList, rankingCell);
         // The result screen's stage-clear label, which it also speaks.
         ((TMPro.TMP_Text)typeof(ObjMenuResult).GetField("_textStageClearLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuResult)).text = "过关！";
         // The result screen's tips, a scene object closed until its button opens it, hold one root object per tip,
