@@ -60,13 +60,17 @@ public class SettingsTests
 		G.ObjMenuTitle.OnClickButtonSetting();
 		Shown(G.ObjMenuSetting);
 		Assert.AreEqual(version.bundleversion, ((TMP_Text)Get(G.ObjMenuSetting, "_textVersion")).text);
-		// The back key closes the purchase modal (and the input-code modal it opens), then leaves the settings.
+		// The store lists a newer version, whose box the title's check shows: the back key closes it first, then
+		// the purchase modal, then leaves the settings.
 		Open(G.ObjModalSettingIap, G.ObjMenuSetting.OnClickButtonIap);
+		Assert.AreSame(G.ObjMsgBoxDefault.ObjMsgBoxBase, CtrlMsgBox.GetInstance().ActiveMsgBox);
 		Back();
+		Assert.IsNull(CtrlMsgBox.GetInstance().ActiveMsgBox);
 		Back();
 		Until(() => null == CtrlModal.GetInstance().ActiveModal && !G.ObjModalSettingIap.gameObject.activeSelf);
 		Back();
 		Shown(G.ObjMenuTitle);
+		Assert.IsNull(CtrlMsgBox.GetInstance().ActiveMsgBox);
 
 		// The first category menu shows its hint: the back key closes the hint before it leaves a menu.
 		ToCategories(false);
