@@ -351,20 +351,22 @@ public class GameSystem : MonoBehaviour
         }
         for (int i = 0; i < stageNum; i++)
         {
-            ObjMenuButtonStage button = _createChild<ObjMenuButtonStage>(stageRoot.transform, true);
-            button.StageIndex = i;
-            button.SetText("第" + (i + 1) + "关");
-            button.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(button.OnClickButton);
+            _createStageButton<ObjMenuButtonStage>(stageRoot.transform, i, "第" + (i + 1) + "关");
         }
         // The review menu's two stages: the checked words (900000 + 0) and the answer record (+ 1).
         string[] brushUpLabels = { "勾选单词", "答题记录" };
         for (int i = 0; i < brushUpLabels.Length; i++)
         {
-            ObjMenuButtonStageBrushUp button = _createChild<ObjMenuButtonStageBrushUp>(ObjMenuBrushUp.transform, true);
-            button.StageIndex = i;
-            button.SetText(brushUpLabels[i]);
-            button.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(button.OnClickButton);
+            _createStageButton<ObjMenuButtonStageBrushUp>(ObjMenuBrushUp.transform, i, brushUpLabels[i]);
         }
+    }
+
+    private void _createStageButton<T>(Transform parent, int stageIndex, string label) where T : ObjMenuButtonStage
+    {
+        T button = _createChild<T>(parent, true);
+        button.StageIndex = stageIndex;
+        button.SetText(label);
+        button.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(button.OnClickButton);
     }
 
     private void _createModals()
