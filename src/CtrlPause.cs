@@ -5,7 +5,9 @@ using DG.Tweening;
 /// <summary>
 /// ゲーム中のポーズ状態.
 /// Time.timeScale は変えない(ポーズ画面の WaitForSeconds やフェードが止まってしまうため)。
-/// ポーズ中は各処理が Pausing を見て止まる. 残り時間のカウントダウンと単語の移動(DOTween)はここで止める.
+/// ポーズ中は各処理が Pausing を見て止まる. ここでは残り時間とコンボの猶予、出題と単語の処理
+/// (無効にすると OnDisable がコルーチンを止め、OnEnable が再開する)、その時に動いている DOTween を止める.
+/// ポーズ画面のフェードと待ちはその後に始まるので止まらない.
 /// </summary>
 public class CtrlPause : MonoBehaviour
 {
@@ -13,10 +15,10 @@ public class CtrlPause : MonoBehaviour
 	private static GameObject _root = null;
 
 	private bool _pausing = false;
-	// ポーズで止めたタイマー(再開時に戻す)
-	private CtrlTimer _stoppedTimer = null;
-	// ポーズで移動を止めた単語(再開時にその移動だけ戻す)
-	private List<Transform> _stoppedWords = new List<Transform>();
+	// ポーズで無効にした処理(再開時に有効へ戻す)
+	private List<Behaviour> _stoppedBehaviours = new List<Behaviour>();
+	// ポーズで止めた動き(再開時にその動きだけ戻す)
+	private List<Tween> _stoppedTweens = new List<Tween>();
 
 	public static CtrlPause GetInstance()
 	{
@@ -58,41 +60,51 @@ public class CtrlPause : MonoBehaviour
 
 			if( _pausing )
 			{
-				// 残り時間を止める
-				CtrlTimer timer = CtrlTimer.GetInstance();
-				if( timer && timer.enabled )
-				{
-					timer.enabled = false;
-					_stoppedTimer = timer;
-				}
-				// 単語の移動を止める(ポーズ画面のフェードは止めない)
+				_stop( CtrlTimer.GetInstance() );
+				_stop( CtrlCombo.GetInstance() );
 				GameObject game = GameSystem.GetInstance().CtrlGame;
-				_stopWords( game.GetComponentsInChildren<ObjWordEn>( false ) );
-				_stopWords( game.GetComponentsInChildren<ObjWordJp>( false ) );
+				_stop( game.GetComponentsInChildren<CtrlInputArea>( false ) );
+				_stop( game.GetComponentsInChildren<ObjWordEn>( false ) );
+				_stop( game.GetComponentsInChildren<ObjWordJp>( false ) );
+				List<Tween> playing = DOTween.PlayingTweens();
+				if( null != playing )
+				{
+					foreach( Tween tween in playing )
+					{
+						_stoppedTweens.Add( tween.Pause() );
+					}
+				}
 			}
 			else
 			{
-				if( _stoppedTimer )
+				foreach( Behaviour behaviour in _stoppedBehaviours )
 				{
-					_stoppedTimer.enabled = true;
+					if( behaviour )
+					{
+						behaviour.enabled = true;
+					}
 				}
-				_stoppedTimer = null;
-				foreach( Transform word in _stoppedWords )
+				_stoppedBehaviours.Clear();
+				foreach( Tween tween in _stoppedTweens )
 				{
-					DOTween.Play( word );
+					if( tween.IsActive() )
+					{
+						tween.Play();
+					}
 				}
-				_stoppedWords.Clear();
+				_stoppedTweens.Clear();
 			}
 		}
 	}
 
-	private void _stopWords( Component[] words )
+	private void _stop( params Behaviour[] behaviours )
 	{
-		foreach( Component word in words )
+		foreach( Behaviour behaviour in behaviours )
 		{
-			if( 0 < DOTween.Pause( word.transform ) )
+			if( behaviour && behaviour.enabled )
 			{
-				_stoppedWords.Add( word.transform );
+				behaviour.enabled = false;
+				_stoppedBehaviours.Add( behaviour );
 			}
 		}
 	}

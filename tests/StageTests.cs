@@ -219,25 +219,31 @@ public class StageTests
 	}
 
 	[Test]
-	public void PauseHoldsTheClockAndTheWordsContinueRunsThemAndEndSavesThePlay()
+	public void PauseRightAfterAnAnswerHoldsTheClockAndEveryWordContinueRunsThemAndEndSavesThePlay()
 	{
 		Boot();
 		Assert.IsTrue(StartFromDialog(0));
-		StubHost.RunSeconds(6f);
-		CtrlTimer timer = CtrlTimer.GetInstance();
+		CtrlInputArea lane = GameSystem.GetInstance().CtrlInputArea(0);
+		Assert.IsTrue(StubHost.RunUntil(() => lane.State == CtrlInputArea.EState.Wait, 15f));
+		Assert.IsTrue(TapWord(true));
+		// Paused before the next question comes in: nothing enters, falls or lands, and no time goes.
 		GameSystem.GetInstance().CtrlGameUi.OnClickButtonPause();
+		StubHost.Step(); // the tap's effect takes the tapped word's place
+		CtrlTimer timer = CtrlTimer.GetInstance();
 		float rate = timer.GetGameTimeProgressRate();
-		Transform word = Array.Find(GameSystem.GetInstance().CtrlGame.GetComponentsInChildren<ObjWordEn>(false), w => w.name != "_prefab").transform;
-		float y = word.position.y;
-		StubHost.RunSeconds(3f);
+		Transform[] shown = GameSystem.GetInstance().CtrlGame.GetComponentsInChildren<Transform>(false);
+		Vector3[] at = Array.ConvertAll(shown, t => t.position);
+		StubHost.RunSeconds(10f);
 		Assert.IsTrue(CtrlPause.GetInstance().Pausing);
 		Assert.AreEqual(rate, timer.GetGameTimeProgressRate());
-		Assert.AreEqual(y, word.position.y); // the falling word stands still
+		Assert.AreEqual(shown, GameSystem.GetInstance().CtrlGame.GetComponentsInChildren<Transform>(false));
+		Assert.AreEqual(at, Array.ConvertAll(shown, t => t.position));
 		ObjModalPause.GetInstance().OnClickButtonContinue();
-		StubHost.RunSeconds(2f);
+		// Then the game goes on: the clock runs and the next answer scores.
+		int score = CtrlScore.GetInstance().Score;
+		Assert.IsTrue(TapUntil(() => CtrlScore.GetInstance().Score > score, 10f));
 		Assert.IsFalse(ObjModalPause.GetInstance().gameObject.activeSelf);
 		Assert.Greater(timer.GetGameTimeProgressRate(), rate);
-		Assert.Less(word.position.y, y);
 
 		GameSystem.GetInstance().CtrlGameUi.OnClickButtonPause();
 		StubHost.RunSeconds(1f);

@@ -1,4 +1,4 @@
-// Stand-in for DOTween: the DOTween entry points (To, ToAlpha, Sequence, Kill, Pause, Play) and the manager that advances every tween on the engine stand-in's frame tick.
+// Stand-in for DOTween: the DOTween entry points (To, ToAlpha, Sequence, Kill, PlayingTweens) and the manager that advances every tween on the engine stand-in's frame tick.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -47,30 +47,15 @@ namespace DG.Tweening
             return count;
         }
 
-        // Pauses every playing top-level tween whose target is targetOrId; returns how many were paused.
-        public static int Pause(object targetOrId)
+        // The playing top-level tweens; null when none plays.
+        public static List<Tween> PlayingTweens()
         {
-            int count = 0;
+            List<Tween> playing = new List<Tween>();
             foreach (Tween t in TweenManager.Snapshot())
             {
-                if (t.active && t.owner == null && t.isPlaying && ReferenceEquals(t.target, targetOrId))
-                {
-                    t.isPlaying = false;
-                    count++;
-                }
+                if (t.active && t.owner == null && t.isPlaying) playing.Add(t);
             }
-            return count;
-        }
-
-        // Plays every paused top-level tween whose target is targetOrId; returns how many were played.
-        public static int Play(object targetOrId)
-        {
-            int count = 0;
-            foreach (Tween t in TweenManager.Snapshot())
-            {
-                if (t.active && t.owner == null && !t.isPlaying && ReferenceEquals(t.target, targetOrId) && t.Play().isPlaying) count++;
-            }
-            return count;
+            return playing.Count == 0 ? null : playing;
         }
     }
 

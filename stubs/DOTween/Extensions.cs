@@ -78,6 +78,12 @@ namespace DG.Tweening
             t.DoKill(complete);
         }
 
+        public static T Pause<T>(this T t) where T : Tween
+        {
+            if (t.active && t.owner == null) t.isPlaying = false;
+            return t;
+        }
+
         public static T Play<T>(this T t) where T : Tween
         {
             if (t.active && t.owner == null && !(t.isComplete && !t.isBackwards)) t.isPlaying = true;
