@@ -144,9 +144,9 @@ public class CtrlCombo : MonoBehaviour {
 	// パーティクル出力数割合を取得
 	public float GetParticleNumRate()
 	{
-		// The array needs ComboLevelMax+1 entries. At level -1, right after Reset, this index
-		// throws.
-		return _comboNumPerParticleNumArray[ _comboLevel ];
+		// The array needs ComboLevelMax+1 entries. At level -1, right after Reset, the first entry
+		// is read.
+		return _comboNumPerParticleNumArray[ System.Math.Max( 0, _comboLevel ) ];
 	}
 
 	//--------------------

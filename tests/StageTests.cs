@@ -135,6 +135,17 @@ public class StageTests
 		Assert.IsFalse(q.CheckLockStage(2));
 	}
 
+	[Test]
+	public void AParticleEmittedAfterTheComboResetTakesTheFirstLevelsRate()
+	{
+		Boot();
+		CtrlCombo combo = CtrlCombo.GetInstance();
+		combo.UpdateCombo(0);
+		float first = combo.GetParticleNumRate();
+		combo.Reset(); // the stage's end or a wrong letter, before a right answer's particle emits
+		Assert.AreEqual(first, combo.GetParticleNumRate());
+	}
+
 	/// <summary>A fresh game's Play on the title: it signs in first, then the tutorial starts.</summary>
 	private static void StartTutorial()
 	{
