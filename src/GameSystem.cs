@@ -391,6 +391,20 @@ public class GameSystem : MonoBehaviour
         ObjModalSettingVisual = _createPanel<ObjModalSettingVisual>(parent, false);
         ObjModalSettingVisualCustom = _createPanel<ObjModalSettingVisualCustom>(parent, false);
         ObjModalSns = _createPanel<ObjModalSns>(parent, false);
+
+        // The stage dialog's best score and last date, and its gauge's, sit inside their labels, which
+        // are hidden for a stage with none.
+        _nestValueLabels(ObjModalSelectOption);
+        _nestValueLabels((Component)typeof(ObjModalSelectOption).GetField("_objFillingMasterRate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjModalSelectOption));
+    }
+
+    private static void _nestValueLabels(Component owner)
+    {
+        foreach (string label in new[] { "_bestScore", "_lastPlay" })
+        {
+            Component value = (Component)owner.GetType().GetField(label + "ValueLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+            value.transform.SetParent(((Component)owner.GetType().GetField(label + "Label", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner)).transform, false);
+        }
     }
 
     /// <summary>

@@ -187,6 +187,27 @@ public class StageTests
 	}
 
 	[Test]
+	public void TheStageDialogShowsAPlayedStagesBestScoreAndNoneForAStageNeverPlayed()
+	{
+		Boot();
+		Assert.IsTrue(StartFromDialog(0));
+		Assert.IsTrue(TapUntil(ResultsShown, 200f));
+		ObjModalSelectOption dialog = ObjModalSelectOption.GetInstance();
+		object[] shows = { dialog, Get(dialog, "_objFillingMasterRate") }; // the dialog and its gauge
+		ChooseStage(0);
+		foreach (object o in shows) {
+			Assert.AreEqual(CtrlScore.GetInstance().Score.ToString(), Text(o, "_bestScoreValueLabel"));
+			Assert.IsTrue(((Component)Get(o, "_bestScoreValueLabel")).gameObject.activeInHierarchy);
+		}
+		StubHost.RunSeconds(1.1f);
+		ChooseStage(1);
+		foreach (object o in shows) {
+			Assert.IsFalse(((Component)Get(o, "_bestScoreValueLabel")).gameObject.activeInHierarchy);
+			Assert.IsFalse(((Component)Get(o, "_lastPlayValueLabel")).gameObject.activeInHierarchy);
+		}
+	}
+
+	[Test]
 	public void ExamEndsAtTheFirstFallenWordAndASecondStartThatDayIsRefused()
 	{
 		Boot();
