@@ -105,7 +105,8 @@ public static class Program
 		Type type = TypeOf(parts[0], out string name);
 		string[] values = parts.Skip(1).ToArray();
 		// A scene's button is wired to a public method of a UI component: the web view's close button, or a
-		// game method of an Obj* component or CtrlGameUi, but not one that a button calls after its own lock check.
+		// game method of an Obj* component or CtrlGameUi, but not one that a button calls after its own lock check
+		// or that only a palette behind an input code calls.
 		bool ui = type == typeof(UniWebView) ? name == "OnClickCloseButton"
 			: typeof(Component).IsAssignableFrom(type) && (type.Name.StartsWith("Obj") || type == typeof(CtrlGameUi)) && !ReachedThroughLockedButton.Contains(parts[0]);
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -130,9 +131,11 @@ public static class Program
 	}
 
 	// The stage and category buttons check their lock, then call these; the word list's ChangeNext, which nothing
-	// calls, would open any stage's dialog without one.
+	// calls, would open any stage's dialog without one; the mastery palette's buttons, shown only after its input
+	// code, call OnClickButtoneEitWordMasterRate.
 	private static readonly string[] ReachedThroughLockedButton = {
 		"ObjMenuPractice.ChangeNext", "ObjMenuBrushUp.ChangeNext", "ObjMenuCategory.OnClickButtonCategory", "ObjMenuViewUnits.ChangeNext",
+		"ObjMenuViewUnits.OnClickButtoneEitWordMasterRate",
 	};
 
 	// "<Type>.<member>": the game's type (or the web view's), and the member's name.

@@ -304,8 +304,16 @@ public class GameSystem : MonoBehaviour
         {
             menu.GetType().GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menu, _createChild<ObjMenuViewUnitsCell>(menu.transform, false));
         }
-        // The word list's mastery palette stays hidden until EditWordMasterRate opens it.
-        ((GameObject)typeof(ObjMenuViewUnits).GetField("_rootEditWordMasterRate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuViewUnits)).SetActive(false);
+        // The word list's mastery palette stays hidden until EditWordMasterRate opens it. Its buttons, in
+        // OnClickButtoneEitWordMasterRate's order, set full mastery with 15000, 30000 or 40000 points, or reset it.
+        GameObject palette = (GameObject)typeof(ObjMenuViewUnits).GetField("_rootEditWordMasterRate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuViewUnits);
+        palette.SetActive(false);
+        string[] paletteLabels = { "掌握度100%·15000分", "掌握度100%·30000分", "掌握度100%·40000分", "掌握度重置" };
+        for (int i = 0; i < paletteLabels.Length; i++)
+        {
+            int value = i;
+            _makeButton(_createObject("ButtonEditWordMasterRate" + i, palette.transform, true), paletteLabels[i], () => ObjMenuViewUnits.OnClickButtoneEitWordMasterRate(value));
+        }
         // The information list's cell prefab carries ObjMenuInformationCell and the Button wired to its OnClick.
         ObjMenuInformationCell cell = _createChild<ObjMenuInformationCell>(ObjMenuInformation.transform, false);
         cell.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(cell.OnClick);
@@ -346,8 +354,7 @@ public class GameSystem : MonoBehaviour
             if (CtrlQuestion.ThresholdWritingModeStageId <= categoryId) continue;
             ObjMenuButtonCategory button = _createChild<ObjMenuButtonCategory>(categoryRoot.transform, true);
             typeof(ObjMenuButtonCategory).GetField("_stageId", flags).SetValue(button, categoryId);
-            _createObject("mainText", button.transform, true).AddComponent<TMPro.TextMeshProUGUI>().text = "第" + (++categoryNum) + "册";
-            button.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(button.OnClick);
+            _makeButton(button.gameObject, "第" + (++categoryNum) + "册", button.OnClick);
         }
         for (int i = 0; i < stageNum; i++)
         {
@@ -359,6 +366,15 @@ public class GameSystem : MonoBehaviour
         {
             _createStageButton<ObjMenuButtonStageBrushUp>(ObjMenuBrushUp.transform, i, brushUpLabels[i]);
         }
+    }
+
+    /// <summary>
+    /// Labels the object by a "mainText" child and gives it the Button wired to onClick.
+    /// </summary>
+    private void _makeButton(GameObject obj, string label, UnityEngine.Events.UnityAction onClick)
+    {
+        _createObject("mainText", obj.transform, true).AddComponent<TMPro.TextMeshProUGUI>().text = label;
+        obj.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(onClick);
     }
 
     private void _createStageButton<T>(Transform parent, int stageIndex, string label) where T : ObjMenuButtonStage

@@ -201,7 +201,8 @@ public class BackendTests
 		Assert.IsTrue(StubHost.RunUntil(() => StubHost.FindLive<ObjMenuViewUnits>() != null, 10f));
 		StubHost.RunSeconds(1f);
 		Assert.IsTrue(Child<Transform>(ObjMenuViewUnits.GetInstance(), "_rootEditWordMasterRate").gameObject.activeSelf);
-		ObjMenuViewUnits.GetInstance().OnClickButtoneEitWordMasterRate(1);
+		// The palette's second button, as the event system delivers a tap.
+		Child<UnityEngine.UI.Button>(ObjMenuViewUnits.GetInstance(), "ButtonEditWordMasterRate1").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
 		Assert.AreEqual(100, CtrlQuestion.GetInstance().GetStagePlayInfoStageMasterRate());
 		Assert.AreEqual(30000, CtrlQuestion.GetInstance().GetStagePlayInfoHighScore());
 	}

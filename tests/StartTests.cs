@@ -23,8 +23,10 @@ public class StartTests
 		StubHost.RunSeconds(3f);
 		Program.Execute("CtrlSaveData.SavePurchaseAllInPack true");
 		Program.Execute("ObjMenuPractice.ChangeNext 2");
+		Program.Execute("ObjMenuViewUnits.OnClickButtoneEitWordMasterRate 2");
 		StubHost.RunSeconds(1f);
 		Assert.IsFalse(CtrlSaveData.GetInstance().LoadPurchaseAllInPack());
+		Assert.AreEqual(0, CtrlQuestion.GetInstance().GetStagePlayInfoHighScore());
 		Assert.IsFalse(ObjModalSelectOption.GetInstance().gameObject.activeSelf);
 	}
 }
