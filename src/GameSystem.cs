@@ -212,6 +212,9 @@ public class GameSystem : MonoBehaviour
         CtrlFuzzyTap = _createChild<CtrlFuzzyTap>(transform, true);
         CtrlScaleBgImage = _createChild<CtrlScaleBgImage>(transform, true);
         CtrlChart = _createChild<CtrlChart>(transform, true);
+        // The chart's score texts sit inside its panel, which Clear and Hide turn off.
+        ((GameObject)typeof(CtrlChart).GetField("_rootValueText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(CtrlChart)).transform
+            .SetParent(((GameObject)typeof(CtrlChart).GetField("_objChartPanel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(CtrlChart)).transform, false);
         CtrlCanvasSimpleVisualLevelFader = _createChild<CtrlCanvasSimpleVisualLevelFader>(transform, false);
         CtrlGameUi = _createChild<CtrlGameUi>(transform, false);
         CtrlTimer = _createChild<CtrlTimer>(transform, false);

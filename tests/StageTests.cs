@@ -339,7 +339,7 @@ public class StageTests
 	}
 
 	[Test]
-	public void ResultsCountUpTheScoreAndTheDetailListsEachAnswerWithItsRating()
+	public void ResultsCountUpTheScoreAndTheDetailListsEachAnswerWithItsRatingAndChartsTheScoresTillHome()
 	{
 		Boot();
 		Assert.IsTrue(StartFromDialog(0));
@@ -368,10 +368,12 @@ public class StageTests
 		Assert.AreEqual(4, ratings.Length);
 		CollectionAssert.Contains(ratings, CtrlQuestion.WordResultRating.kBad);
 		CollectionAssert.Contains(ratings, CtrlQuestion.WordResultRating.kGood);
+		Assert.IsNotEmpty(CtrlChart.GetInstance().GetComponentsInChildren<TMP_Text>(false)); // the chart's scores
 		CtrlSaveData.GetInstance().SaveWordSpeed(1.25f);
 		ObjMenuResultDetail.GetInstance().OnClickButtonHome();
 		Assert.IsTrue(StubHost.RunUntil(() => ObjMenuTitle.GetInstance().gameObject.activeSelf, 10f));
 		Assert.AreEqual(1f, CtrlSaveData.GetInstance().LoadWordSpeed());
+		Assert.IsEmpty(CtrlChart.GetInstance().GetComponentsInChildren<TMP_Text>(false));
 	}
 
 	/// <summary>An answer as CtrlInputArea gives it: the time since the last right answer (the combo clock), plus 10 s a wrong tap.</summary>
