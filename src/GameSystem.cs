@@ -189,7 +189,7 @@ public class GameSystem : MonoBehaviour
         // The effect prefabs carry ObjEffect, which hands a finished particle back to its pool.
         foreach (string prefab in new[] { "_prefabObjEffectparticleTap", "_prefabObjEffectparticleArrowHit", "_prefabObjEffectparticleHintNavi" })
         {
-            ((ParticleSystem)typeof(CtrlEffect).GetField(prefab, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(effect)).gameObject.AddComponent<ObjEffect>();
+            ((ParticleSystem)_field(typeof(CtrlEffect), prefab).GetValue(effect)).gameObject.AddComponent<ObjEffect>();
         }
         gameObject.AddComponent<CtrlSns>();
         gameObject.AddComponent<CtrlWordSpeed>();
@@ -213,8 +213,8 @@ public class GameSystem : MonoBehaviour
         CtrlScaleBgImage = _createChild<CtrlScaleBgImage>(transform, true);
         CtrlChart = _createChild<CtrlChart>(transform, true);
         // The chart's score texts sit inside its panel, which Clear and Hide turn off.
-        ((GameObject)typeof(CtrlChart).GetField("_rootValueText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(CtrlChart)).transform
-            .SetParent(((GameObject)typeof(CtrlChart).GetField("_objChartPanel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(CtrlChart)).transform, false);
+        ((GameObject)_field(typeof(CtrlChart), "_rootValueText").GetValue(CtrlChart)).transform
+            .SetParent(((GameObject)_field(typeof(CtrlChart), "_objChartPanel").GetValue(CtrlChart)).transform, false);
         CtrlCanvasSimpleVisualLevelFader = _createChild<CtrlCanvasSimpleVisualLevelFader>(transform, false);
         CtrlGameUi = _createChild<CtrlGameUi>(transform, false);
         CtrlTimer = _createChild<CtrlTimer>(transform, false);
@@ -277,7 +277,7 @@ public class GameSystem : MonoBehaviour
         GameObject obj = _createObject(name, CtrlGame.transform, false);
         T lane = obj.AddComponent<T>();
         // The lane number is an inspector value per object, which scene.json (keyed by type) cannot give.
-        FieldInfo field = typeof(CtrlInputArea).GetField("_index", BindingFlags.Instance | BindingFlags.NonPublic);
+        FieldInfo field = _field(typeof(CtrlInputArea), "_index");
         field.SetValue(lane, index);
         return lane;
     }
@@ -305,11 +305,11 @@ public class GameSystem : MonoBehaviour
         // The word lists' cell prefab (an inspector reference) is an object carrying ObjMenuViewUnitsCell.
         foreach (ObjMenuBase menu in new ObjMenuBase[] { ObjMenuViewUnits, ObjMenuResultDetail })
         {
-            menu.GetType().GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menu, _createChild<ObjMenuViewUnitsCell>(menu.transform, false));
+            _field(menu.GetType(), "_cellViewPrefab").SetValue(menu, _createChild<ObjMenuViewUnitsCell>(menu.transform, false));
         }
         // The word list's mastery palette stays hidden until EditWordMasterRate opens it. Its buttons, in
         // OnClickButtoneEitWordMasterRate's order, set full mastery with 15000, 30000 or 40000 points, or reset it.
-        GameObject palette = (GameObject)typeof(ObjMenuViewUnits).GetField("_rootEditWordMasterRate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuViewUnits);
+        GameObject palette = (GameObject)_field(typeof(ObjMenuViewUnits), "_rootEditWordMasterRate").GetValue(ObjMenuViewUnits);
         palette.SetActive(false);
         string[] paletteLabels = { "掌握度100%·15000分", "掌握度100%·30000分", "掌握度100%·40000分", "掌握度重置" };
         for (int i = 0; i < paletteLabels.Length; i++)
@@ -320,22 +320,22 @@ public class GameSystem : MonoBehaviour
         // The information list's cell prefab carries ObjMenuInformationCell and the Button wired to its OnClick.
         ObjMenuInformationCell cell = _createChild<ObjMenuInformationCell>(ObjMenuInformation.transform, false);
         cell.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(cell.OnClick);
-        typeof(ObjMenuInformation).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuInformation, cell);
+        _field(typeof(ObjMenuInformation), "_cellViewPrefab").SetValue(ObjMenuInformation, cell);
         // The ranking list's cell prefab carries ObjMenuRankingListCell, its name-edit button wired to OnClickNameEdit.
         ObjMenuRankingListCell rankingCell = _createChild<ObjMenuRankingListCell>(ObjMenuRankingList.transform, false);
-        ((UnityEngine.UI.Button)typeof(ObjMenuRankingListCell).GetField("_buttonNameEdit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rankingCell)).onClick.AddListener(rankingCell.OnClickNameEdit);
-        typeof(ObjMenuRankingList).GetField("_cellViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ObjMenuRankingList, rankingCell);
+        ((UnityEngine.UI.Button)_field(typeof(ObjMenuRankingListCell), "_buttonNameEdit").GetValue(rankingCell)).onClick.AddListener(rankingCell.OnClickNameEdit);
+        _field(typeof(ObjMenuRankingList), "_cellViewPrefab").SetValue(ObjMenuRankingList, rankingCell);
         // The result screen's stage-clear label, which it also speaks.
-        ((TMPro.TMP_Text)typeof(ObjMenuResult).GetField("_textStageClearLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMenuResult)).text = "过关！";
+        ((TMPro.TMP_Text)_field(typeof(ObjMenuResult), "_textStageClearLabel").GetValue(ObjMenuResult)).text = "过关！";
         // The result screen's tips, a scene object closed until its button opens it, hold one root object per tip,
         // in ETips order.
-        FieldInfo tipsField = typeof(ObjMenuResult).GetField("_objTips", BindingFlags.Instance | BindingFlags.NonPublic);
+        FieldInfo tipsField = _field(typeof(ObjMenuResult), "_objTips");
         Destroy(((ObjTips)tipsField.GetValue(ObjMenuResult)).gameObject);
         ObjTips tips = _createChild<ObjTips>(ObjMenuResult.transform, false);
         tipsField.SetValue(ObjMenuResult, tips);
         GameObject[] tipRoots = new GameObject[(int)ObjTips.ETips.Tips_Max];
         for (int i = 0; i < tipRoots.Length; i++) tipRoots[i] = _createObject("Tips" + i, tips.transform, false);
-        typeof(ObjTips).GetField("_tipsObjects", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tips, tipRoots);
+        _field(typeof(ObjTips), "_tipsObjects").SetValue(tips, tipRoots);
     }
 
     /// <summary>
@@ -346,17 +346,16 @@ public class GameSystem : MonoBehaviour
     /// </summary>
     private void _createMenuButtons()
     {
-        const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
-        GameObject categoryRoot = (GameObject)typeof(ObjMenuCategory).GetField("_categoryButtonRoot", flags).GetValue(ObjMenuCategory);
-        GameObject stageRoot = (GameObject)typeof(ObjMenuPractice).GetField("_stageButtonRoot", flags).GetValue(ObjMenuPractice);
+        GameObject categoryRoot = (GameObject)_field(typeof(ObjMenuCategory), "_categoryButtonRoot").GetValue(ObjMenuCategory);
+        GameObject stageRoot = (GameObject)_field(typeof(ObjMenuPractice), "_stageButtonRoot").GetValue(ObjMenuPractice);
         int stageNum = 0;
         int categoryNum = 0;
-        foreach (int categoryId in (int[])typeof(CtrlQuestion).GetField("_categoryIdArray", flags).GetValue(CtrlQuestion))
+        foreach (int categoryId in (int[])_field(typeof(CtrlQuestion), "_categoryIdArray").GetValue(CtrlQuestion))
         {
             stageNum = System.Math.Max(stageNum, CtrlQuestion.GetStageNumberWithinCategory(categoryId));
             if (CtrlQuestion.ThresholdWritingModeStageId <= categoryId) continue;
             ObjMenuButtonCategory button = _createChild<ObjMenuButtonCategory>(categoryRoot.transform, true);
-            typeof(ObjMenuButtonCategory).GetField("_stageId", flags).SetValue(button, categoryId);
+            _field(typeof(ObjMenuButtonCategory), "_stageId").SetValue(button, categoryId);
             _makeButton(button.gameObject, "第" + (++categoryNum) + "册", button.OnClick);
         }
         for (int i = 0; i < stageNum; i++)
@@ -414,15 +413,15 @@ public class GameSystem : MonoBehaviour
         // The stage dialog's best score and last date, and its gauge's, sit inside their labels, which
         // are hidden for a stage with none.
         _nestValueLabels(ObjModalSelectOption);
-        _nestValueLabels((Component)typeof(ObjModalSelectOption).GetField("_objFillingMasterRate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjModalSelectOption));
+        _nestValueLabels((Component)_field(typeof(ObjModalSelectOption), "_objFillingMasterRate").GetValue(ObjModalSelectOption));
     }
 
     private static void _nestValueLabels(Component owner)
     {
         foreach (string label in new[] { "_bestScore", "_lastPlay" })
         {
-            Component value = (Component)owner.GetType().GetField(label + "ValueLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-            value.transform.SetParent(((Component)owner.GetType().GetField(label + "Label", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner)).transform, false);
+            Component value = (Component)_field(owner.GetType(), label + "ValueLabel").GetValue(owner);
+            value.transform.SetParent(((Component)_field(owner.GetType(), label + "Label").GetValue(owner)).transform, false);
         }
     }
 
@@ -457,7 +456,7 @@ public class GameSystem : MonoBehaviour
         // prefab, so hiding the base hides the box (CtrlTutorial waits on the box's own object).
         foreach (MonoBehaviour box in canvasMsgBox.GetComponentsInChildren<MonoBehaviour>(true))
         {
-            FieldInfo baseField = box.GetType().GetField("_msgBoxBase", BindingFlags.Instance | BindingFlags.NonPublic);
+            FieldInfo baseField = _field(box.GetType(), "_msgBoxBase");
             if (null == baseField || box is ObjMsgBoxBase) continue;
             Component placeholderBase = (Component)baseField.GetValue(box);
             if (placeholderBase && placeholderBase.gameObject != box.gameObject) Destroy(placeholderBase.gameObject);
@@ -481,12 +480,12 @@ public class GameSystem : MonoBehaviour
             {
                 if (null == button.GetComponent<ObjMenuButton>()) button.gameObject.AddComponent<ObjMenuButton>();
             }
-            typeof(ObjMenuBase).GetField("_buttonRoot", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(box, box.gameObject);
+            _field(typeof(ObjMenuBase), "_buttonRoot").SetValue(box, box.gameObject);
             box.gameObject.SetActive(false);
         }
 
         // The purchase-info box's text is a template: {0} the products owned, {1} the purchase log.
-        ((TMPro.TMP_InputField)typeof(ObjMsgBoxPurchaseInfo).GetField("_inputField", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ObjMsgBoxPurchaseInfo)).text = "已购买的商品：\n{0}\n\n购买记录：\n{1}";
+        ((TMPro.TMP_InputField)_field(typeof(ObjMsgBoxPurchaseInfo), "_inputField").GetValue(ObjMsgBoxPurchaseInfo)).text = "已购买的商品：\n{0}\n\n购买记录：\n{1}";
     }
 
     /// <summary>
@@ -496,8 +495,8 @@ public class GameSystem : MonoBehaviour
     private void _createToggles()
     {
         const int toggleNum = 16;
-        FieldInfo groupField = typeof(ObjToggle).GetField("_objToggleGroup", BindingFlags.Instance | BindingFlags.NonPublic);
-        FieldInfo valueField = typeof(ObjToggle).GetField("_value", BindingFlags.Instance | BindingFlags.NonPublic);
+        FieldInfo groupField = _field(typeof(ObjToggle), "_objToggleGroup");
+        FieldInfo valueField = _field(typeof(ObjToggle), "_value");
         foreach (ObjToggleGroup group in GetComponentsInChildren<ObjToggleGroup>(true))
         {
             for (int i = 0; i < toggleNum; i++)
@@ -694,5 +693,13 @@ public class GameSystem : MonoBehaviour
         obj.AddComponent<CanvasFader>();
         obj.AddComponent<Animator>();
         return obj.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// A private field of that type that the scene would have set.
+    /// </summary>
+    private static FieldInfo _field(System.Type type, string name)
+    {
+        return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
     }
 }
