@@ -56,7 +56,7 @@ public class CtrlCombo : MonoBehaviour {
 
 	// カウントタイム(秒)
 	float _countTime;
-	public float CountTime{ get{ return _countTime; } set{ _countTime = 0f; } }
+	public float CountTime{ get{ return _countTime; } set{ _countTime = value; } }
 
 	//--------------------
 	// public

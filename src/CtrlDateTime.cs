@@ -81,8 +81,8 @@ public class CtrlDateTime: MonoBehaviour
 	/// </summary>
 	public bool CheckDifferenceDay( DateTime baseDate, DateTime targetDate)
 	{
-		// Compares day-of-month only: Jan 5 and Feb 5 give false.
-		return (baseDate.Day == targetDate.Day)?false:true;
+		// Compares the calendar date: Jan 5 and Feb 5 give true, 9:00 and 23:00 of one day false.
+		return (baseDate.Date == targetDate.Date)?false:true;
 	}
 
 	/// <summary>

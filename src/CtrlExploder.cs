@@ -199,11 +199,11 @@ public class CtrlExploder : MonoBehaviour
 		{
 			mat.SetFloat("_Intensity", _materialFadeIntensityTransitionMenu);
 			DOTween.To( ()=> mat.GetFloat("_Intensity"), (value)=> mat.SetFloat( "_Intensity", value ), _materialFadeIntensityTargetTransitionMenu, _materialFadeDurationTransitionMenu )
-				.SetEase( _materialFadeEaseTransitionMenu );
+				.SetTarget( this.gameObject ).SetEase( _materialFadeEaseTransitionMenu );
 		}else{
 			mat.SetFloat("_Intensity", _materialFadeIntensityGameEnd);
 			DOTween.To( ()=> mat.GetFloat("_Intensity"), (value)=> mat.SetFloat( "_Intensity", value ), _materialFadeIntensityTargetGameEnd, _materialFadeDurationGameEnd )
-				.SetEase( _materialFadeEaseGameEnd );
+				.SetTarget( this.gameObject ).SetEase( _materialFadeEaseGameEnd );
 
 		}
     }

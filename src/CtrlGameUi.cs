@@ -113,7 +113,7 @@ public class CtrlGameUi : MonoBehaviour {
         }
         else
         {
-            _objGameUiStageNameLabel.StageText = str;
+            _objGameUiStageNameLabel.StageText = stageName;
             _objGameUiStageNameLabel.StageTextCS = string.Empty;
         }
 	}

@@ -798,13 +798,13 @@ public class CtrlMenu : MonoBehaviour
 		{
 			startY	-= _uGuiFadeMoveValue;
 		}
-		rectTransform.anchoredPosition	= startPos;
+		rectTransform.anchoredPosition	= new Vector2(startPos.x, startY);
 		// Killing existing tweens first keeps a second call from fighting a running one;
 		// completion is not forced.
 		rectTransform.DOKill(false);
 
 		rectTransform
-		.DOAnchorPos(new Vector2(startPos.x, startY), _uGuiFadeMoveDuration)
+		.DOAnchorPos(startPos, _uGuiFadeMoveDuration)
 		.SetEase(_uGuiFadeEaseType)
 		.SetDelay(delay);
 	}

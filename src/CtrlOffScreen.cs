@@ -29,6 +29,8 @@ public class CtrlOffScreen : MonoBehaviour
 	[SerializeField] private CameraFilterPack_Blur_Movie _cameraFilterPack_Blur_Movie;
 
 	private bool _borderForceStopPauseBlur = false;
+	private bool _isEndPauseBlur = false;
+	private Coroutine _coroutinePauseBlur;
 
 	private System.Collections.IEnumerator _coroutineRadialBlur;
 
@@ -123,7 +125,7 @@ public class CtrlOffScreen : MonoBehaviour
 			return this._cameraFilterPack_Blur_Radial_Fast.Intensity;
 		}, value => {
 			this._cameraFilterPack_Blur_Radial_Fast.Intensity = value;
-		}, 0, duration).SetEase(ease).OnComplete(()=>{
+		}, 0, duration).SetTarget(this.gameObject).SetEase(ease).OnComplete(()=>{
 			_cameraFilterPack_Blur_Radial_Fast.enabled = false;
 		});
 	}
@@ -174,15 +176,17 @@ public class CtrlOffScreen : MonoBehaviour
 			Debug.Log("[ms020] CtrlOffScreen borderFpsPauseBlur > fps = skip : " + _borderFpsPauseBlur);
 			return;
 		}
-		// This also stops a running radial-blur timer coroutine.
-		StopAllCoroutines();
-		StartCoroutine(_startPauseBlur(_startDuration));
+		// Stops only an earlier pause-blur start, so a running radial-blur timer still ends its blur.
+		if (null != _coroutinePauseBlur) { StopCoroutine(_coroutinePauseBlur); }
+		_coroutinePauseBlur = StartCoroutine(_startPauseBlur(_startDuration));
 	}
 
 	private System.Collections.IEnumerator _startPauseBlur(float duration)
 	{
-		// Skips if the blur is already on, so the radius is not restarted from zero.
-		if (_cameraFilterPack_Blur_Movie.enabled) { yield break; }
+		// Skips if the blur is already on and not fading out, so the radius is not restarted from
+		// zero; a blur that is fading out grows again.
+		if (_cameraFilterPack_Blur_Movie.enabled && false == _isEndPauseBlur) { yield break; }
+		_isEndPauseBlur = false;
 		_cameraFilterPack_Blur_Movie.enabled = true;
 
 		// The radius scales with screen width. At 1080 px the rate is 2, so the radius is 300 * 2
@@ -240,7 +244,8 @@ public class CtrlOffScreen : MonoBehaviour
 	{
 		if (false == _cameraFilterPack_Blur_Movie.enabled) { return; }
 		// Cancels a pending start-blur fps check so it cannot fire after the blur ends.
-		this.StopAllCoroutines ();
+		if (null != _coroutinePauseBlur) { StopCoroutine(_coroutinePauseBlur); }
+		_isEndPauseBlur = true;
 		iTween.Stop(this.gameObject);
 		// Fades from the current radius, so interrupting a growing blur does not jump.
 		// _completeBlur disables the filter at the end.

@@ -263,8 +263,10 @@ public class CtrlQuestion : MonoBehaviour
                     if (false == IsRecordWordDataHistoryStage())
                     {
                         // A reading stage id used in writing mode is moved by the writing
-                        // threshold into the writing block of the same stage.
+                        // threshold into the writing block of the same stage, and its play info
+                        // with it.
                         _currentStageId += ThresholdWritingModeStageId;
+                        CurrentStageIndex = _stageIdToStageIndex(_currentStageId);
                         InitStageData();
                     }
                 }

@@ -959,11 +959,8 @@ public class CtrlSaveData : MonoBehaviour
     public bool IsExistWritingModeFirstPlayDateTime()
     {
         string key = "WritingModeFirstPlayDateTime";
-        DateTime defaultDatetime = DateTime.Now;
-        defaultDatetime = defaultDatetime.AddHours(-240);
-        string valueDefault = defaultDatetime.ToString();
-        string valueStr = _loadString(key, valueDefault);
-        if (valueStr == valueDefault)
+
+        if (!ES2.Exists(_getCombineStr(FILENAME_AND_TAGCODE, key)))
         {
             return false;
         }
@@ -1650,6 +1647,7 @@ public class CtrlSaveData : MonoBehaviour
     public void DebugSaveInformationHistoryLastUnread()
     {
         bool[] boolArray = LoadInformationHistory();
+        if (null == boolArray) { return; }
         int newLength = boolArray.Length - 1;
         bool[] newBoolArray = new bool[newLength];
 
@@ -2157,6 +2155,7 @@ public class CtrlSaveData : MonoBehaviour
             System.IO.File.WriteAllBytes(localPath, www.bytes);
             Debug.Log("Download Success!");
         }
+        www.Dispose();
     }
     #endregion
 }

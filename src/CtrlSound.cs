@@ -215,7 +215,8 @@ public class CtrlSound : MonoBehaviour
     int _seIdScore = 2000;
 
     /// <summary>
-    /// Follows the stored SE volume and is scaled by ducking; PlaySeInit copies it to the source.
+    /// Follows the stored SE volume and is scaled by ducking; it is the "se" category's volume, so
+    /// sources play at their own rate of it.
     /// </summary>
     float _seVolumeBase = 1.0f;		// サウンド音量調整用(Public)
 
@@ -371,7 +372,7 @@ public class CtrlSound : MonoBehaviour
         // Resets shared source state, because pan and volume set by one effect would otherwise
         // carry over to the next.
         atomSourceSe.pitch = 0;
-        atomSourceSe.volume = _seVolumeBase;
+        atomSourceSe.volume = 1.0f;
     }
 
     private void PlaySePan( bool left )
@@ -532,7 +533,7 @@ public class CtrlSound : MonoBehaviour
         }
 
         // Break screen sounds play at half the base volume.
-        atomSourceSe.volume = _seVolumeBase * 0.5f;
+        atomSourceSe.volume = 0.5f;
 
         atomSourceSe.Play( _seIdBreakScreen + _breakScreenCount );
     }
@@ -553,7 +554,7 @@ public class CtrlSound : MonoBehaviour
             _breakScreenCount = 0;
         }
 
-        atomSourceSe.volume = _seVolumeBase * 0.5f;
+        atomSourceSe.volume = 0.5f;
 
         atomSourceSe.Play( _seIdPrevBreakScreen + _breakScreenCount );
     }
@@ -688,7 +689,7 @@ public class CtrlSound : MonoBehaviour
         PlaySeInit();
 
         // 音量も下げておきたい
-        CriAtom.SetCategoryVolume( "se", 0.01f );
+        atomSourceSe.volume = 0.01f;
 
         atomSourceSe.Play( _seIdLock );
 
@@ -796,7 +797,7 @@ public class CtrlSound : MonoBehaviour
         if (_tweenDucking != null)
         {
             // Kills any running duck so two tweens never write volume together.
-            DOTween.Kill( _tweenDucking );
+            _tweenDucking.Kill();
         }
 
         // Drops both categories to the ducking rate at once, then tweens back to full over

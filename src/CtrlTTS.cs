@@ -694,7 +694,7 @@ public class CtrlTTS : MonoBehaviour {
         }
         using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
-                jo.Call("OnCloseAD");
+                jo.Call("GetLog", str);
             }
         }
     }

@@ -364,11 +364,11 @@ public class CtrlTrail : MonoBehaviour
 		{
 			if (0.0f > animationValue1)
 			{
-				_startViewPortPos.x += _targetPosCorrectionValue;
+				_startViewPortPos.x -= _targetPosCorrectionValue;
 			}
 			else
 			{
-				_startViewPortPos.x -= _targetPosCorrectionValue;
+				_startViewPortPos.x += _targetPosCorrectionValue;
 			}
 		}
 

@@ -15,9 +15,9 @@ public class SceneScreenTap : MonoBehaviour {
 	{
 		if(Input.GetMouseButtonDown(0))
 		{
-            // Adds 10 units along the camera's forward to the screen position so the converted
-            // point sits in front of the camera instead of at its near plane.
-            Vector3 setPos = _camera.ScreenToWorldPoint( Input.mousePosition + _camera.transform.forward * 10f );
+            // Gives the screen position a depth of 10 units so the converted point sits in front of
+            // the camera instead of at its near plane.
+            Vector3 setPos = _camera.ScreenToWorldPoint( Input.mousePosition + new Vector3( 0f, 0f, 10f ) );
 			tapEffect.transform.position = setPos;
 			// Emits a single particle per tap instead of playing the whole system.
 			tapEffect.Emit(1);

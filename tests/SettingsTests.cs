@@ -155,7 +155,11 @@ public class SettingsTests
 		G.ObjMenuTitle.OnClickButtonSetting();
 		Shown(G.ObjMenuSetting);
 		ObjModalSettingSound sound = G.ObjModalSettingSound;
+		// A modal opened while a timed radial blur (the game start's) runs leaves that blur to end on time.
+		CtrlOffScreen.GetInstance().StartRadialBlur(1f);
 		Open(sound, G.ObjMenuSetting.OnClickButtonSound);
+		StubHost.RunSeconds(1f);
+		Assert.IsFalse(((Behaviour)Get(CtrlOffScreen.GetInstance(), "_cameraFilterPack_Blur_Radial_Fast")).enabled);
 		Assert.AreEqual(new[] { 5, 6, 7, 1, 0 }, new[] { Selected(sound, "_toggleGroupBgm"), Selected(sound, "_toggleGroupSe"),
 			Selected(sound, "_toggleGroupVoice"), Selected(sound, "_toggleGroupDucking"), Selected(sound, "_toggleGroupAd") });
 		sound.OnClickButtonVolumeBgm(3);

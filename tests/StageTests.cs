@@ -18,12 +18,12 @@ public class StageTests
 		return dir;
 	}
 
-	/// <summary>Starts stage 1 of the category as the stage dialog does, taps the right word (or letter) as it shows until the results open.</summary>
-	private CtrlQuestion Play(bool writing)
+	/// <summary>Starts stage 1 of the category (the mode's first, unless given) as the stage dialog does, taps the right word (or letter) as it shows until the results open.</summary>
+	private CtrlQuestion Play(bool writing, int category = -1)
 	{
 		GameSystem.GetInstance().Mode = writing ? GameSystem.EMode.Writing : GameSystem.EMode.Reading;
 		CtrlQuestion q = CtrlQuestion.GetInstance();
-		q.CurrentCategoryId = writing ? 50000 : 0;
+		q.CurrentCategoryId = category >= 0 ? category : writing ? 50000 : 0;
 		q.CurrentStageId = 1;
 		CtrlMenu.GetInstance().ChangeMenuToGame(ObjMenuTitle.GetInstance());
 		Assert.IsTrue(TapUntil(ResultsShown, 200f));
@@ -117,6 +117,19 @@ public class StageTests
 		// Stage 50001 has morb, fendy, glart, huvo.
 		Assert.That(CtrlWritingMode.GetInstance().StageAveCharNum, Is.InRange(4, 5));
 		Assert.Greater(CtrlScore.GetInstance().Score, 0);
+	}
+
+	[Test]
+	public void AReadingStageStartedInWritingModePlaysAndRecordsItsWritingStage()
+	{
+		Boot();
+		CtrlQuestion q = Play(true, 0);
+		Assert.AreEqual(50001, q.CurrentStageId);
+		Assert.AreEqual(50001, q.CurrentStagePlayInfo._stageId);
+		Assert.AreEqual(CtrlScore.GetInstance().Score, q.CurrentStagePlayInfo._highScore);
+		q.CurrentCategoryId = 0;
+		q.CurrentStageId = 1;
+		Assert.AreEqual(0, q.CurrentStagePlayInfo._highScore);
 	}
 
 	[Test]

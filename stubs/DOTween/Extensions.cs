@@ -63,6 +63,13 @@ namespace DG.Tweening
             t.ease = ease;
             return t;
         }
+
+        // The target that DOTween.Kill(target) and DOKill find the tween by.
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t.target = target;
+            return t;
+        }
     }
 
     // Control calls act on top-level tweens; a tween inside a Sequence is driven by its Sequence.
