@@ -63,6 +63,8 @@ public class ObjArrowTrail : MonoBehaviour{
     /// the beginning.
     /// </summary>
     public void Stop(){
+        // A completion wait still running would play the path again after the stop.
+        StopAllCoroutines();
         _tweenPath.DOPause();
         _tweenPath.DORewind();
         _removeChild();

@@ -51,8 +51,9 @@ public class ObjChartTrail : MonoBehaviour {
     {
         if(null != _coroutine)
         {
+            // The wait runs on GameSystem, so it is stopped there before _clear drops its handle.
+            GameSystem.GetInstance().StopCoroutine(_coroutine);
             _clear();
-            StopAllCoroutines();
         }
 
         try

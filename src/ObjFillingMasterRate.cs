@@ -114,6 +114,9 @@ public class ObjFillingMasterRate : MonoBehaviour
     /// </summary>
     public virtual void Open(int targetPercent)
 	{
+		// A count-up still running from an earlier Open stops here, so it cannot end at the old
+		// target.
+		DOTween.Kill(this);
 		_percent = 0;
 		_targetPercent = targetPercent;
 
@@ -146,6 +149,7 @@ public class ObjFillingMasterRate : MonoBehaviour
     			_targetPercent,
     			_duration
     		)
+    			.SetTarget(this)
     			.SetEase(_easeType)
     			.SetDelay(_delay)
     			.OnComplete(_completeUpdatePercent);

@@ -187,6 +187,10 @@ public class ObjMenuBrushUp : ObjMenuBase
     /// </summary>
     public string GetObjMenuButtonStageFromStageIndex(int stageIndex)
     {
+        if (null == _buttonChildrens)
+        {
+            return string.Empty;
+        }
         foreach (var buttonChildren in _buttonChildrens)
         {
             if (stageIndex == buttonChildren.StageIndex)

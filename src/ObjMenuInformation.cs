@@ -299,7 +299,7 @@ public class ObjMenuInformation : ObjMenuBase, IEnhancedScrollerDelegate
                 {
                     array[j] = false;
                 }
-                for (int k = 0; k < num2; k++)
+                for (int k = 0; k < num2 && k < num; k++)
                 {
                     array[k] = _saveDataArray[k];
                 }

@@ -115,7 +115,7 @@ public class ObjMenuRanking : ObjMenuBase
 					   value => _updateRank(value),
 					   _currentRank,
 					   _resultDisplayDuration
-			).SetEase(_resultDisplayEaseType).OnComplete(_completeUpdateRank);
+			).SetTarget(this).SetEase(_resultDisplayEaseType).OnComplete(_completeUpdateRank);
 		}
 	}
 
@@ -152,6 +152,8 @@ public class ObjMenuRanking : ObjMenuBase
 	{
 		//コルーチン止める
 		StopAllCoroutines();
+		// The rank count-up stops with it, so no tick plays after leaving.
+		DOTween.Kill(this);
 
 		//リザルト画面退場開始
 		base.Close();

@@ -150,7 +150,7 @@ public class ObjMenuResult : ObjMenuBase
 				   value => _updateScore(value),
 				   currentScore,
 				   _resultDisplayDuration
-		).SetEase(_resultDisplayEaseType).OnComplete(_completeUpdateScore);
+		).SetTarget(this).SetEase(_resultDisplayEaseType).OnComplete(_completeUpdateScore);
 
 
 		// Next-stage unlocked: clear label, particles, clear SE, then the label text spoken.
@@ -180,8 +180,10 @@ public class ObjMenuResult : ObjMenuBase
 	{
 		//リザルト画面退場開始
 		base.Close();
-		// Stops the sequence so no sound, speech or label fires after leaving the screen.
+		// Stops the sequence and the score count-up so no sound, speech or label fires after
+		// leaving the screen.
 		StopAllCoroutines();
+		DOTween.Kill(this);
 		if(_objTips.gameObject.activeSelf)
 		{
 			_objTips.Close();
@@ -223,7 +225,7 @@ public class ObjMenuResult : ObjMenuBase
 		// Stars 1..starNum play as normal and the rest as not earned; e.g. starNum 2 with 3 stars
 		// gives normal, normal, false. Each star starts _starDelayAdd later than the previous one.
 		var star_no = 1;
-		var normal = true;
+		var normal = star_no <= starNum;
 		foreach (var star in objStars) {
 			star.StartAnim (delay, normal);
 			star_no++;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Pause dialog; Escape acts as Continue while it is active.
+/// Pause dialog; Escape acts as Continue while it is active, until End is chosen.
 /// </summary>
 public class ObjModalPause : ObjModalBase
 {
@@ -13,6 +13,10 @@ public class ObjModalPause : ObjModalBase
 	private float _startDuration = 1.0f;
 	[SerializeField]
 	private float _endDuration = 1.0f;
+
+  // Set by End until the game is left, so neither Continue nor the pause reopened (both on Escape)
+  // cancels the way back to the menu.
+  private bool _isFinishing = false;
 
   static public ObjModalPause GetInstance()
   {
@@ -40,6 +44,7 @@ public class ObjModalPause : ObjModalBase
   {
     // Pause does not call base Open, so the modal stack and blur in ObjModalBase are not used
     // here.
+    if (_isFinishing) { return; }
     CtrlModal.GetInstance().ChangeActive(true);
 
     gameObject.SetActive(true);
@@ -64,6 +69,7 @@ public class ObjModalPause : ObjModalBase
 
   public void OnClickButtonContinue()
   {
+    if (_isFinishing) { return; }
     Close();
     CtrlSound.GetInstance().PlayPauseFinish();
   }
@@ -95,6 +101,7 @@ public class ObjModalPause : ObjModalBase
 
   public void FinishAndGameToMenu()
 	{
+    _isFinishing = true;
     StopAllCoroutines();
     StartCoroutine(_finishAndGameToMenu(_endDuration));
   }
@@ -113,6 +120,7 @@ public class ObjModalPause : ObjModalBase
     CtrlSound.GetInstance().ResumeBGM();
 
 		CtrlMenu.GetInstance().IsOrderBlur = true;
+    _isFinishing = false;
     CtrlMenu.GetInstance().ChangeGameToMenu();
   }
 

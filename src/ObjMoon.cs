@@ -145,6 +145,7 @@ public class ObjMoon : MonoBehaviour
         _property_Value5 = Shader.PropertyToID("_Value5");
 
 		_imageComponent = gameObject.GetComponent<Image>();
+        _spriteRendererComponent = gameObject.GetComponent<SpriteRenderer>();
         _rendererComponent = GetComponent<Renderer>();
 		if (_imageComponent != null)
 		{
@@ -245,12 +246,12 @@ public class ObjMoon : MonoBehaviour
 
         // 座標移動 tweenアニメ
         Tween moveTween = gameObject.transform.DOMove(_basePos, _riseAnimationDuration)
-            .SetEase(_riseAnimationEase);
+            .SetTarget(gameObject).SetEase(_riseAnimationEase);
         moveTween.Play();
 
         // スケール変更 tweenアニメ
         Tween scaleTween = gameObject.transform.DOScale(_baseScale, _riseAnimationDuration)
-            .SetEase(_riseAnimationEase);
+            .SetTarget(gameObject).SetEase(_riseAnimationEase);
         scaleTween.Play();
 	}
 
@@ -510,9 +511,13 @@ public class ObjMoon : MonoBehaviour
 
 		if (ForceMaterial == null)
 		{
-			// With no ForceMaterial a fresh temporary material is created on each enable,
-			// replacing any earlier reference without destroying it.
+			// With no ForceMaterial a fresh temporary material is created on each enable; the
+			// earlier one is destroyed first, so materials do not pile up.
 			ActiveChange = true;
+			if (tempMaterial != null)
+			{
+				DestroyImmediate(tempMaterial);
+			}
 			// シェーダーを設定する
 			tempMaterial = new Material(_shader);
 			// 一時マテリアルのフラグを初期化する

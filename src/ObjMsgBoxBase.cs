@@ -31,6 +31,8 @@ public class ObjMsgBoxBase : ObjMenuBase
 	// キャンバスフェード
 	private CanvasFader _canvasFader;
 	private CanvasGroup _canvasGroup;
+	// 開くコルーチン(CtrlMsgBox上で動く)
+	private Coroutine _coroutineOpen;
     // スクローラー切り替えフラグ
     bool _scrollerActiveSwitchEnable;
 
@@ -67,7 +69,7 @@ public class ObjMsgBoxBase : ObjMenuBase
 		ObjMenuNavigation.GetInstance().SetOverlayTouchBlock(true);
 
 		// フェードさせて、ハイライトしてるメニューをフェードさせるCoroutineを動かす
-        CtrlMsgBox.GetInstance ().StartCoroutine(_open(_delay));
+        _coroutineOpen = CtrlMsgBox.GetInstance ().StartCoroutine(_open(_delay));
 	}
 
     /// <summary>
@@ -163,8 +165,12 @@ public class ObjMsgBoxBase : ObjMenuBase
 		// タッチブロックオーバーレイをOFFにする
 		ObjMenuNavigation.GetInstance().SetOverlayTouchBlock(false);
 
-        // 一時コルーチンを止める
+        // 一時コルーチンを止める(開くコルーチンは CtrlMsgBox 上で動いている)
         base.StopAllCoroutines();
+        if (null != _coroutineOpen)
+        {
+            CtrlMsgBox.GetInstance().StopCoroutine(_coroutineOpen);
+        }
         
         // 効果音
         CtrlSound.GetInstance().PlayFade();

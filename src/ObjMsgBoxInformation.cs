@@ -121,12 +121,12 @@ public class ObjMsgBoxInformation : MonoBehaviour
                 _msgBoxBaseOptionValue = CtrlSaveData.GetInstance().LoadScreenColor();
                 ObjModalSettingVisual.GetInstance().OnClickButtonScreenColor(data._option2);
                 ObjMsgBoxBase.SetButtonActive(0, true);
-                ObjMsgBoxBase.SetButtonActive(3, true);
+                ObjMsgBoxBase.SetButtonActive(4, true);
                 ObjMsgBoxBase.SetButtonActive(6, true);
                 // Only the screen-colour button skips Close, so the box stays open while that
                 // button applies the stored colour.
                 ObjMsgBoxBase.SetButtonAction(0, Close);
-                ObjMsgBoxBase.SetButtonAction(3, _buttonActionShop);
+                ObjMsgBoxBase.SetButtonAction(4, _buttonActionSns);
                 ObjMsgBoxBase.SetButtonAction(6, _buttonActionScreenColor);
                 break;
             case ObjMenuInformation.EInformationType.ButtonReviewAndSettingVisual:

@@ -73,7 +73,7 @@ public class ObjSliderMasterRate : MonoBehaviour
         }
         else
         {
-            _slider.value = rate;
+            _updatePercent(rate);
         }
     }
 

@@ -86,6 +86,11 @@ public class ObjStar : MonoBehaviour
             alpha = _animFadeTargetNonActiveAlpha;
         }
 
+        if (null != _fadeTween)
+        {
+            // A replay while enabled drops the earlier fade, which is not auto-killed.
+            _fadeTween.Kill(complete: false);
+        }
         _fadeTween = _image
             .DOFade(alpha, _animFadeDuration)
             .OnStart(() => { })

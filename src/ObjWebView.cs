@@ -32,6 +32,7 @@ public class ObjWebView : MonoBehaviour
 			Destroy (_webView);
 			_webView = null;
 		}
+		_isJavaScriptEnabled = javaScriptEnabled;
 		
 		UniWebView.SetJavaScriptEnabled (javaScriptEnabled);
 
@@ -45,26 +46,26 @@ public class ObjWebView : MonoBehaviour
 			//turn on top toolbar
 			_webView.SetShowToolbar(true, false, true, false);
 			_webView.Frame = new Rect(0, 0, CtrlScreen.GetInstance().ScreenWidthOriginal, CtrlScreen.GetInstance().ScreenHeightOriginal);
+			
+			// The handlers are added once, with the view, so a view reused across several calls
+			// runs each once.
+			_webView.OnPageFinished += (view, statusCode, urlStr) => {
+				Debug.Log(statusCode);
+				Debug.Log("Web view loading finished for: " + urlStr);
+			};
+			
+			_webView.OnShouldClose += (view) => {
+				// Clearing the field makes the next Open create a fresh view; the callback runs at
+				// most once per close and is then dropped.
+				_webView = null;
+				if(null != _callbackAction) {
+					_callbackAction();
+					_callbackAction = null;
+				}
+				Debug.Log("[ms020] ObjWebView Close");
+				return true;
+			};
 		}
-		
-		// These handlers are added on every Open, so a view reused across several calls collects
-		// one extra handler per call.
-		_webView.OnPageFinished += (view, statusCode, urlStr) => {
-			Debug.Log(statusCode);
-			Debug.Log("Web view loading finished for: " + urlStr);
-		};
-		
-		_webView.OnShouldClose += (view) => {
-			// Clearing the field makes the next Open create a fresh view; the callback runs at
-			// most once per close and is then dropped.
-			_webView = null;
-			if(null != _callbackAction) {
-				_callbackAction();
-				_callbackAction = null;
-			}
-			Debug.Log("[ms020] ObjWebView Close");
-			return true;
-		};
 		Debug.Log("[ms020] ObjWebView Open:" + url);
 		string hostName = "m.iciba.com";
 		// Dictionary pages on this host go to CtrlTTS.Android_OpenURL instead of the in-app view,

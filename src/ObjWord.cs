@@ -42,9 +42,9 @@ public class ObjWord : MonoBehaviour
 	/// 親となるオブジェクトのリンク
 	/// </summary>
 	public void LinkParent(GameObject parent) {
-		// Both positions are zeroed before reparenting, so the word starts at the parent's origin.
-		parent.transform.position = Vector3.zero;
-		this.transform.position   = Vector3.zero;
+		// The word is put on the parent's position before reparenting, so it starts at the parent's
+		// origin and the parent stays where it is.
+		this.transform.position   = parent.transform.position;
 		this.transform.SetParent (parent.transform);
 		this.gameObject.SetActive (true);
 	}

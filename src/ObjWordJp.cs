@@ -195,7 +195,7 @@ public class ObjWordJp : MonoBehaviour, IPointerClickHandler
 		{
 			// The sequence plays the scale tweens together with the move; in the simple visual
 			// level the move runs alone.
-			Sequence mySequence = DOTween.Sequence();
+			Sequence mySequence = DOTween.Sequence().SetTarget(this.transform);
 			mySequence.Append( this._moveTween );
 			if( !CtrlScreen.GetInstance().IsSimpleCurrentVisualLevel() ){
 				mySequence.Join(this.transform.DOScaleY(this._tapMoveFirstHalfScaleYRate,this._tapMoveFirstHalfScaleYDuration).SetEase(this._tapMoveEase));
@@ -222,7 +222,7 @@ public class ObjWordJp : MonoBehaviour, IPointerClickHandler
 		targetPos.y += this._tapMoveHitYOffset;
 		float duration = this._move(targetPos,this._tapMoveEase );
 
-		Sequence mySequence = DOTween.Sequence();
+		Sequence mySequence = DOTween.Sequence().SetTarget(this.transform);
 		mySequence.Append( this._moveTween );
 
 		if( !CtrlScreen.GetInstance().IsSimpleCurrentVisualLevel() ){
@@ -267,7 +267,7 @@ public class ObjWordJp : MonoBehaviour, IPointerClickHandler
 			_tapMoveRestartComplete();
 		}
 		else{
-		Sequence mySequence = DOTween.Sequence();
+		Sequence mySequence = DOTween.Sequence().SetTarget(this.transform);
 		// Only the X tween calls completion, so if the Y duration is longer, Y scaling is cut
 		// short by the Kill in Finish.
 		mySequence.Join(this.transform.DOScaleY(this._tapMoveSmallCorrectSecondScaleYSize,this._tapMoveSmallCorrectSecondScaleYDuration).SetEase(this._tapMoveEase));
@@ -291,7 +291,7 @@ public class ObjWordJp : MonoBehaviour, IPointerClickHandler
 		float duration = this._move(targetPos,this._easeTapMoveRestart,this._speedRateTapMoveRestart );
 		// The callback is set before the move is appended to the sequence.
 		this._moveTween.OnComplete( this._tapMoveRestartComplete );
-		Sequence mySequence = DOTween.Sequence();
+		Sequence mySequence = DOTween.Sequence().SetTarget(this.transform);
 		mySequence.Append( this._moveTween );
 		if( !CtrlScreen.GetInstance().IsSimpleCurrentVisualLevel() ){
 			mySequence.Join(this.transform.DOScaleY(this._tapMoveSecondHalfScaleYRate,this._tapMoveSecondScaleYDuration).SetEase(this._tapMoveEase));
@@ -354,8 +354,9 @@ public class ObjWordJp : MonoBehaviour, IPointerClickHandler
 	//終了処理
 	public void Finish()
 	{
-		// Kills every tween on this transform, including the sequence scale tweens, without
-		// running their completion callbacks, so no later callback can fire on a pooled tile.
+		// Kills every tween on this transform, the sequences (which carry the transform as their
+		// target) with their scale tweens, without running their completion callbacks, so no
+		// later callback can fire on a pooled tile.
 		DOTween.Kill( this.transform, false );
 		this.ObjWord.ResetTapMoveAnimation();
 		this.ObjWord.ResetFadeAnimation( 0 );

@@ -97,7 +97,9 @@ public class ObjWordParticle : MonoBehaviour
 		Vector3 endPos = wordEn.gameObject.transform.position;
 
 		this.gameObject.transform.position = startPos;
-		// The emitter snaps to the Japanese tile and tweens only in Y toward the English word.
+		// The emitter snaps to the Japanese tile and tweens only in Y toward the English word; a
+		// move still running from an earlier hit is killed first, its burst with it.
+		this.gameObject.transform.DOKill(false);
 		this._moveTween = this.gameObject.transform.DOMoveY( endPos.y, duration ).SetEase( this._moveEase );
 
 		_emit( ParticlesKind.kBurstJp,false );

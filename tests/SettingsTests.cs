@@ -78,6 +78,11 @@ public class SettingsTests
 		Back();
 		Assert.IsNull(CtrlMsgBox.GetInstance().ActiveMsgBox);
 		Assert.AreSame(G.ObjMenuCategory, Menu.NewMenu);
+		// A box closed by the back key before its opening delay ends stays closed.
+		G.ObjMenuCategory.OnClickButtonOtherApp();
+		Back();
+		Assert.IsFalse(G.ObjMsgBoxDefault.ObjMsgBoxBase.gameObject.activeSelf);
+		Assert.AreSame(G.ObjMenuCategory, Menu.NewMenu);
 		G.ObjMenuNavigation.OnPointerDownMenuOrBack();
 		G.ObjMenuNavigation.OnPointerUpMenuOrBack();
 		Shown(G.ObjMenuSelectMode);

@@ -300,6 +300,21 @@ public class StageTests
 	}
 
 	[Test]
+	public void AStageEndedFromThePauseAtOnceStopsTheMoonsRiseThatItsStartBegan()
+	{
+		Boot();
+		Assert.IsTrue(StartFromDialog(0));
+		GameSystem.GetInstance().CtrlGameUi.OnClickButtonPause();
+		StubHost.Step();
+		ObjModalPause.GetInstance().OnClickButtonEnd();
+		Assert.IsTrue(StubHost.RunUntil(ResultsShown, 10f));
+		StubHost.RunSeconds(0.5f);
+		Vector3 moon = ObjMoon.GetInstance().transform.position;
+		StubHost.RunSeconds(1f);
+		Assert.AreEqual(moon, ObjMoon.GetInstance().transform.position);
+	}
+
+	[Test]
 	public void RankingRoundSendsItsScoreAndTheBoardShowsTheRankAndTheTopListWhoseOwnRowTakesANewName()
 	{
 		World.NewProcess(true); // signs in at the title

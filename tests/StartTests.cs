@@ -14,6 +14,8 @@ public class StartTests
 		Assert.IsTrue(game.IsWordLoadFinish);
 		Assert.AreSame(game.ObjMenuTitle, CtrlMenu.GetInstance().NewMenu);
 		Assert.IsTrue(File.Exists(Path.Combine(dir, CtrlSaveData.FILENAME)));
+		// The moon's sprite draws with its own shader's material from its first enable.
+		Assert.AreEqual("ms020/MoonShader", ObjMoon.GetInstance().GetComponent<SpriteRenderer>().sharedMaterial.shader.name);
 	}
 
 	[Test]
