@@ -161,7 +161,7 @@ public class CtrlMenu : MonoBehaviour
 			}
 
 			// タップした位置にパーティクルを発生させる
-			Vector3 particlePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition + Camera.main.transform.forward * 10);
+			Vector3 particlePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition + new Vector3(0f, 0f, 10f));
 			_particle.transform.position = particlePosition;
 			// Count is the base count times the visual-level rate, truncated; for example a base
 			// of 40 at rate 0.5 gives 20, and a rate below 1/40 gives 0.

@@ -37,8 +37,6 @@ namespace UnityEngine
             set { rot = value; }
         }
 
-        public Vector3 forward { get { return rot * new Vector3(0f, 0f, 1f); } }
-
         public Transform parent
         {
             get { return parentTransform; }
