@@ -200,6 +200,8 @@ public class ObjWordParticle : MonoBehaviour
 		StopAllCoroutines();
 
 		this.gameObject.transform.position = pos;
+		// A move still running from a wrong tap is killed, so it neither drags the burst away nor bursts again.
+		this.gameObject.transform.DOKill(false);
 
 		_emit( ParticlesKind.kBurstJp,true );
 		_emit( ParticlesKind.kBurst,false );
