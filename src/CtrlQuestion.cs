@@ -457,8 +457,8 @@ public class CtrlQuestion : MonoBehaviour
         int clearExamStageNum = 0;
         try
         {
-            int starRank4examStageId = CtrlSaveData.GetInstance().LoadLastRunExamStageId();
-            if (0 > starRank4examStageId)
+            int lastRunExamStageId = CtrlSaveData.GetInstance().LoadLastRunExamStageId();
+            if (0 > lastRunExamStageId)
             {
                 return clearExamStageNum;
             }
@@ -993,7 +993,7 @@ public class CtrlQuestion : MonoBehaviour
 
     private int _categoryIdToIndex(int categoryId)
     {
-        for (int i = _categoryIdArray.Length, idx = 0; idx < i; ++idx)
+        for (int max = _categoryIdArray.Length, idx = 0; idx < max; ++idx)
         {
             if (_categoryIdArray[idx] == categoryId)
             {
@@ -1921,15 +1921,15 @@ public class CtrlQuestion : MonoBehaviour
 
         int totalRate = 0;
         QuestionUnits stageData = GetStageData(stagePlayInfo._stageId);
-        int num = stageData.units.Length;
+        int unitNum = stageData.units.Length;
 
-        for (int i = 0; i < num; ++i)
+        for (int i = 0; i < unitNum; ++i)
         {
             totalRate += GetStagePlayInfoWordMasterRate(stagePlayInfo, i);
         }
 
         // A stage with no words would divide by zero here.
-        totalRate = totalRate / num;
+        totalRate = totalRate / unitNum;
         return totalRate;
     }
 
@@ -2837,20 +2837,20 @@ public class CtrlQuestion : MonoBehaviour
                 continue;
             }
 
-            QuestionUnit unit2 = GetWordUniqueIdToQuestionUnit(_tryWordIdHistory[i]);
+            QuestionUnit tryWordUnit = GetWordUniqueIdToQuestionUnit(_tryWordIdHistory[i]);
             switch ((WordResultRating)_tryWordResultHistory[i])
             {
                 case WordResultRating.kBad:
-                    Debug.Log("    str:" + unit2.enWord + " rating:Bad");
+                    Debug.Log("    str:" + tryWordUnit.enWord + " rating:Bad");
                     break;
                 case WordResultRating.kNormal:
-                    Debug.Log("    str:" + unit2.enWord + " rating:Normal");
+                    Debug.Log("    str:" + tryWordUnit.enWord + " rating:Normal");
                     break;
                 case WordResultRating.kGood:
-                    Debug.Log("    str:" + unit2.enWord + " rating:Good");
+                    Debug.Log("    str:" + tryWordUnit.enWord + " rating:Good");
                     break;
                 case WordResultRating.kNone:
-                    Debug.Log("    str:" + unit2.enWord + " rating:None");
+                    Debug.Log("    str:" + tryWordUnit.enWord + " rating:None");
                     break;
                 default:
                     break;
