@@ -2016,7 +2016,7 @@ public class CtrlQuestion : MonoBehaviour
 
         // The average is rounded up and capped at 100; a total of 250 over 3 stages gives
         // ceil(83.3) = 84.
-        totalRate = (float)(total / unitNum);
+        totalRate = total / unitNum;
         totalRate = (float)Math.Ceiling(totalRate);
 
         if (100 < totalRate)
