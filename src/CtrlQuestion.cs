@@ -286,8 +286,7 @@ public class CtrlQuestion : MonoBehaviour
 
     public int GetStageIdToLocalIndex(int stageId, int categoryId)
     {
-        int localIndex = stageId - categoryId;
-        return localIndex;
+        return stageId - categoryId;
     }
 
     public int OpenNextStageId
@@ -798,9 +797,7 @@ public class CtrlQuestion : MonoBehaviour
         }
 
         // ランダムに出題
-        int questionIndex = _questionOrderIndexArray[questionOrderIndex];
-
-        return questionIndex;
+        return _questionOrderIndexArray[questionOrderIndex];
     }
 
     public QuestionUnit GetUnitData(int questionOrderIndex)
@@ -1016,8 +1013,7 @@ public class CtrlQuestion : MonoBehaviour
             }
         }
 
-        int categoryId = _categoryIdArray[max - 1];
-        return categoryId;
+        return _categoryIdArray[max - 1];
     }
 
     // -----
@@ -1367,24 +1363,21 @@ public class CtrlQuestion : MonoBehaviour
     {
         // A word unique id packs the stage id above the low 8 bits and the unit index in the low 8
         // bits; stage 3, unit 8 gives (3 << 8) | 8 = 776, and 776 >> 8 = 3.
-        int stageId = wordUniqueId >> 8;
-        return stageId;
+        return wordUniqueId >> 8;
     }
 
     public int GetWordUniqueIdToUnitId(int wordUniqueId)
     {
         // Only the low 8 bits hold the unit index, so a unit index of 256 or more cannot be packed
         // and read back intact; 776 & 0xFF = 8.
-        int unitId = wordUniqueId & 0x00FF;
-        return unitId;
+        return wordUniqueId & 0x00FF;
     }
 
     public int GetQuestionDataToWordUniqueId(int stageId, int unitId)
     {
         // The unit index is ORed into the low byte without masking, so a unit index above 255
         // bleeds into the stage id bits and the id no longer decodes to the same stage.
-        int wordUniqueId = (stageId << 8) | unitId;
-        return wordUniqueId;
+        return (stageId << 8) | unitId;
     }
 
     public QuestionUnit GetWordUniqueIdToQuestionUnit(int wordUniqueId)
@@ -2051,8 +2044,7 @@ public class CtrlQuestion : MonoBehaviour
 
     public int GetRankingStagePlayInfoHighScore()
     {
-        int stageIndex = CtrlQuestion.StageIdRanking;
-        return GetStagePlayInfoHighScore(stageIndex);
+        return GetStagePlayInfoHighScore(CtrlQuestion.StageIdRanking);
     }
 
     public int GetStagePlayInfoMaxStarNum(StagePlayInfo stagePlayInfo)
