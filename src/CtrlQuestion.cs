@@ -469,7 +469,7 @@ public class CtrlQuestion : MonoBehaviour
                 if (IsExamStage(stageId))
                 {
                     int starNum = GetStagePlayInfoMaxStarNum(stageId);
-                    if (3 <= starNum)
+                    if (CtrlScore.LockOpenStarNum <= starNum)
                     {
                         clearExamStageNum += 1;
                     }
@@ -1685,7 +1685,7 @@ public class CtrlQuestion : MonoBehaviour
     public bool IsAlreadyClearStage(int stageId)
     {
         int maxStarNum = GetStagePlayInfoMaxStarNum(stageId);
-        if (3 <= maxStarNum)
+        if (CtrlScore.LockOpenStarNum <= maxStarNum)
         {
             return true;
         }
