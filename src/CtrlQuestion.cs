@@ -286,8 +286,7 @@ public class CtrlQuestion : MonoBehaviour
 
     public int GetStageIdToLocalIndex(int stageId, int categoryId)
     {
-        int localIndex = stageId - categoryId;
-        return localIndex;
+        return stageId - categoryId;
     }
 
     public int OpenNextStageId
@@ -457,8 +456,8 @@ public class CtrlQuestion : MonoBehaviour
         int clearExamStageNum = 0;
         try
         {
-            int starRank4examStageId = CtrlSaveData.GetInstance().LoadLastRunExamStageId();
-            if (0 > starRank4examStageId)
+            int lastRunExamStageId = CtrlSaveData.GetInstance().LoadLastRunExamStageId();
+            if (0 > lastRunExamStageId)
             {
                 return clearExamStageNum;
             }
@@ -470,7 +469,7 @@ public class CtrlQuestion : MonoBehaviour
                 if (IsExamStage(stageId))
                 {
                     int starNum = GetStagePlayInfoMaxStarNum(stageId);
-                    if (3 <= starNum)
+                    if (CtrlScore.LockOpenStarNum <= starNum)
                     {
                         clearExamStageNum += 1;
                     }
@@ -798,9 +797,7 @@ public class CtrlQuestion : MonoBehaviour
         }
 
         // ランダムに出題
-        int questionIndex = _questionOrderIndexArray[questionOrderIndex];
-
-        return questionIndex;
+        return _questionOrderIndexArray[questionOrderIndex];
     }
 
     public QuestionUnit GetUnitData(int questionOrderIndex)
@@ -993,7 +990,7 @@ public class CtrlQuestion : MonoBehaviour
 
     private int _categoryIdToIndex(int categoryId)
     {
-        for (int i = _categoryIdArray.Length, idx = 0; idx < i; ++idx)
+        for (int max = _categoryIdArray.Length, idx = 0; idx < max; ++idx)
         {
             if (_categoryIdArray[idx] == categoryId)
             {
@@ -1016,8 +1013,7 @@ public class CtrlQuestion : MonoBehaviour
             }
         }
 
-        int categoryId = _categoryIdArray[max - 1];
-        return categoryId;
+        return _categoryIdArray[max - 1];
     }
 
     // -----
@@ -1367,24 +1363,21 @@ public class CtrlQuestion : MonoBehaviour
     {
         // A word unique id packs the stage id above the low 8 bits and the unit index in the low 8
         // bits; stage 3, unit 8 gives (3 << 8) | 8 = 776, and 776 >> 8 = 3.
-        int stageId = wordUniqueId >> 8;
-        return stageId;
+        return wordUniqueId >> 8;
     }
 
     public int GetWordUniqueIdToUnitId(int wordUniqueId)
     {
         // Only the low 8 bits hold the unit index, so a unit index of 256 or more cannot be packed
         // and read back intact; 776 & 0xFF = 8.
-        int unitId = wordUniqueId & 0x00FF;
-        return unitId;
+        return wordUniqueId & 0x00FF;
     }
 
     public int GetQuestionDataToWordUniqueId(int stageId, int unitId)
     {
         // The unit index is ORed into the low byte without masking, so a unit index above 255
         // bleeds into the stage id bits and the id no longer decodes to the same stage.
-        int wordUniqueId = (stageId << 8) | unitId;
-        return wordUniqueId;
+        return (stageId << 8) | unitId;
     }
 
     public QuestionUnit GetWordUniqueIdToQuestionUnit(int wordUniqueId)
@@ -1692,7 +1685,7 @@ public class CtrlQuestion : MonoBehaviour
     public bool IsAlreadyClearStage(int stageId)
     {
         int maxStarNum = GetStagePlayInfoMaxStarNum(stageId);
-        if (3 <= maxStarNum)
+        if (CtrlScore.LockOpenStarNum <= maxStarNum)
         {
             return true;
         }
@@ -1921,15 +1914,15 @@ public class CtrlQuestion : MonoBehaviour
 
         int totalRate = 0;
         QuestionUnits stageData = GetStageData(stagePlayInfo._stageId);
-        int num = stageData.units.Length;
+        int unitNum = stageData.units.Length;
 
-        for (int i = 0; i < num; ++i)
+        for (int i = 0; i < unitNum; ++i)
         {
             totalRate += GetStagePlayInfoWordMasterRate(stagePlayInfo, i);
         }
 
         // A stage with no words would divide by zero here.
-        totalRate = totalRate / num;
+        totalRate = totalRate / unitNum;
         return totalRate;
     }
 
@@ -2016,7 +2009,7 @@ public class CtrlQuestion : MonoBehaviour
 
         // The average is rounded up and capped at 100; a total of 250 over 3 stages gives
         // ceil(83.3) = 84.
-        totalRate = (float)(total / unitNum);
+        totalRate = total / unitNum;
         totalRate = (float)Math.Ceiling(totalRate);
 
         if (100 < totalRate)
@@ -2051,8 +2044,7 @@ public class CtrlQuestion : MonoBehaviour
 
     public int GetRankingStagePlayInfoHighScore()
     {
-        int stageIndex = CtrlQuestion.StageIdRanking;
-        return GetStagePlayInfoHighScore(stageIndex);
+        return GetStagePlayInfoHighScore(CtrlQuestion.StageIdRanking);
     }
 
     public int GetStagePlayInfoMaxStarNum(StagePlayInfo stagePlayInfo)
@@ -2837,20 +2829,20 @@ public class CtrlQuestion : MonoBehaviour
                 continue;
             }
 
-            QuestionUnit unit2 = GetWordUniqueIdToQuestionUnit(_tryWordIdHistory[i]);
+            QuestionUnit tryWordUnit = GetWordUniqueIdToQuestionUnit(_tryWordIdHistory[i]);
             switch ((WordResultRating)_tryWordResultHistory[i])
             {
                 case WordResultRating.kBad:
-                    Debug.Log("    str:" + unit2.enWord + " rating:Bad");
+                    Debug.Log("    str:" + tryWordUnit.enWord + " rating:Bad");
                     break;
                 case WordResultRating.kNormal:
-                    Debug.Log("    str:" + unit2.enWord + " rating:Normal");
+                    Debug.Log("    str:" + tryWordUnit.enWord + " rating:Normal");
                     break;
                 case WordResultRating.kGood:
-                    Debug.Log("    str:" + unit2.enWord + " rating:Good");
+                    Debug.Log("    str:" + tryWordUnit.enWord + " rating:Good");
                     break;
                 case WordResultRating.kNone:
-                    Debug.Log("    str:" + unit2.enWord + " rating:None");
+                    Debug.Log("    str:" + tryWordUnit.enWord + " rating:None");
                     break;
                 default:
                     break;
