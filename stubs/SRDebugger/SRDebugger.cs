@@ -1,4 +1,4 @@
-// Stand-in for SRDebugger's namespaces: src/SROptions.2.cs imports SRDebugger and SRDebugger.Services but
+// Stand-in for SRDebugger's namespaces: src/SROptions.DebugPanel.cs imports SRDebugger and SRDebugger.Services but
 // uses nothing from them (SROptions and SROptionsPropertyChanged are the project's own), so each holds
 // one placeholder type to make the namespace exist.
 namespace SRDebugger
