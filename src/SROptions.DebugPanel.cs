@@ -1000,9 +1000,9 @@ public partial class SROptions
 		get {
 			// Every read also logs the value, so the log can fill with entries each time the panel
 			// refreshes.
-			float tmp=CtrlSaveData.GetInstance().LoadVolumeAd();
-			Debug.Log("# Ad Volume : "+tmp );
-			return tmp;
+			float volume=CtrlSaveData.GetInstance().LoadVolumeAd();
+			Debug.Log("# Ad Volume : "+volume );
+			return volume;
 		}
 		set {
 			OnValueChanged ("VolumeAd", value);	// ログに出す
@@ -1023,12 +1023,12 @@ public partial class SROptions
 		return false;
 	}
 
-	private void _setCam(string name, bool f)
+	private void _setCam(string name, bool active)
 	{
 		GameObject gObj = GameObject.Find (name);
 		// An unknown name is ignored silently.
 		if (gObj) {
-			gObj.SetActive( f );
+			gObj.SetActive( active );
 		}
 	}
 
@@ -1107,15 +1107,15 @@ public partial class SROptions
 
 	// 内部用:OnValueChanged
 	// めんどくさいのでenumで受けずにSROptions側で判定してと仕様
-	private void OnValueChanged (string n, object newValue)
+	private void OnValueChanged (string name, object newValue)
 	{
 		// Every setter routes through here, so each change is written to the console as "[SRDebug]
 		// name value changed to value" before the panel is notified.
-		Debug.Log (SRF.SRFStringExtensions.Fmt ("[SRDebug] {0} value changed to {1}", n, newValue));
+		Debug.Log (SRF.SRFStringExtensions.Fmt ("[SRDebug] {0} value changed to {1}", name, newValue));
 		// The name passed in is the one listeners receive, and some callers pass a name that
 		// differs from the property, such as "IsForceCorrect" for ForceCorrect. A listener must
 		// match on the string actually sent, not on the property name.
-		OnPropertyChanged(n);
+		OnPropertyChanged(name);
 	}
 
 	/// <summary>
