@@ -845,11 +845,11 @@ public class CtrlInputArea : MonoBehaviour, IPointerClickHandler
 
         ObjWordJp objWordJp = null;
 
-        int num = _wordJps.Length;
+        int wordJpCount = _wordJps.Length;
 
         // 選出できる残数
         int optionNum = 0;
-        for (int index = 0; index < num; index++)
+        for (int index = 0; index < wordJpCount; index++)
         {
             if (null != _wordJps[index])
             {
@@ -861,7 +861,7 @@ public class CtrlInputArea : MonoBehaviour, IPointerClickHandler
 
         while (null == objWordJp)
         {
-            int index = Random.Range(0, num);
+            int index = Random.Range(0, wordJpCount);
             if (null == _wordJps[index])
             {
                 continue;
