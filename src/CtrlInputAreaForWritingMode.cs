@@ -198,7 +198,7 @@ public class CtrlInputAreaForWritingMode : CtrlInputArea
                              QuestionOrderIndex, true, _missCharNumber, countTimeRate );
 			// Each miss adds 10 times the combo border rate to the rating time of the eventual
 			// correct answer.
-			_addRatingTime += 10f * countTimeRate;
+			_addRatingTime += _badAddRatingTime * countTimeRate;
 
             _wordEn.HitIncorrect( scoreAddTime );
             FadeOut( true );
@@ -243,8 +243,7 @@ public class CtrlInputAreaForWritingMode : CtrlInputArea
 
             ObjWordJp objWordJp = CtrlWordJp.GetInstance().CreateForWritingMode( this, Vector3.zero, QuestionOrderIndex, i );
             _wordJps[ i ]       = objWordJp;
-            Vector3 pos         = objWordJp.PosForWriting;
-            objWordJp.transform.localPosition = pos;
+            objWordJp.transform.localPosition = objWordJp.PosForWriting;
             // Reparent only when needed; worldPositionStays false keeps the localPosition set
             // above.
             if( this.transform != objWordJp.transform.parent ){
