@@ -203,7 +203,6 @@ public class CtrlWritingMode : MonoBehaviour {
         objWordJp.PosForWriting = Vector3.zero;
 
         // 同文字複数で来ていたら無視する
-        int num = _charDic.Keys.Count;
         if (_charDic.ContainsKey(c) == false) {
             _charDic.Add(c, Vector3.zero);
         }
