@@ -37,7 +37,7 @@ public class CtrlWordEn : MonoBehaviour {
                 yield return null;
                 goNextFrameTime = Time.realtimeSinceStartup + 0.01f;
             }
-            _objWordEns[i] = Instantiate(_prefab, transform.position, Quaternion.identity, parent) as ObjWordEn;
+            _objWordEns[i] = Instantiate(_prefab, transform.position, Quaternion.identity, parent);
             _objWordEns[i].enabled = true;
             _objWordEns[i].gameObject.SetActive(false);
         }

@@ -51,7 +51,7 @@ public class CtrlWordJp : MonoBehaviour {
                 yield return null;
                 goNextFrameTime = Time.realtimeSinceStartup + 0.01f;
             }
-            _objWordJps[i] = Instantiate(_prefab, transform.position, Quaternion.identity, parent) as ObjWordJp;
+            _objWordJps[i] = Instantiate(_prefab, transform.position, Quaternion.identity, parent);
         }
 
         yield return null;
