@@ -83,9 +83,9 @@ public class CtrlWordJp : MonoBehaviour {
         if (CtrlQuestion.GetInstance().IsRankingStage()) {
             return;
         }
-        int num = 100 * 4;
+        int readingSlotNum = 100 * 4;
         int unitIndex = 0;
-        for (int i=0; i < num; i++) {
+        for (int i=0; i < readingSlotNum; i++) {
             if (i > 0 && (i % 4) == 0) {
                 unitIndex++;
             }
@@ -139,12 +139,12 @@ public class CtrlWordJp : MonoBehaviour {
                 objWord.gameObject.SetActive(true);
                 // Letters are lowercased before display, and the first character is the key used
                 // to look up positions in CtrlWritingMode.
-                string s = c.ToString().ToLower();
-                objWord.SetText(s);
+                string letter = c.ToString().ToLower();
+                objWord.SetText(letter);
 
                 objWordJpsIndex++;
 
-                CtrlWritingMode.GetInstance().AddPosInfoData(s[0], objWordJp);
+                CtrlWritingMode.GetInstance().AddPosInfoData(letter[0], objWordJp);
             }
 
             // Layout data is indexed by question order, while the pool and English words are
