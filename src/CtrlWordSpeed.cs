@@ -37,8 +37,7 @@ public class CtrlWordSpeed : MonoBehaviour {
     }
 
     public int CurrentIndex() {
-        float speed = CtrlSaveData.GetInstance().LoadWordSpeed();
-        return SpeedToIndex(speed);
+        return SpeedToIndex(CtrlSaveData.GetInstance().LoadWordSpeed());
     }
 
     /// <summary>
@@ -63,8 +62,8 @@ public class CtrlWordSpeed : MonoBehaviour {
     /// </summary>
     public void ChangeSpeed(int index) {
         float speed = CtrlSaveData.GetInstance().LoadWordSpeed();
-        int _index = SpeedToIndex(speed);
-        if (index == _index) {
+        int currentIndex = SpeedToIndex(speed);
+        if (index == currentIndex) {
             return;
         }
         float newSpeed = IndexToSpeed(index);
