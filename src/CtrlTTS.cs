@@ -136,7 +136,7 @@ public class CtrlTTS : MonoBehaviour {
 	// Sharp端末TTS関連
 	private bool _isEmopaVolumeCheckResult = false; // true:WarningShow済み flase:npop送信判定済 or emoparなし
 
-    public bool IsEmopaVolumeOk
+    public bool IsEmopaVolumeLow
     {
         get { return _isEmopaVolumeCheckResult; }
     }

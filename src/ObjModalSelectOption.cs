@@ -71,7 +71,7 @@ public class ObjModalSelectOption : ObjModalBase
   public void OnClickButtonPlay()
   {
     // This message is shown only once per dialog instance; the second tap proceeds.
-    if (CtrlTTS.GetInstance().IsEmopaVolumeOk && !_alreadyEmopaMessage) {
+    if (CtrlTTS.GetInstance().IsEmopaVolumeLow && !_alreadyEmopaMessage) {
       ObjMsgBoxDefault.GetInstance().OpenCheckEmopa();
       _alreadyEmopaMessage = true;
       return;

@@ -224,7 +224,7 @@ public class SupportTests
 		Assert.IsTrue(CtrlTTS.GetInstance().IsTtsInstall);
 		Assert.That(Save.LoadCheckTtsDateTime(), Is.EqualTo(DateTime.Now.AddHours(72)).Within(TimeSpan.FromMinutes(5)));
 		Assert.Greater(Save.LoadCheckEmoparDateTime(), DateTime.Now.AddYears(90));
-		Assert.IsFalse(CtrlTTS.GetInstance().IsEmopaVolumeOk);
+		Assert.IsFalse(CtrlTTS.GetInstance().IsEmopaVolumeLow);
 		_log.GetStringBuilder().Clear();
 		Launch(dir);
 		StringAssert.Contains("LoadCheckTtsDateTime() false", Log);
