@@ -485,7 +485,7 @@ public class CtrlTTS : MonoBehaviour {
     private float _getEmopaVolumeRate()
     {
         float volumeRate = 0;
-        int volume = _getVolume(STREAM_EMOPAR, out volumeRate);
+        _getVolume(STREAM_EMOPAR, out volumeRate);
         return volumeRate;
     }
 
