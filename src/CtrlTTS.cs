@@ -203,7 +203,7 @@ public class CtrlTTS : MonoBehaviour {
 
 
 	/// <summary>
-	/// EasyMTSを使ってTTS環境のチェックを行う
+	/// EasyTTSを使ってTTS環境のチェックを行う
 	/// </summary>
 	/// <returns>true:TTS環境OK false:NG</returns>
 	private bool _isExistPkg()
