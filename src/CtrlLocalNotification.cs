@@ -74,7 +74,7 @@ public class CtrlLocalNotification : MonoBehaviour
 			string title	= _titles[ i ];
 			string message	= _messages[ i ];
 			// Days become seconds; for example 3 days gives 259200 seconds.
-			int second		= SecondOfDay * (int) _days[ i ];
+			int second		= SecondOfDay * _days[ i ];
 			SendLocalNotification( title, message, second );
 		}
         // 復習モード解放通知
