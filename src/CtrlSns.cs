@@ -130,7 +130,7 @@ public class CtrlSns : MonoBehaviour
 
 	public void ShareScoreFacebook()
 	{
-		var message = _createSnsScoreMessage();
+		_createSnsScoreMessage();
 
 		// Only the URL is posted to Facebook; the built score message is not passed.
 		SocialWorker.PostFacebook( _url, null, resultSnsTwitterOrFacebook );
