@@ -23,8 +23,7 @@ public class ModelSendFormData
     {
         string result = _urlPrefix;
         result += _urlEntryOsInfoPrefix + WWW.EscapeURL(SystemInfo.operatingSystem);
-        string deviceModelStr = SystemInfo.deviceModel;
-        result += _urlEntryHardwareInfoPrefix + WWW.EscapeURL(deviceModelStr);
+        result += _urlEntryHardwareInfoPrefix + WWW.EscapeURL(SystemInfo.deviceModel);
 
         // The shared builder is reset first because it is static and may hold text from another
         // caller.
