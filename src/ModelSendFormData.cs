@@ -30,20 +30,20 @@ public class ModelSendFormData
         Utility.ResetStringBuilder();
         Utility.AppendStringBuilder("{ ");
 
-        CtrlSaveData instance = CtrlSaveData.GetInstance();
+        CtrlSaveData saveData = CtrlSaveData.GetInstance();
 
         Utility.AppendStringBuilder("\"Ve\":");
         Utility.AppendStringBuilder(version.bundleversion);
         Utility.AppendStringBuilder(", ");
         Utility.AppendStringBuilder("\"FiVe\":");
-        Utility.AppendStringBuilder(instance.LoadFirstPlayVersionNo());
+        Utility.AppendStringBuilder(saveData.LoadFirstPlayVersionNo());
         Utility.AppendStringBuilder(", ");
         Utility.AppendStringBuilder("\"FiDa\":");
-        Utility.AppendStringBuilder(instance.LoadFirstPlayDateTime());
+        Utility.AppendStringBuilder(saveData.LoadFirstPlayDateTime());
         Utility.AppendStringBuilder(", ");
 
         Utility.AppendStringBuilder("\"SNum\":");
-        Utility.AppendStringBuilder(instance.LoadStageClearCount().ToString());
+        Utility.AppendStringBuilder(saveData.LoadStageClearCount().ToString());
         Utility.AppendStringBuilder(", ");
 
         Utility.AppendStringBuilder("\"ExamFree\":");
@@ -63,26 +63,26 @@ public class ModelSendFormData
         Utility.AppendStringBuilder("], ");
 
         Utility.AppendStringBuilder("\"Tri\":");
-        Utility.AppendStringBuilder(instance.LoadTrialSubscription().ToString());
+        Utility.AppendStringBuilder(saveData.LoadTrialSubscription().ToString());
         Utility.AppendStringBuilder(", ");
 
         Utility.AppendStringBuilder("\"TriDa\":");
-        Utility.AppendStringBuilder(instance.LoadTrialSubscriptionDateTime().ToString());
+        Utility.AppendStringBuilder(saveData.LoadTrialSubscriptionDateTime().ToString());
         Utility.AppendStringBuilder(", ");
 
         Utility.AppendStringBuilder("\"VolBSV\":");
-        Utility.AppendStringBuilder(instance.LoadVolumeBgm().ToString());
+        Utility.AppendStringBuilder(saveData.LoadVolumeBgm().ToString());
         Utility.AppendStringBuilder("/");
-        Utility.AppendStringBuilder(instance.LoadVolumeSe().ToString());
+        Utility.AppendStringBuilder(saveData.LoadVolumeSe().ToString());
         Utility.AppendStringBuilder("/");
-        Utility.AppendStringBuilder(instance.LoadVolumeVoice().ToString());
+        Utility.AppendStringBuilder(saveData.LoadVolumeVoice().ToString());
         Utility.AppendStringBuilder(", ");
 
         Utility.AppendStringBuilder("\"Emopa\":");
-        Utility.AppendStringBuilder(instance.LoadCheckEmoparDateTime().ToString());
+        Utility.AppendStringBuilder(saveData.LoadCheckEmoparDateTime().ToString());
         Utility.AppendStringBuilder(", ");
         Utility.AppendStringBuilder("\"ExDa\":");
-        Utility.AppendStringBuilder(instance.LoadLastRunExamStageDateTime().ToString());
+        Utility.AppendStringBuilder(saveData.LoadLastRunExamStageDateTime().ToString());
         Utility.AppendStringBuilder(", ");
 
         Utility.AppendStringBuilder("\"Id\":");
@@ -93,13 +93,13 @@ public class ModelSendFormData
         Utility.AppendStringBuilder(", ");
 
         Utility.AppendStringBuilder("\"ViLv\":");
-        Utility.AppendStringBuilder(instance.LoadVisualLevel().ToString());
+        Utility.AppendStringBuilder(saveData.LoadVisualLevel().ToString());
 
         Utility.AppendStringBuilder("} ");
 
         // The IAP log JSON is appended after the closing brace, so the field holds two texts back
         // to back, not a single object.
-        Utility.AppendStringBuilder(instance.LoadModelLogIap());
+        Utility.AppendStringBuilder(saveData.LoadModelLogIap());
 
         result += _urlEntrySystemInfoPrefix + System.Uri.EscapeDataString(Utility.GetStringBuilder());
 
