@@ -136,7 +136,7 @@ public class CtrlTTS : MonoBehaviour {
 	// Sharp端末TTS関連
 	private bool _isEmopaVolumeCheckResult = false; // true:WarningShow済み flase:npop送信判定済 or emoparなし
 
-    public bool IsEmopaVolumeOk
+    public bool IsEmopaVolumeLow
     {
         get { return _isEmopaVolumeCheckResult; }
     }
@@ -203,7 +203,7 @@ public class CtrlTTS : MonoBehaviour {
 
 
 	/// <summary>
-	/// EasyMTSを使ってTTS環境のチェックを行う
+	/// EasyTTSを使ってTTS環境のチェックを行う
 	/// </summary>
 	/// <returns>true:TTS環境OK false:NG</returns>
 	private bool _isExistPkg()
@@ -485,7 +485,7 @@ public class CtrlTTS : MonoBehaviour {
     private float _getEmopaVolumeRate()
     {
         float volumeRate = 0;
-        int volume = _getVolume(STREAM_EMOPAR, out volumeRate);
+        _getVolume(STREAM_EMOPAR, out volumeRate);
         return volumeRate;
     }
 
