@@ -206,7 +206,7 @@ public class CtrlScore : MonoBehaviour
 
         // Only stages that are neither ranking nor brush-up reach here. Three or more stars set
         // the unlock flag, count a clear and send analytics.
-        if (3 <= _starNum
+        if (LockOpenStarNum <= _starNum
         && !CtrlQuestion.GetInstance().IsRankingStage()
         && !CtrlQuestion.GetInstance().IsBrushUpStage()
         )
