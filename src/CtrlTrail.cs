@@ -207,16 +207,16 @@ public class CtrlTrail : MonoBehaviour
     /// </summary>
     private void _calculateAutoPatternType()
     {
-        int animationValue = 0;
+        int patternIndex = 0;
 
         //自動の場合
         if (_autoPatternCalculate)
         {
             //ランダムで値を取得する
-            animationValue = Random.Range(0, 3);
+            patternIndex = Random.Range(0, 3);
             // Random.Range with ints excludes the upper bound, so auto selection yields only
             // kAlignment, kSlide or kSnake; kSnakeWave is reached only when set directly.
-            _patternType = (Pattern)animationValue;
+            _patternType = (Pattern)patternIndex;
         }
     }
 
@@ -287,8 +287,7 @@ public class CtrlTrail : MonoBehaviour
         }
 
         //軌跡コンポーネントの取得
-        ObjTrail component = objTrail.GetComponent<ObjTrail>();
-        return component;
+        return objTrail.GetComponent<ObjTrail>();
     }
 
     /// <summary>
@@ -297,15 +296,15 @@ public class CtrlTrail : MonoBehaviour
     private ObjTrail _create(Vector3 startPos, float duration, Vector3[] paths)
     {
         //軌跡オブジェクトの取得
-        ObjTrail component = _createPrefab(startPos);
-        if (!component)
+        ObjTrail trail = _createPrefab(startPos);
+        if (!trail)
         {
             return null;
         }
 
         //軌跡の移動処理を開始する
-        component.MoveStart(duration, paths, _easeType);
-        return component;
+        trail.MoveStart(duration, paths, _easeType);
+        return trail;
     }
 
     /// <summary>
@@ -314,14 +313,14 @@ public class CtrlTrail : MonoBehaviour
     private ObjTrail _createByPatternTypeSnake(Vector3 startPos, float duration, Vector3[] paths)
     {
         //軌跡オブジェクトの取得
-        ObjTrail component = _createPrefab(startPos);
-        if (!component)
+        ObjTrail trail = _createPrefab(startPos);
+        if (!trail)
         {
             return null;
         }
         //軌跡の移動処理を開始する
-        component.MoveStartDOTween(duration, paths, _patternSnakeEaseType);
-        return component;
+        trail.MoveStartDOTween(duration, paths, _patternSnakeEaseType);
+        return trail;
     }
 
     /// <summary>
@@ -345,8 +344,8 @@ public class CtrlTrail : MonoBehaviour
             {
                 // Random.Range(0, 2) gives 0 or 1, so the upper start height is chosen about half
                 // the time unless forceUnder is set.
-                int animationValue0 = Random.Range(0, 2);
-                if (animationValue0 != 0)
+                int startPosPattern = Random.Range(0, 2);
+                if (startPosPattern != 0)
                 {
                     _startViewPortPos.y = _startPosYPattern1;
                 }
@@ -357,12 +356,12 @@ public class CtrlTrail : MonoBehaviour
         _targetViewPortPos = Camera.main.WorldToViewportPoint(_targetPos);
 
 		// ターゲットのx座標に近すぎる場合は開始位置をずらす
-		float animationValue1 = _startViewPortPos.x - _targetViewPortPos.x;
+		float startDiffX = _startViewPortPos.x - _targetViewPortPos.x;
 		// Pushes the start sideways away from the target, e.g. start x 0.45, target x 0.50 with
 		// 0.1 threshold and correction gives 0.35.
-		if (_targetPosThresholdValue > Mathf.Abs(animationValue1))
+		if (_targetPosThresholdValue > Mathf.Abs(startDiffX))
 		{
-			if (0.0f > animationValue1)
+			if (0.0f > startDiffX)
 			{
 				_startViewPortPos.x -= _targetPosCorrectionValue;
 			}
@@ -373,11 +372,11 @@ public class CtrlTrail : MonoBehaviour
 		}
 
 		// ビューポート座標をワールド座標に変換
-		Vector3 animationValue2 = Camera.main.ViewportToWorldPoint(_startViewPortPos);
+		Vector3 startWorldPos = Camera.main.ViewportToWorldPoint(_startViewPortPos);
 		// ViewportToWorldPoint uses the viewport z as the camera distance; z is then overwritten
 		// to the trail plane.
-		animationValue2.z = _trailPosZ;
-		return animationValue2;
+		startWorldPos.z = _trailPosZ;
+		return startWorldPos;
 	}
 
     /// <summary>
@@ -440,23 +439,22 @@ public class CtrlTrail : MonoBehaviour
 
         for (int count = 0; count < _trailCount; count++)
         {
-            Vector3 animationPoint = new Vector3(0.0f, 0.0f, 0.0f);
+            Vector3 centerPos = new Vector3(0.0f, 0.0f, 0.0f);
             // Trails fan out 45 degrees apart around the target, plus 15; a target on the right
             // half turns the fan by 180 degrees. With more than 8 trails angles repeat.
-            float animationValue = count * 45.0f;
+            float angle = count * 45.0f;
             if (0.5f < _targetViewPortPos.x)
             {
-                animationValue += 180.0f;
+                angle += 180.0f;
             }
 
             //ちょっと角度をずらす
-            animationValue += 15.0f;
+            angle += 15.0f;
 
-            float animationDistance = _patternAlignmentRadius;
-            animationPoint = Utility.GetCenter2RotPos(_targetPos, animationValue, animationDistance);
-            animationPoint.z = _trailPosZ;
+            centerPos = Utility.GetCenter2RotPos(_targetPos, angle, _patternAlignmentRadius);
+            centerPos.z = _trailPosZ;
 
-            ObjTrail trail = _create(_startPos, _duration, animationPoint);
+            ObjTrail trail = _create(_startPos, _duration, centerPos);
             _createObjTrails.Add(trail);
         }
     }
@@ -471,24 +469,24 @@ public class CtrlTrail : MonoBehaviour
 
         for (int count = 0; count < _trailCount; count++)
         {
-            Vector3 animationPoint = new Vector3(0.0f, 0.0f, 0.0f);
-            float animationSlideValue = count * _patternSlideWidthInterval;
+            Vector3 centerPos = new Vector3(0.0f, 0.0f, 0.0f);
+            float slideWidth = count * _patternSlideWidthInterval;
 
             //Xが0.5より左の場合はマイナス以外はプラス
             if (_baseCenterViewPortPos.x < 0.5f)
             {
                 // The x here is in viewport units, but it is used directly as a world-space
                 // waypoint without conversion.
-                animationPoint.x = _baseCenterViewPortPos.x - animationSlideValue;
+                centerPos.x = _baseCenterViewPortPos.x - slideWidth;
             }
             else
             {
-                animationPoint.x = _baseCenterViewPortPos.x + animationSlideValue;
+                centerPos.x = _baseCenterViewPortPos.x + slideWidth;
             }
-            animationPoint.y = _baseCenterViewPortPos.y;
-            animationPoint.z = _trailPosZ;
+            centerPos.y = _baseCenterViewPortPos.y;
+            centerPos.z = _trailPosZ;
 
-            ObjTrail trail = _create(_startPos, _duration, animationPoint);
+            ObjTrail trail = _create(_startPos, _duration, centerPos);
             _createObjTrails.Add(trail);
         }
     }
@@ -499,45 +497,45 @@ public class CtrlTrail : MonoBehaviour
     private void _createByPatternTypeSnake(bool wave)
     {
         //開始位置からターゲットへのベクトルを取得
-        Vector3 animationVector = _targetPos - _startPos;
+        Vector3 toTarget = _targetPos - _startPos;
         // If start and target coincide the magnitude is zero and the normalized vector becomes
         // NaN.
-        float animationMagnitude = animationVector.magnitude;
+        float length = toTarget.magnitude;
 
         //正規化(長さが1になる)
-        Vector3 animationNormal = animationVector / animationMagnitude;
+        Vector3 direction = toTarget / length;
 
         //開始と目標の間の角度を取得
-        float animationBetweenAngle = Utility.Get2PointBetweenAngle(_startPos, _targetPos);
+        float betweenAngle = Utility.Get2PointBetweenAngle(_startPos, _targetPos);
 
         // セグメントパスを計算
-        int animationCount0 = 0;
-        int animationCount1 = 0;
+        int trailIndex = 0;
+        int waypointIndex = 0;
 
         // _patternSnakeEaseWaypointPoss must be at least as long as _patternSnakeEaseWaypointRates
         // or this throws.
-        for (animationCount1 = 0; animationCount1 < _patternSnakeEaseWaypointRates.Length; animationCount1++)
+        for (waypointIndex = 0; waypointIndex < _patternSnakeEaseWaypointRates.Length; waypointIndex++)
         {
             //進行度取得
-            float rateMovement = _patternSnakeEaseWaypointRates[animationCount1];
+            float rateMovement = _patternSnakeEaseWaypointRates[waypointIndex];
 
             //開始位置から割合分進めた位置
-            Vector3 movementValue = animationNormal * (rateMovement * animationMagnitude);
+            Vector3 movementValue = direction * (rateMovement * length);
             //中継点の基準座標
-            _patternSnakeEaseWaypointPoss[animationCount1] =
+            _patternSnakeEaseWaypointPoss[waypointIndex] =
                 _startPos + movementValue;
         }
 
         //正規化方向は-1か+1どちらに進むか決まる
-        float animationDirectionScale = -1.0f;
+        float startDirectionScale = -1.0f;
         // One side is chosen per Create, so all trails in this call share the starting side.
         if (0 < UnityEngine.Random.Range(0, 2))
         {
-            animationDirectionScale = 1.0f;
+            startDirectionScale = 1.0f;
         }
-        float localDirectionScale = animationDirectionScale;
+        float localDirectionScale = startDirectionScale;
 
-        for (animationCount0 = 0; animationCount0 < _trailCount; animationCount0++)
+        for (trailIndex = 0; trailIndex < _trailCount; trailIndex++)
         {
         	//WAVEでない場合は毎回同じ向きから始める
             if (!wave)
@@ -545,41 +543,41 @@ public class CtrlTrail : MonoBehaviour
                 // Without wave every trail starts on the same side; with wave the alternation
                 // carries over, so with an odd waypoint count consecutive trails start on opposite
                 // sides.
-                localDirectionScale = animationDirectionScale;
+                localDirectionScale = startDirectionScale;
             }
 
             //経路
-            Vector3[] autoStartPoss = new Vector3[_patternSnakeEaseWaypointRates.Length + 2];
+            Vector3[] paths = new Vector3[_patternSnakeEaseWaypointRates.Length + 2];
             //ギズモ表示用
-            _debugPaths = autoStartPoss;
+            _debugPaths = paths;
             // The path length is waypoint count + 2: start, each offset waypoint, then target.
-            autoStartPoss[0] = _startPos;
+            paths[0] = _startPos;
 
             //仲介位置
             //新たに仲介点の算出
-            autoStartPoss[_patternSnakeEaseWaypointRates.Length + 1] = _targetPos;
-            for (animationCount1 = 0;
-                 animationCount1 < _patternSnakeEaseWaypointRates.Length;
-                 animationCount1++)
+            paths[_patternSnakeEaseWaypointRates.Length + 1] = _targetPos;
+            for (waypointIndex = 0;
+                 waypointIndex < _patternSnakeEaseWaypointRates.Length;
+                 waypointIndex++)
             {
                 //どこの幅にするか
-                float animationDistance =
+                float distance =
                     UnityEngine.Random.Range(_patternSnakeEaseWaypointWideMin, _patternSnakeEaseWaypointWideMax);
 
                 //角度分どっちに振ってるか
-                float animationSlideAngle = animationBetweenAngle + (90.0f * localDirectionScale);
+                float slideAngle = betweenAngle + (90.0f * localDirectionScale);
 
-                autoStartPoss[animationCount1 + 1] = Utility.GetCenter2RotPos(
-                    _patternSnakeEaseWaypointPoss[animationCount1],
-                    animationSlideAngle,
-                    animationDistance);
+                paths[waypointIndex + 1] = Utility.GetCenter2RotPos(
+                    _patternSnakeEaseWaypointPoss[waypointIndex],
+                    slideAngle,
+                    distance);
 
                 //左右入れ替え
                 localDirectionScale *= -1.0f;
             }
 
             //軌跡を作成
-            ObjTrail trail = _createByPatternTypeSnake(_startPos, _duration, autoStartPoss);
+            ObjTrail trail = _createByPatternTypeSnake(_startPos, _duration, paths);
             _createObjTrails.Add(trail);
         }
     }
@@ -593,7 +591,7 @@ public class CtrlTrail : MonoBehaviour
     {
         Gizmos.color = Color.red;
         //点の大きさ
-        float animationGizmosRadius = 0.5f;
+        float gizmosRadius = 0.5f;
 
         if (null == _debugPaths)
         {
@@ -607,15 +605,15 @@ public class CtrlTrail : MonoBehaviour
         //表示
         for (int count0 = 0; count0 < _debugPaths.Length; count0++)
         {
-            Gizmos.DrawWireSphere(_debugPaths[count0], animationGizmosRadius);
+            Gizmos.DrawWireSphere(_debugPaths[count0], gizmosRadius);
         }
 
-        Vector3 animationCenterPoint =
+        Vector3 centerPoint =
                 Utility.GetCenter2RotPos(_debugPaths[0], _debugAngle, _debugDistance);
 
         //確認用の円
         Gizmos.color = Color.green;
-        Gizmos.DrawWireSphere(animationCenterPoint, animationGizmosRadius);
+        Gizmos.DrawWireSphere(centerPoint, gizmosRadius);
     }
 
 }
