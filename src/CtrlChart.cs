@@ -153,11 +153,11 @@ public class CtrlChart : MonoBehaviour {
 
         for (int i = 0; i < _chartPoints.Length; i++)
         {
-            GameObject _obj = (GameObject)Instantiate(_prefabChartValueText, Vector3.zero, Quaternion.identity , _objSpace.transform);
-            _chartPoints[i].textObj = _obj.GetComponent<TextFxTextMeshProUGUI>();
-            _obj.SetActive(false);
-            _chartPoints[i].chartValueText = _obj;
-            _chartPoints[i].chartValueTextPos = _obj.GetComponent<RectTransform>();
+            GameObject _valueText = Instantiate(_prefabChartValueText, Vector3.zero, Quaternion.identity , _objSpace.transform);
+            _chartPoints[i].textObj = _valueText.GetComponent<TextFxTextMeshProUGUI>();
+            _valueText.SetActive(false);
+            _chartPoints[i].chartValueText = _valueText;
+            _chartPoints[i].chartValueTextPos = _valueText.GetComponent<RectTransform>();
         }
 
 
@@ -209,7 +209,7 @@ public class CtrlChart : MonoBehaviour {
         //レート値
         for (_work = 0; _work < _dataNum; _work++)
         {
-            float _ff = (float)(_chartPoints[_work].baseValue);
+            float _baseValue = (float)(_chartPoints[_work].baseValue);
 
             // A maximum of 0 means every slot is 0, so the ratio is forced to 0 instead of
             // dividing by zero.
@@ -219,7 +219,7 @@ public class CtrlChart : MonoBehaviour {
             }
             else
             {
-                _chartPoints[_work].rateValue = _ff / (float)_baseValueMax;
+                _chartPoints[_work].rateValue = _baseValue / (float)_baseValueMax;
             }
 
 
@@ -240,8 +240,8 @@ public class CtrlChart : MonoBehaviour {
         for (int i = 0; i < _chartPoints.Length; i++)
         {
             //非表示にする
-            GameObject _obj = _chartPoints[i].chartValueText;
-            _obj.SetActive(false);
+            GameObject _valueText = _chartPoints[i].chartValueText;
+            _valueText.SetActive(false);
         }
 
     }
@@ -278,12 +278,12 @@ public class CtrlChart : MonoBehaviour {
 
             //点打ちされる場所にtextを表示させる
 
-            GameObject _obj = _chartPoints[i].chartValueText;
+            GameObject _valueText = _chartPoints[i].chartValueText;
 
             // Covers the padding slot and real zero scores alike; neither gets a label.
             if (_chartPoints[i].baseValue == 0)
             {
-                _obj.SetActive(false);
+                _valueText.SetActive(false);
             }
             else
             {
@@ -295,16 +295,16 @@ public class CtrlChart : MonoBehaviour {
                 // gets delay 1.1 and the next 1.2.
                 float _delay = _chartValueTextDelayBase + (_chartValueTextDelayAdd * i);
 
-                _obj.SetActive(true);
+                _valueText.SetActive(true);
                 _chartPoints[i].textObj.AnimationManager.ResetAnimation();
                 _chartPoints[i].textObj.AnimationManager.PlayAnimation( _delay ,0 );
 
                 _chartPoints[i].chartValueTextPos.position = RectTransformUtility.WorldToScreenPoint(Camera.main, _chartPoints[i].worldPos);
 
                 // Needs Camera.main; the label is raised by the offset in screen units.
-                Vector3 _vv = RectTransformUtility.WorldToScreenPoint(Camera.main, _chartPoints[i].worldPos);
-                _vv.y += _chartValueTextPosYOffset;
-                _chartPoints[i].chartValueTextPos.position = _vv;
+                Vector3 _screenPos = RectTransformUtility.WorldToScreenPoint(Camera.main, _chartPoints[i].worldPos);
+                _screenPos.y += _chartValueTextPosYOffset;
+                _chartPoints[i].chartValueTextPos.position = _screenPos;
 
 
 
@@ -314,9 +314,7 @@ public class CtrlChart : MonoBehaviour {
         }
 
 
-        float _time = 1f;
-
-        _trail.Play(_worldPos, _time);
+        _trail.Play(_worldPos, 1f);
 
     }
 
