@@ -670,10 +670,10 @@ public class CtrlMenu : MonoBehaviour
 		CtrlOffScreen.GetInstance().CleanCoroutineRadialBlur();
 
 		// メニュースタックを削除し、仮に前の画面としてobjMenuResultをスタックに積んでおきResultからTitle（+SelectMenu等）を表示しているようにみせる
-		ObjMenuBase obj = GameSystem.GetInstance().ObjMenuResult;
+		ObjMenuBase objMenuResult = GameSystem.GetInstance().ObjMenuResult;
 		// The result menu is pushed as the only history entry, so back from the next menu returns
 		// to results, and _changeNewMenu is set to it.
-		ResetMenuStack(obj);
+		ResetMenuStack(objMenuResult);
 
 		// TextToSpeechの状態を初期に戻しておく
 		CtrlTTS.GetInstance().Reset();
