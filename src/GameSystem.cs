@@ -236,7 +236,7 @@ public class GameSystem : MonoBehaviour
         mainCamera.AddComponent<CtrlMainCamera>();
 
         GameObject offScreenCamera = _createObject("OffScreenCamera", transform, true);
-        CtrlOffScreen ctrlOffScreen = offScreenCamera.AddComponent<CtrlOffScreen>();
+        offScreenCamera.AddComponent<CtrlOffScreen>();
         // The off-screen camera carries the blur filter and the shake that CtrlOffScreen looks up on it.
         Camera camera = CtrlOffScreen.OffScreenCamera;
         if (null == camera.GetComponent<CameraFilterPack_Blur_Radial_Fast>())
