@@ -239,8 +239,8 @@ public class CtrlScreen : MonoBehaviour
 
             // Looks up the scene named GameSystem, not the active scene, so that scene must be
             // loaded.
-            var activeScene = SceneManager.GetSceneByName("GameSystem");
-            var rootGameObjects = activeScene.GetRootGameObjects();
+            var gameSystemScene = SceneManager.GetSceneByName("GameSystem");
+            var rootGameObjects = gameSystemScene.GetRootGameObjects();
 
             Debug.Log("    rootGameObjects.Length:" + rootGameObjects.Length);
             for(int i = 0; i < rootGameObjects.Length; ++i)
