@@ -163,9 +163,6 @@ public class CtrlExploder : MonoBehaviour
         // Waits one frame with the root disabled before the fragments are reset.
         yield return null;
 
-        //親の位置と回転角を取得
-        Vector3 basePos = gameObject.transform.position;
-
         foreach (Fragment fragment in _fragmentObjectList)
         {
             if (null == fragment) { continue; }
