@@ -31,21 +31,21 @@ public class CtrlSimpleVisualLevel : MonoBehaviour
 
 	public void DisableDoTweenAnimation(bool f)
 	{
-        foreach(var obj in _disableDoTweenAnimations)
+        foreach(var animation in _disableDoTweenAnimations)
         {
             if (f)
             {
                 // Playing backwards returns each listed tween toward its start, and autoplay is
                 // switched off after.
-                obj.DOPlayBackwards();
+                animation.DOPlayBackwards();
             }
             else
             {
-                obj.DOPlayForward();
+                animation.DOPlayForward();
             }
 
             // Autoplayを殺す.
-            obj.autoPlay = !f;
+            animation.autoPlay = !f;
         }
 
         // 無効時はAnimationのコンポーネント自体を削除.
@@ -54,12 +54,12 @@ public class CtrlSimpleVisualLevel : MonoBehaviour
             foreach (var rootObj in _disableDoTweenAnimationRoots)
             {
                 var animations = rootObj.GetComponentsInChildren<DOTweenAnimation>(true);
-                foreach(var a in animations)
+                foreach(var animation in animations)
                 {
                     // Components under these roots are destroyed, so
                     // DisableDoTweenAnimation(false) cannot bring them back. Only the listed
                     // animations replay.
-                    Destroy(a);
+                    Destroy(animation);
                 }
             }
         }
@@ -68,12 +68,12 @@ public class CtrlSimpleVisualLevel : MonoBehaviour
     public void DisableTextFxTextAnimations(GameObject root)
     {
 		var animations = root.GetComponentsInChildren<TextFx.TextFxTextMeshProUGUI>(true);
-        foreach (var a in animations)
+        foreach (var textFx in animations)
         {
-            if (null != a.AnimationManager)
+            if (null != textFx.AnimationManager)
             {
                 // Only components that have an AnimationManager are disabled.
-                a.ForceAnimationDisable(true);
+                textFx.ForceAnimationDisable(true);
             }
         }
 	}
@@ -81,11 +81,11 @@ public class CtrlSimpleVisualLevel : MonoBehaviour
     public void DisableShinyReflect(GameObject root, bool f)
     {
 		var animations = root.GetComponentsInChildren<_2dxFX_AL_Shiny_Reflect>(true);
-        foreach(var a in animations)
+        foreach(var shinyReflect in animations)
         {
-            a.enabled = !f;
+            shinyReflect.enabled = !f;
             // Hides the object itself as well as turning off the component.
-            a.gameObject.SetActive(!f);
+            shinyReflect.gameObject.SetActive(!f);
         }
 	}
 	//--------------------------------------------------------------------------
