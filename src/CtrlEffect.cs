@@ -37,14 +37,14 @@ public class CtrlEffect : MonoBehaviour {
 		ParticleSystem _retParam = null;
 		// One pool per prefab.
 		Pool pool = Pool.GetObjectPool( _prefabObjEffectparticleTap.gameObject );
-		GameObject oj = pool.GetInstance(parent,pos);
+		GameObject effectObj = pool.GetInstance(parent,pos);
 		// The pool may hand back null, and then callers get null too.
-		if( null == oj )
+		if( null == effectObj )
 		{
 			return null;
 		}
 
-		_retParam = oj.GetComponent<ParticleSystem>();
+		_retParam = effectObj.GetComponent<ParticleSystem>();
 
 		// On the simple visual level the instance is still returned, but it emits nothing.
 		if(CtrlScreen.GetInstance().IsSimpleCurrentVisualLevel() )
