@@ -49,9 +49,7 @@ public class CtrlDateTime: MonoBehaviour
 	/// </summary>
 	public int GetDiffSecond( DateTime targetDate )
 	{
-		DateTime baseDate = System.DateTime.Now;
-
-		return GetDiffSecond(baseDate,targetDate);
+		return GetDiffSecond(System.DateTime.Now,targetDate);
 
 	}
 
@@ -60,8 +58,7 @@ public class CtrlDateTime: MonoBehaviour
 		
 		// Signed difference. A past target gives negative parts, and each negative part is printed
 		// with its own minus sign.
-		TimeSpan deltaTime = targetDate - baseDate;
-		return GetSecondToTimeStr(deltaTime);
+		return GetSecondToTimeStr(targetDate - baseDate);
 	}
 
 	public string GetSecondToTimeStr( TimeSpan deltaTime ){
@@ -92,9 +89,7 @@ public class CtrlDateTime: MonoBehaviour
 	/// </summary>
 	public bool CheckDifferenceDay( DateTime targetDate )
 	{
-		DateTime baseDate = System.DateTime.Now;
-
-		return CheckDifferenceDay(baseDate,targetDate);
+		return CheckDifferenceDay(System.DateTime.Now,targetDate);
 	}
 
 	/// <summary>
