@@ -96,9 +96,7 @@ public class CtrlBg : MonoBehaviour {
     public void SetBgColorRate(float rate)
     {
         // Rate 1 gives the start colour and 0 the end colour; Lerp clamps rates outside 0 to 1.
-        Color bgCol = Color.Lerp(_bgEndColor, _bgStartColor, rate);
-
-        SetBgColor(bgCol);
+        SetBgColor(Color.Lerp(_bgEndColor, _bgStartColor, rate));
     }
 
 
