@@ -60,9 +60,8 @@ public class CtrlSplash : MonoBehaviour
 		Debug.Log( string.Format( "[ms020] diffTime: '{0}' duration: '{1}' ", diffTime, duration ) );
 
 		yield return new WaitForSeconds( duration );
-		var currentScene = this.gameObject.scene;
 		// Removes the splash scene, leaving the additively loaded ones.
-		SceneManager.UnloadSceneAsync(currentScene);
+		SceneManager.UnloadSceneAsync(this.gameObject.scene);
 	}
 
 	/// <summary>
