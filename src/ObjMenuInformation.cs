@@ -161,16 +161,16 @@ public class ObjMenuInformation : ObjMenuBase, IEnhancedScrollerDelegate
         {
             return 0;
         }
-        int num = 0;
+        int count = 0;
         for (int i = 0; i < _infomationArray.Length; i++)
         {
             if (!_checkDisplayTarget(_infomationArray[i]))
             {
                 continue;
             }
-            num++;
+            count++;
         }
-        return num;
+        return count;
     }
 
     /// <summary>
@@ -259,13 +259,13 @@ public class ObjMenuInformation : ObjMenuBase, IEnhancedScrollerDelegate
                 _infomationArray[i].IsNew = false;
             }
         }
-        for (int num = _infomationArray.Length - 1; num >= 0; num--)
+        for (int i = _infomationArray.Length - 1; i >= 0; i--)
         {
-            if (!_checkDisplayTarget(_infomationArray[num]))
+            if (!_checkDisplayTarget(_infomationArray[i]))
             {
                 continue;
             }
-            _viewDatas.Add(_infomationArray[num]);
+            _viewDatas.Add(_infomationArray[i]);
         }
         return _viewDatas;
     }
@@ -279,34 +279,32 @@ public class ObjMenuInformation : ObjMenuBase, IEnhancedScrollerDelegate
         _isForceDisplay = false;
         try
         {
-            int num = _infomationArray.Length;
+            int infoCount = _infomationArray.Length;
             _saveDataArray = CtrlSaveData.GetInstance().LoadInformationHistory();
             if (_saveDataArray == null)
             {
-                _saveDataArray = new bool[num];
-                for (int i = 0; i < num; i++)
+                _saveDataArray = new bool[infoCount];
+                for (int i = 0; i < infoCount; i++)
                 {
                     _saveDataArray[i] = true;
                 }
             }
-            int num2 = _saveDataArray.Length;
-            int num3 = num - num2;
-            if (num2 != num)
+            int savedCount = _saveDataArray.Length;
+            if (savedCount != infoCount)
             {
-                bool[] array = new bool[num];
-                num3 = num - num2;
-                for (int j = 0; j < num; j++)
+                bool[] resizedArray = new bool[infoCount];
+                for (int j = 0; j < infoCount; j++)
                 {
-                    array[j] = false;
+                    resizedArray[j] = false;
                 }
-                for (int k = 0; k < num2 && k < num; k++)
+                for (int k = 0; k < savedCount && k < infoCount; k++)
                 {
-                    array[k] = _saveDataArray[k];
+                    resizedArray[k] = _saveDataArray[k];
                 }
-                _saveDataArray = array;
+                _saveDataArray = resizedArray;
                 // New entries that can't be shown on this platform are marked read. A new entry
                 // that can be shown sets _isForceDisplay instead.
-                for (int l = 0; l < num; l++)
+                for (int l = 0; l < infoCount; l++)
                 {
                     if (_saveDataArray[l])
                     {
