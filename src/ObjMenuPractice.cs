@@ -73,11 +73,8 @@ public class ObjMenuPractice : ObjMenuBase
         {
             _buttonChildrens = _stageButtonRoot.GetComponentsInChildren<ObjMenuButtonStage>(false);
         }
-        int num = 0;
-        ObjMenuButtonStage[] array = _buttonChildrens;
-        foreach (ObjMenuButtonStage objMenuButtonStage in array)
+        foreach (ObjMenuButtonStage objMenuButtonStage in _buttonChildrens)
         {
-            num++;
             if (objMenuButtonStage.gameObject.activeSelf)
             {
                 objMenuButtonStage.SetEnable(false);
@@ -96,8 +93,7 @@ public class ObjMenuPractice : ObjMenuBase
     {
         if (!_isForceOpenSelectOption)
         {
-            ObjMenuBase objMenuBase = CtrlMenu.GetInstance().PopMenuObj();
-            CtrlMenu.GetInstance().ChangeMenu(this, objMenuBase, true);
+            CtrlMenu.GetInstance().ChangeMenu(this, CtrlMenu.GetInstance().PopMenuObj(), true);
         }
     }
 
@@ -116,12 +112,12 @@ public class ObjMenuPractice : ObjMenuBase
     /// </summary>
     private void _checkEnableStageButton()
     {
-        int num = 0;
+        int childIndex = 0;
         int currentCategoryId = CtrlQuestion.GetInstance().CurrentCategoryId;
         int stageNumberWithinCategory = CtrlQuestion.GetInstance().GetStageNumberWithinCategory(currentCategoryId);
         foreach (Transform item in _stageButtonRoot.transform)
         {
-            if (num >= stageNumberWithinCategory)
+            if (childIndex >= stageNumberWithinCategory)
             {
                 item.gameObject.SetActive(false);
             }
@@ -129,7 +125,7 @@ public class ObjMenuPractice : ObjMenuBase
             {
                 item.gameObject.SetActive(true);
             }
-            num++;
+            childIndex++;
         }
     }
 
@@ -155,13 +151,11 @@ public class ObjMenuPractice : ObjMenuBase
         // Collected after the visibility pass, so the array only holds buttons that were active at
         // that moment.
         _buttonChildrens = _stageButtonRoot.GetComponentsInChildren<ObjMenuButtonStage>(false);
-        ObjMenuButtonStage[] array = _buttonChildrens;
-        foreach (ObjMenuButtonStage objMenuButtonStage in array)
+        foreach (ObjMenuButtonStage objMenuButtonStage in _buttonChildrens)
         {
             if (objMenuButtonStage.gameObject.activeSelf)
             {
-                int stageIndex = objMenuButtonStage.StageIndex;
-                int stageIdFromllIndex = CtrlQuestion.GetInstance().GetStageIndexToStageId(stageIndex);
+                int stageIdFromllIndex = CtrlQuestion.GetInstance().GetStageIndexToStageId(objMenuButtonStage.StageIndex);
                 objMenuButtonStage.IsLock = CtrlQuestion.GetInstance().CheckLockStage(stageIdFromllIndex);
                 objMenuButtonStage.StartLock(false);
             }
@@ -187,18 +181,16 @@ public class ObjMenuPractice : ObjMenuBase
             }
             _isForceOpenSelectOption = false;
         }
-        float lockIconDelay = _lockIconDelayStart;
         int ctr = 0;
-        ObjMenuButtonStage[] array2 = _buttonChildrens;
-        foreach (ObjMenuButtonStage objMenuButtonStage2 in array2)
+        foreach (ObjMenuButtonStage objMenuButtonStage in _buttonChildrens)
         {
-            if (!objMenuButtonStage2.gameObject.activeSelf)
+            if (!objMenuButtonStage.gameObject.activeSelf)
             {
                 continue;
             }
-            objMenuButtonStage2.SetEnable(true);
-            bool isLock = objMenuButtonStage2.IsLock;
-            _startLockIcon(objMenuButtonStage2, isLock);
+            objMenuButtonStage.SetEnable(true);
+            bool isLock = objMenuButtonStage.IsLock;
+            _startLockIcon(objMenuButtonStage, isLock);
             // Yields only on every fifth active button (indices 0, 5, 10…), so buttons reveal in
             // groups of five.
             if (ctr++ % 5 == 0)
@@ -221,8 +213,7 @@ public class ObjMenuPractice : ObjMenuBase
 
     protected void _startLockIcon(ObjMenuButtonStage objMenuButtonStage, bool isLock)
     {
-        int stageIndex = objMenuButtonStage.StageIndex;
-        int stageIdFromllIndex = CtrlQuestion.GetInstance().GetStageIndexToStageId(stageIndex);
+        int stageIdFromllIndex = CtrlQuestion.GetInstance().GetStageIndexToStageId(objMenuButtonStage.StageIndex);
         if (isLock)
         {
             objMenuButtonStage.StartLock(true);
@@ -244,8 +235,7 @@ public class ObjMenuPractice : ObjMenuBase
         {
             _buttonChildrens = _stageButtonRoot.GetComponentsInChildren<ObjMenuButtonStage>(false);
         }
-        ObjMenuButtonStage[] array = _buttonChildrens;
-        foreach (ObjMenuButtonStage objMenuButtonStage in array)
+        foreach (ObjMenuButtonStage objMenuButtonStage in _buttonChildrens)
         {
             if (stageIndex == objMenuButtonStage.StageIndex)
             {
@@ -265,8 +255,7 @@ public class ObjMenuPractice : ObjMenuBase
         {
             return string.Empty;
         }
-        CtrlQuestion instance = CtrlQuestion.GetInstance();
-        int stageIdToLocalIndex = instance.GetStageIdToLocalIndex(stageId, categoryId);
+        int stageIdToLocalIndex = CtrlQuestion.GetInstance().GetStageIdToLocalIndex(stageId, categoryId);
         if (CtrlQuestion.GetInstance().IsBrushUpStage(stageId))
         {
             // Brush-up stages take their label from the brush-up menu's buttons instead of this
