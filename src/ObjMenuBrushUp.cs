@@ -133,15 +133,12 @@ public class ObjMenuBrushUp : ObjMenuBase
 				continue;
 			}
 
-			int stageIndex = buttonChildren.StageIndex;
-            buttonChildren.IsLock = CtrlQuestion.GetInstance().CheckLockStage(stageIndex);
+            buttonChildren.IsLock = CtrlQuestion.GetInstance().CheckLockStage(buttonChildren.StageIndex);
 
 			buttonChildren.StartLock(false);
         }
 
 		yield return new WaitForSeconds(_buttonAnimationInterval);
-
-		float lockIconDelay = _lockIconDelayStart;
 
 		foreach (var objMenuButton in _buttonChildrens)
         {
@@ -152,8 +149,7 @@ public class ObjMenuBrushUp : ObjMenuBase
 
             objMenuButton.SetEnable(true);
 
-			bool isLock = objMenuButton.IsLock;
-			_startLockIcon(objMenuButton, isLock);
+			_startLockIcon(objMenuButton, objMenuButton.IsLock);
 
 			yield return new WaitForSeconds(_buttonAnimationAddInterval);
         }
@@ -174,8 +170,8 @@ public class ObjMenuBrushUp : ObjMenuBase
         }
         else
         {
-			int dlt = CtrlQuestion.GetInstance().GetStagePlayInfoStageMasterRate(stageIndex);
-			objMenuButtonStage.SetMasterRate(dlt, 0);
+			int masterRate = CtrlQuestion.GetInstance().GetStagePlayInfoStageMasterRate(stageIndex);
+			objMenuButtonStage.SetMasterRate(masterRate, 0);
 			int maxStarNum = CtrlQuestion.GetInstance().GetStagePlayInfoMaxStarNum(stageIndex);
 			objMenuButtonStage.SetStar(maxStarNum);
         }
