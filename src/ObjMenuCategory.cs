@@ -59,25 +59,22 @@ public class ObjMenuCategory : ObjMenuBase
 
     public override void ChangePrev()
     {
-        ObjMenuBase objMenuBase = CtrlMenu.GetInstance().PopMenuObj();
-        CtrlMenu.GetInstance().ChangeMenu(this, objMenuBase, true);
+        CtrlMenu.GetInstance().ChangeMenu(this, CtrlMenu.GetInstance().PopMenuObj(), true);
     }
 
     /// <summary>
     /// The category id has to be set before the menu change, because ObjMenuPractice.Open reads it.
     /// </summary>
-    public void OnClickButtonCategory(int index)
+    public void OnClickButtonCategory(int categoryId)
     {
-        CtrlQuestion.GetInstance().CurrentCategoryId = index;
-        ObjMenuPractice objMenu = ObjMenuPractice.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(this, objMenu, false);
+        CtrlQuestion.GetInstance().CurrentCategoryId = categoryId;
+        CtrlMenu.GetInstance().ChangeMenu(this, ObjMenuPractice.GetInstance(), false);
     }
 
-    public void OnClickButtonBrushUp(int index)
+    public void OnClickButtonBrushUp(int categoryId)
     {
-        CtrlQuestion.GetInstance().CurrentCategoryId = index;
-        ObjMenuBrushUp objMenu = ObjMenuBrushUp.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(this, objMenu, false);
+        CtrlQuestion.GetInstance().CurrentCategoryId = categoryId;
+        CtrlMenu.GetInstance().ChangeMenu(this, ObjMenuBrushUp.GetInstance(), false);
     }
 
     protected override void OnEnable()
@@ -110,12 +107,10 @@ public class ObjMenuCategory : ObjMenuBase
         }
         // Only active buttons are collected. All lock flags are computed before any icon is shown.
         ObjMenuButtonCategory[] children = _categoryButtonRoot.GetComponentsInChildren<ObjMenuButtonCategory>(false);
-        ObjMenuButtonCategory[] array = children;
-        foreach (ObjMenuButtonCategory objMenuButtonCategory in array)
+        foreach (ObjMenuButtonCategory objMenuButtonCategory in children)
         {
             objMenuButtonCategory.StartLock(false);
-            int stageId = objMenuButtonCategory.StageId;
-            objMenuButtonCategory.IsLock = CtrlQuestion.GetInstance().CheckLockCategory(stageId);
+            objMenuButtonCategory.IsLock = CtrlQuestion.GetInstance().CheckLockCategory(objMenuButtonCategory.StageId);
         }
         if (isWait)
         {
@@ -129,11 +124,10 @@ public class ObjMenuCategory : ObjMenuBase
         {
             yield return null;
         }
-        array = children;
-        foreach (ObjMenuButtonCategory objMenuButtonCategory2 in array)
+        foreach (ObjMenuButtonCategory objMenuButtonCategory in children)
         {
-            bool isLock = objMenuButtonCategory2.IsLock;
-            _startLockIcon(objMenuButtonCategory2, isLock);
+            bool isLock = objMenuButtonCategory.IsLock;
+            _startLockIcon(objMenuButtonCategory, isLock);
             if (isWait)
             {
                 // Locked buttons wait _buttonAnimationInterval seconds before the next button;
