@@ -21,12 +21,12 @@ public class ObjMenuButtonCategory : MonoBehaviour
     {
         get
         {
-            int num = _stageId;
+            int stageId = _stageId;
             if (GameSystem.GetInstance().IsModeWriting())
             {
-                num += 50000;
+                stageId += 50000;
             }
-            return num;
+            return stageId;
         }
     }
 
@@ -54,16 +54,16 @@ public class ObjMenuButtonCategory : MonoBehaviour
         }
         // The visible label is copied from the "mainText" child so the practice menu can show it
         // as the category title.
-        TMPro.TMP_Text component = base.transform.FindDeep("mainText", false).GetComponent<TMPro.TMP_Text>();
-        CtrlGameUi.GetInstance().SetCategoryLabel(component.text);
+        TMPro.TMP_Text mainText = base.transform.FindDeep("mainText", false).GetComponent<TMPro.TMP_Text>();
+        CtrlGameUi.GetInstance().SetCategoryLabel(mainText.text);
         GameSystem.GetInstance().ObjMenuCategory.OnClickButtonCategory(StageId);
     }
 
-    public void StartLock(bool f)
+    public void StartLock(bool isLock)
     {
-        if (_lockIcon.activeSelf != f)
+        if (_lockIcon.activeSelf != isLock)
         {
-            _lockIcon.SetActive(f);
+            _lockIcon.SetActive(isLock);
         }
     }
 
@@ -73,11 +73,11 @@ public class ObjMenuButtonCategory : MonoBehaviour
     /// </summary>
     public void SetMasterRate(int rate)
     {
-        bool flag = true;
+        bool sliderAnimation = true;
         if (CtrlScreen.GetInstance().IsSimpleCurrentVisualLevel())
         {
-            flag = false;
+            sliderAnimation = false;
         }
-        _objSlider.SetSlider(rate, 0f, flag, false);
+        _objSlider.SetSlider(rate, 0f, sliderAnimation, false);
     }
 }
