@@ -97,15 +97,15 @@ public class ObjMenuButtonStage : MonoBehaviour
         return Utility.GetStringBuilder();
     }
 
-    public void StartLock(bool f)
+    public void StartLock(bool isLock)
     {
         if (null == _lockIcon)
         {
             return;
         }
-        if (_lockIcon.activeSelf != f)
+        if (_lockIcon.activeSelf != isLock)
         {
-            _lockIcon.SetActive(f);
+            _lockIcon.SetActive(isLock);
         }
     }
 
@@ -115,12 +115,12 @@ public class ObjMenuButtonStage : MonoBehaviour
         {
             return;
         }
-        bool flag = true;
+        bool sliderAnimation = true;
         if (CtrlScreen.GetInstance().IsSimpleCurrentVisualLevel())
         {
-            flag = false;
+            sliderAnimation = false;
         }
-        _objSlider.SetSlider(rate, delay, flag, false);
+        _objSlider.SetSlider(rate, delay, sliderAnimation, false);
     }
 
     /// <summary>
@@ -170,7 +170,7 @@ public class ObjMenuButtonStage : MonoBehaviour
 
     public void ResetAnimation()
     {
-        if ((bool)_text)
+        if (_text)
         {
             _text.AnimationManager.ResetAnimation();
         }
@@ -178,7 +178,7 @@ public class ObjMenuButtonStage : MonoBehaviour
 
     public void PlayAnimation(float delay)
     {
-        if ((bool)_text)
+        if (_text)
         {
             _text.AnimationManager.PlayAnimation(delay, 0);
         }
