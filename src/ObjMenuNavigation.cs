@@ -33,15 +33,15 @@ public class ObjMenuNavigation : ObjMenuBase
     public override void Open()
     {
         base.Open();
-        if ((bool)_buttonRoot)
+        if (_buttonRoot)
         {
             _buttonRoot.SetActive(true);
         }
     }
 
-    public void SetOverlayTouchBlock(bool f)
+    public void SetOverlayTouchBlock(bool isActive)
     {
-        _overlayTouchBlock.SetActive(f);
+        _overlayTouchBlock.SetActive(isActive);
     }
 
     public override void Close()
@@ -72,11 +72,11 @@ public class ObjMenuNavigation : ObjMenuBase
     /// </summary>
     public void OnClickButtonPrev()
     {
-        if ((bool)CtrlModal.GetInstance().ActiveModal)
+        if (CtrlModal.GetInstance().ActiveModal)
         {
             CtrlModal.GetInstance().ActiveModal.Close();
         }
-        else if ((bool)CtrlMenu.GetInstance().NewMenu)
+        else if (CtrlMenu.GetInstance().NewMenu)
         {
             CtrlMenu.GetInstance().NewMenu.ChangePrev();
         }
