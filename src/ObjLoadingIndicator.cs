@@ -66,17 +66,17 @@ public class ObjLoadingIndicator : MonoBehaviour
 		_fillingImage.fillAmount = _rate;
 	}
 
-	public void SetActive(bool f)
+	public void SetActive(bool isActive)
 	{
 		// Repeated calls with the same state return early, so the modal does not fade twice.
-		if (gameObject.activeSelf == f)
+		if (gameObject.activeSelf == isActive)
 		{
 			return;
 		}
 
-		_canvasModal.SetActive(f);
-        gameObject.SetActive(f);
-		if (f)
+		_canvasModal.SetActive(isActive);
+        gameObject.SetActive(isActive);
+		if (isActive)
 		{
 			CtrlModal.GetInstance().FadeIn(_startDuration, false);
 		}
