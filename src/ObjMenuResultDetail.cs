@@ -123,8 +123,7 @@ public class ObjMenuResultDetail : ObjMenuBase, IEnhancedScrollerDelegate
     public override void ChangePrev()
     {
         StopAllCoroutines();
-        ObjMenuBase objMenu = CtrlMenu.GetInstance().PopMenuObj();
-        CtrlMenu.GetInstance().ChangeMenu(this, objMenu, true);
+        CtrlMenu.GetInstance().ChangeMenu(this, CtrlMenu.GetInstance().PopMenuObj(), true);
     }
 
     //-------------------------------------------------------------------------
@@ -164,14 +163,12 @@ public class ObjMenuResultDetail : ObjMenuBase, IEnhancedScrollerDelegate
         // message box is opened instead of changing menu.
         if (1 > clearCount)
         {
-            ObjMenuTitle objTitle = ObjMenuTitle.GetInstance();
-            CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, objTitle, false);
+            CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuTitle.GetInstance(), false);
             Debug.Log("OnClickButtonHome $$$");
         }
         else
         {
-            ObjMsgBoxMenuShortCut msgBoxMenuShortCut = ObjMsgBoxMenuShortCut.GetInstance();
-            msgBoxMenuShortCut.Open();
+            ObjMsgBoxMenuShortCut.GetInstance().Open();
         }
     }
 
@@ -245,8 +242,7 @@ public class ObjMenuResultDetail : ObjMenuBase, IEnhancedScrollerDelegate
 
     public void OnClickButtonShare()
     {
-        ObjModalSns objModalSns = ObjModalSns.GetInstance();
-        objModalSns.Open();
+        ObjModalSns.GetInstance().Open();
     }
 
     //-------------------------------------------------------------------------
@@ -285,8 +281,7 @@ public class ObjMenuResultDetail : ObjMenuBase, IEnhancedScrollerDelegate
     /// <returns>The number of cells</returns>
     public int GetNumberOfCells(EnhancedScroller scroller)
     {
-        SmallList<CtrlQuestion.DataScrollViewUnit> viewDatas = CtrlQuestion.GetInstance().ViewDatas;
-        return viewDatas.Count;
+        return CtrlQuestion.GetInstance().ViewDatas.Count;
     }
 
     /// <summary>
