@@ -197,7 +197,6 @@ public class ObjMenuRanking : ObjMenuBase
 
 	public void OnClickRanking()
 	{
-		ObjMenuBase objMenuBase = ObjMenuRankingList.GetInstance();
-		CtrlMenu.GetInstance().ChangeMenu(this,objMenuBase,false);
+		CtrlMenu.GetInstance().ChangeMenu(this,ObjMenuRankingList.GetInstance(),false);
 	}
 }

@@ -198,8 +198,7 @@ public class ObjMenuRankingList : ObjMenuBase, IEnhancedScrollerDelegate
 	public override void ChangePrev()
 	{
 		//戻るの前はPop
-		ObjMenuBase objMenuBase = CtrlMenu.GetInstance().PopMenuObj();
-		CtrlMenu.GetInstance().ChangeMenu(this,objMenuBase,true);
+		CtrlMenu.GetInstance().ChangeMenu(this,CtrlMenu.GetInstance().PopMenuObj(),true);
 	}
 
 	//--------------------------------------------------------------

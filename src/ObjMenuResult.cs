@@ -256,8 +256,7 @@ public class ObjMenuResult : ObjMenuBase
 		}
 		else
 		{
-			ObjMenuBase objMenuBase = ObjMenuResultDetail.GetInstance();
-			CtrlMenu.GetInstance().ChangeMenu(this,objMenuBase,false);
+			CtrlMenu.GetInstance().ChangeMenu(this,ObjMenuResultDetail.GetInstance(),false);
 		}
 	}
 
