@@ -145,8 +145,7 @@ public class ObjMenuInformation : ObjMenuBase, IEnhancedScrollerDelegate
     public override void ChangePrev()
     {
         CtrlMenu.GetInstance().ResetMenuStack(null);
-        ObjMenuBase objMenuBase = CtrlMenu.GetInstance().PopMenuObj();
-        CtrlMenu.GetInstance().ChangeMenu(this, objMenuBase, true);
+        CtrlMenu.GetInstance().ChangeMenu(this, CtrlMenu.GetInstance().PopMenuObj(), true);
     }
 
     protected override void OnEnable()
