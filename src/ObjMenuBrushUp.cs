@@ -133,7 +133,8 @@ public class ObjMenuBrushUp : ObjMenuBase
 				continue;
 			}
 
-            buttonChildren.IsLock = CtrlQuestion.GetInstance().CheckLockStage(buttonChildren.StageIndex);
+			int stageIndex = buttonChildren.StageIndex;
+            buttonChildren.IsLock = CtrlQuestion.GetInstance().CheckLockStage(stageIndex);
 
 			buttonChildren.StartLock(false);
         }

@@ -21,12 +21,12 @@ public class ObjMenuButtonCategory : MonoBehaviour
     {
         get
         {
-            int stageId = _stageId;
+            int num = _stageId;
             if (GameSystem.GetInstance().IsModeWriting())
             {
-                stageId += 50000;
+                num += 50000;
             }
-            return stageId;
+            return num;
         }
     }
 

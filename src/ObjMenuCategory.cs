@@ -110,7 +110,8 @@ public class ObjMenuCategory : ObjMenuBase
         foreach (ObjMenuButtonCategory objMenuButtonCategory in children)
         {
             objMenuButtonCategory.StartLock(false);
-            objMenuButtonCategory.IsLock = CtrlQuestion.GetInstance().CheckLockCategory(objMenuButtonCategory.StageId);
+            int stageId = objMenuButtonCategory.StageId;
+            objMenuButtonCategory.IsLock = CtrlQuestion.GetInstance().CheckLockCategory(stageId);
         }
         if (isWait)
         {

@@ -155,7 +155,8 @@ public class ObjMenuPractice : ObjMenuBase
         {
             if (objMenuButtonStage.gameObject.activeSelf)
             {
-                int stageIdFromllIndex = CtrlQuestion.GetInstance().GetStageIndexToStageId(objMenuButtonStage.StageIndex);
+                int stageIndex = objMenuButtonStage.StageIndex;
+                int stageIdFromllIndex = CtrlQuestion.GetInstance().GetStageIndexToStageId(stageIndex);
                 objMenuButtonStage.IsLock = CtrlQuestion.GetInstance().CheckLockStage(stageIdFromllIndex);
                 objMenuButtonStage.StartLock(false);
             }
