@@ -248,14 +248,14 @@ public class ObjMenuViewUnitsCell : EnhancedScrollerCellView
 
     if (f) {
       // 900000 is the history key used for bookmarks; adding and deleting must use the same key.
-      CtrlWordDataHistory.GetInstance().AddWordDataHistory(900000,
+      CtrlWordDataHistory.GetInstance().AddWordDataHistory(CtrlQuestion.StageIdCheckWordDataHistory,
                                                            _data._stageIndex,
                                                            _data._questionIndex);
       if (!ctrlSaveData.LoadFirstCheckOn()) {
         ObjMsgBoxDefault.GetInstance().OpenFirstCheckOnText();
       }
     } else {
-      CtrlWordDataHistory.GetInstance().DeleteWordDataHistory(900000,
+      CtrlWordDataHistory.GetInstance().DeleteWordDataHistory(CtrlQuestion.StageIdCheckWordDataHistory,
                                                               _data._stageIndex,
                                                               _data._questionIndex);
       if (!ctrlSaveData.LoadFirstCheckOff()) {
