@@ -63,13 +63,13 @@ public class ObjModalSettingViewUnitsSort : ObjModalBase {
         if( _isChange == true ){
             
             // Update
-            ObjMenuViewUnits.ESortOrder index = ObjMenuViewUnits.ESortOrder.Normal;
+            ObjMenuViewUnits.ESortOrder sortOrder = ObjMenuViewUnits.ESortOrder.Normal;
             if( _isOpenFromViewUnitsMenu == true ){
-                index = (ObjMenuViewUnits.ESortOrder)CtrlSaveData.GetInstance().LoadViewUnitsSortOrder();
-                ObjMenuViewUnits.GetInstance().ReloadData( index );
+                sortOrder = (ObjMenuViewUnits.ESortOrder)CtrlSaveData.GetInstance().LoadViewUnitsSortOrder();
+                ObjMenuViewUnits.GetInstance().ReloadData( sortOrder );
             } else {
-                index = (ObjMenuViewUnits.ESortOrder)CtrlSaveData.GetInstance().LoadMenuResultViewUnitsSortOrder();
-                ObjMenuResultDetail.GetInstance().ReloadData( index );
+                sortOrder = (ObjMenuViewUnits.ESortOrder)CtrlSaveData.GetInstance().LoadMenuResultViewUnitsSortOrder();
+                ObjMenuResultDetail.GetInstance().ReloadData( sortOrder );
             }
         }
         
