@@ -206,31 +206,31 @@ public class ObjModalSelectOption : ObjModalBase
     string string_cet4 = "四级精选";
     string string_exam = "测试";
 
-    string ln = _buttonStartLabel.text;
+    string labelText = _buttonStartLabel.text;
 
     bool isExam = false;
-    bool isOne = false;
+    bool hasCourseName = false;
 
     // Label layout depends on whether the stage name contains a course keyword, the test keyword,
     // or both.
-    if (ln.ToLower().Contains(string_small.ToLower())
-    || ln.ToLower().Contains(string_medium.ToLower())
-    || ln.ToLower().Contains(string_advanced.ToLower())
-    || ln.ToLower().Contains (string_cet4.ToLower())) {
-      isOne = true;
+    if (labelText.ToLower().Contains(string_small.ToLower())
+    || labelText.ToLower().Contains(string_medium.ToLower())
+    || labelText.ToLower().Contains(string_advanced.ToLower())
+    || labelText.ToLower().Contains (string_cet4.ToLower())) {
+      hasCourseName = true;
     }
-    if (ln.ToLower().Contains(string_exam.ToLower())) {
+    if (labelText.ToLower().Contains(string_exam.ToLower())) {
       isExam = true;
     }
 
-    if (isOne && !isExam) {
+    if (hasCourseName && !isExam) {
       _buttonStartLabel.alignment = TMPro.TextAlignmentOptions.TopFlush;
       _buttonStartLabel.wordWrappingRatios = 0.18f;
-    } else if (isOne && isExam) {
+    } else if (hasCourseName && isExam) {
       _buttonStartLabel.alignment = TMPro.TextAlignmentOptions.TopFlush;
       _buttonStartLabel.wordWrappingRatios = 0.17f;
       _buttonStartLabel.wordSpacing = -123f;
-    } else if (!isOne && isExam) {
+    } else if (!hasCourseName && isExam) {
       _buttonStartLabel.alignment = TMPro.TextAlignmentOptions.TopFlush;
       _buttonStartLabel.wordWrappingRatios = 0.03f;
       _buttonStartLabel.wordSpacing = -452f;
