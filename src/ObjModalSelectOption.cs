@@ -78,8 +78,8 @@ public class ObjModalSelectOption : ObjModalBase
     }
 
 		{
-			var q = CtrlQuestion.GetInstance();
-			if (q.IsExamStage() && !q.IsPlayEnableExamStage()) {
+			var ctrlQuestion = CtrlQuestion.GetInstance();
+			if (ctrlQuestion.IsExamStage() && !ctrlQuestion.IsPlayEnableExamStage()) {
         // When a free first date is available the message box opens but play still continues
         // below.
         if (CtrlExamFreeFirstDate.IsAvalableExamFreeFirstDate()) {
@@ -90,21 +90,21 @@ public class ObjModalSelectOption : ObjModalBase
         }
 			}
 
-			if (!q.IsPlayEnableRankingStage()) {
+			if (!ctrlQuestion.IsPlayEnableRankingStage()) {
 				ObjMsgBoxExamStageContinue.GetInstance().OpenForRankingStage();
 				return;
 			}
 
-      if (q.IsBrushUpStage()) {
-        if (!q.IsPlayEnableBrushUpStage()) {
+      if (ctrlQuestion.IsBrushUpStage()) {
+        if (!ctrlQuestion.IsPlayEnableBrushUpStage()) {
           ObjMsgBoxExamStageContinue.GetInstance().OpenForBrushUpStage();
           return;
         }
-				if (q.IsCheckWordDataHistoryStage() && !q.IsPlayEnableCheckWordDataHistoryStage()) {
+				if (ctrlQuestion.IsCheckWordDataHistoryStage() && !ctrlQuestion.IsPlayEnableCheckWordDataHistoryStage()) {
 					ObjMsgBoxSimpleMessage.GetInstance().Open(ObjMsgBoxSimpleMessage.EMessageIndex.PlayDisableCheckWordDataHistoryStage, false);
 					return;
 				}
-				if (q.IsRecordWordDataHistoryStage() && !q.IsPlayEnableRecordWordDataHistoryStage()) {
+				if (ctrlQuestion.IsRecordWordDataHistoryStage() && !ctrlQuestion.IsPlayEnableRecordWordDataHistoryStage()) {
 					ObjMsgBoxSimpleMessage.GetInstance().Open(ObjMsgBoxSimpleMessage.EMessageIndex.PlayDisableRecordWordDataHistoryStage, false);
 					return;
 				}
@@ -186,7 +186,7 @@ public class ObjModalSelectOption : ObjModalBase
 
 	public override void Open()
   {
-    var q = CtrlQuestion.GetInstance();
+    var ctrlQuestion = CtrlQuestion.GetInstance();
 
     // ButtonRoot must be active before Close, which returns early when it is inactive.
     ButtonRoot.SetActive(true);
@@ -196,7 +196,7 @@ public class ObjModalSelectOption : ObjModalBase
     _isViewUnits = false;
     ButtonReceived = false;
 
-    string categoryAndStageLabel = q.GetCategoryAndStageLabel();
+    string categoryAndStageLabel = ctrlQuestion.GetCategoryAndStageLabel();
     _buttonStartLabel.text = categoryAndStageLabel;
     _buttonStartShadowLabel.text = string.Empty;
 
@@ -246,17 +246,17 @@ public class ObjModalSelectOption : ObjModalBase
     bool displayButtonViewUnits = true;
     bool displayButtonSlowMode = true;
 
-    if (q.IsRankingStage()) {
+    if (ctrlQuestion.IsRankingStage()) {
       displayFillingMasterRate = false;
       displayButtonViewUnits = false;
       displayButtonSlowMode = false;
-    } else if (q.IsExamStage()) {
+    } else if (ctrlQuestion.IsExamStage()) {
       displayButtonSlowMode = false;
     }
 
     _objFillingMasterRate.gameObject.SetActive(displayFillingMasterRate);
     if (displayFillingMasterRate) {
-      int stageMasterRate = q.GetStagePlayInfoStageMasterRate();
+      int stageMasterRate = ctrlQuestion.GetStagePlayInfoStageMasterRate();
       _objFillingMasterRate.Open(stageMasterRate, categoryAndStageLabel);
     }
 
@@ -268,14 +268,14 @@ public class ObjModalSelectOption : ObjModalBase
     _toggleGroup.FirstSelectToggle(index, 1f);
 
     // A locked brush-up stage shows the unlock time instead of the stage name.
-    if (q.IsBrushUpStage() && !q.IsPlayEnableBrushUpStage()) {
+    if (ctrlQuestion.IsBrushUpStage() && !ctrlQuestion.IsPlayEnableBrushUpStage()) {
       _updateLabelDateTimeStringPlayEnableBrushUpStage();
     }
 
 
-    if (!q.IsBrushUpStage()) {
+    if (!ctrlQuestion.IsBrushUpStage()) {
       {
-        int highScore = q.GetStagePlayInfoHighScore();
+        int highScore = ctrlQuestion.GetStagePlayInfoHighScore();
         if (0 < highScore) {
           _bestScoreLabel.gameObject.SetActive(true);
           _bestScoreValueLabel.text = highScore.ToString();
@@ -285,7 +285,7 @@ public class ObjModalSelectOption : ObjModalBase
       }
 
       {
-        string lastPlayDate = q.GetStagePlayInfoLastPlayDate();
+        string lastPlayDate = ctrlQuestion.GetStagePlayInfoLastPlayDate();
 
         // An empty string means the stage has never been played, so the label is hidden.
         if (string.Empty != lastPlayDate) {
@@ -354,11 +354,11 @@ public class ObjModalSelectOption : ObjModalBase
     StartAnimButtons();
 
     {
-      var q = CtrlQuestion.GetInstance();
+      var ctrlQuestion = CtrlQuestion.GetInstance();
 
-      if (!q.IsBrushUpStage()) {
+      if (!ctrlQuestion.IsBrushUpStage()) {
         // With the normal mode and exam mode
-        if (q.IsNormalStage() || q.IsExamStage()) {
+        if (ctrlQuestion.IsNormalStage() || ctrlQuestion.IsExamStage()) {
           // The stage select hint is shown once, after at least one exam stage is cleared.
           if (1 <= CtrlQuestion.GetInstance().GetAlreadyClearExamStageNum()) {
             if (!CtrlSaveData.GetInstance().LoadFirstViewSelectOptionToStageSelect()) {
@@ -371,7 +371,7 @@ public class ObjModalSelectOption : ObjModalBase
         yield break;
       }
 
-      if (q.IsPlayEnableBrushUpStage()) {
+      if (ctrlQuestion.IsPlayEnableBrushUpStage()) {
         yield break;
       }
 
