@@ -82,19 +82,19 @@ public class ObjModalSettingAutoCheckWord : ObjModalBase
   /// </summary>
   public void OnClickAutoCheckWordAdd(int index)
   {
-    bool f = true;
+    bool isAutoCheckWordAdd = true;
     if (0 == index) {
-      f = false;
+      isAutoCheckWordAdd = false;
     }
-    CtrlSaveData.GetInstance().SaveAutoCheckWordAdd(f);
+    CtrlSaveData.GetInstance().SaveAutoCheckWordAdd(isAutoCheckWordAdd);
   }
 
   public void OnClickAutoCheckWordDel(int index)
   {
-    bool f = true;
+    bool isAutoCheckWordDel = true;
     if (0 == index) {
-      f = false;
+      isAutoCheckWordDel = false;
     }
-    CtrlSaveData.GetInstance().SaveAutoCheckWordDel(f);
+    CtrlSaveData.GetInstance().SaveAutoCheckWordDel(isAutoCheckWordDel);
   }
 }
