@@ -235,18 +235,18 @@ public class ObjMenuViewUnitsCell : EnhancedScrollerCellView
     }
   }
 
-  public void OnToggleChangeCheck(bool f)
+  public void OnToggleChangeCheck(bool isOn)
   {
     if (_toggleValueChangeDisable) {
 			return;
     }
     var ctrlSaveData = CtrlSaveData.GetInstance();
 
-    Debug.Log("[ms020] OnToggleChangeCheck : " + f + " _data._checkEnable : " + _data._checkEnable);
+    Debug.Log("[ms020] OnToggleChangeCheck : " + isOn + " _data._checkEnable : " + _data._checkEnable);
 
-    _data._checkEnable = f;
+    _data._checkEnable = isOn;
 
-    if (f) {
+    if (isOn) {
       // 900000 is the history key used for bookmarks; adding and deleting must use the same key.
       CtrlWordDataHistory.GetInstance().AddWordDataHistory(CtrlQuestion.StageIdCheckWordDataHistory,
                                                            _data._stageIndex,
