@@ -172,11 +172,11 @@ public class ObjMoon : MonoBehaviour
 	/// <summary>
 	/// 表示をセットする
 	/// </summary>
-	/// <param name="f">true/表示。</param>
-	public void SetDisplay(bool f)
+	/// <param name="isDisplay">true/表示。</param>
+	public void SetDisplay(bool isDisplay)
 	{
-        SpriteRendererComponent.enabled = f;
-		if (f)
+        SpriteRendererComponent.enabled = isDisplay;
+		if (isDisplay)
 		{
 			SetInGameAnimationRate(0f);
 			// Update is called directly so the shader and background values apply this frame
