@@ -621,21 +621,21 @@ public class ObjMenuShop : ObjMenuBase
 
     public string GetItemText(int index)
     {
-        string id = string.Empty;
-        itemname.TryGetValue(index, out id);
-        return id;
+        string text = string.Empty;
+        itemname.TryGetValue(index, out text);
+        return text;
     }
     public string GetItemMainText(int index)
     {
-        string id = string.Empty;
-        itemmain.TryGetValue(index, out id);
-        return id;
+        string text = string.Empty;
+        itemmain.TryGetValue(index, out text);
+        return text;
     }
     public string GetItemDescText(int index)
     {
-        string id = string.Empty;
-        itemdesc.TryGetValue(index, out id);
-        return id;
+        string text = string.Empty;
+        itemdesc.TryGetValue(index, out text);
+        return text;
     }
     #region 注文番号問い合わせ
     /// <summary>
