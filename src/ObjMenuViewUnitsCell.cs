@@ -235,27 +235,27 @@ public class ObjMenuViewUnitsCell : EnhancedScrollerCellView
     }
   }
 
-  public void OnToggleChangeCheck(bool f)
+  public void OnToggleChangeCheck(bool isOn)
   {
     if (_toggleValueChangeDisable) {
 			return;
     }
     var ctrlSaveData = CtrlSaveData.GetInstance();
 
-    Debug.Log("[ms020] OnToggleChangeCheck : " + f + " _data._checkEnable : " + _data._checkEnable);
+    Debug.Log("[ms020] OnToggleChangeCheck : " + isOn + " _data._checkEnable : " + _data._checkEnable);
 
-    _data._checkEnable = f;
+    _data._checkEnable = isOn;
 
-    if (f) {
+    if (isOn) {
       // 900000 is the history key used for bookmarks; adding and deleting must use the same key.
-      CtrlWordDataHistory.GetInstance().AddWordDataHistory(900000,
+      CtrlWordDataHistory.GetInstance().AddWordDataHistory(CtrlQuestion.StageIdCheckWordDataHistory,
                                                            _data._stageIndex,
                                                            _data._questionIndex);
       if (!ctrlSaveData.LoadFirstCheckOn()) {
         ObjMsgBoxDefault.GetInstance().OpenFirstCheckOnText();
       }
     } else {
-      CtrlWordDataHistory.GetInstance().DeleteWordDataHistory(900000,
+      CtrlWordDataHistory.GetInstance().DeleteWordDataHistory(CtrlQuestion.StageIdCheckWordDataHistory,
                                                               _data._stageIndex,
                                                               _data._questionIndex);
       if (!ctrlSaveData.LoadFirstCheckOff()) {
