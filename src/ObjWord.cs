@@ -2,14 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// Shared wrapper for a main text mesh and an optional sub text; every call that also touches the
-/// sub text checks _objWordSubText first.
+/// sub text checks _subTextEnabled first.
 /// </summary>
 public class ObjWord : MonoBehaviour
 {
 	[SerializeField] private ObjWordTextMesh _objWordTextMesh;
 	[SerializeField] private TMPro.TextMeshPro _textmeshPro;
 
-	bool _objWordSubText;
+	bool _subTextEnabled;
 	[SerializeField] private ObjWordTextMesh _objWordSubTextMesh;
 	[SerializeField] private TMPro.TextMeshPro _subTextmeshPro;
 
@@ -50,7 +50,7 @@ public class ObjWord : MonoBehaviour
 	}
 
 	public void EnableSubText(bool f) {
-		_objWordSubText = f;
+		_subTextEnabled = f;
 		_objWordSubTextMesh.gameObject.SetActive (f);
 	}
 
@@ -102,7 +102,7 @@ public class ObjWord : MonoBehaviour
 	{
 		gameObject.SetActive (f);
 		_objWordTextMesh.gameObject.SetActive( f );
-		if (_objWordSubText) {
+		if (_subTextEnabled) {
 			_objWordSubTextMesh.gameObject.SetActive (f);
 		}
 	}
@@ -113,7 +113,7 @@ public class ObjWord : MonoBehaviour
 	public void ChangeTag(string tag)
 	{
 		_objWordTextMesh.gameObject.tag = tag;
-		if (_objWordSubText) {
+		if (_subTextEnabled) {
 			_objWordSubTextMesh.gameObject.tag = tag;
 		}
 	}
@@ -125,7 +125,7 @@ public class ObjWord : MonoBehaviour
 	{
 		this.gameObject.layer = LayerMask.NameToLayer (layer);
 		_objWordTextMesh.gameObject.layer = LayerMask.NameToLayer (layer);
-		if (_objWordSubText) {
+		if (_subTextEnabled) {
 			_objWordSubTextMesh.gameObject.layer = _objWordTextMesh.gameObject.layer;
 		}
 	}
@@ -136,7 +136,7 @@ public class ObjWord : MonoBehaviour
 	public void StartTapMoveAnimation()
 	{
 		_objWordTextMesh.StartTapMoveAnimation ();
-		if (_objWordSubText) {
+		if (_subTextEnabled) {
 			_objWordSubTextMesh.StartTapMoveAnimation ();
 		}
 	}
@@ -147,7 +147,7 @@ public class ObjWord : MonoBehaviour
 	public void ResetTapMoveAnimation()
 	{
 		_objWordTextMesh.ResetTapMoveAnimation ();
-		if (_objWordSubText) {
+		if (_subTextEnabled) {
 			_objWordSubTextMesh.ResetTapMoveAnimation ();
 		}
 	}
@@ -158,7 +158,7 @@ public class ObjWord : MonoBehaviour
 	public void StartFadeAnimation(bool fadeIn, bool fastFade)
 	{
 		_objWordTextMesh.StartFadeAnimation (fadeIn, fastFade);
-		if (_objWordSubText) {
+		if (_subTextEnabled) {
 			_objWordSubTextMesh.StartFadeAnimation (fadeIn, fastFade);
 		}
 	}
@@ -169,7 +169,7 @@ public class ObjWord : MonoBehaviour
 	public void ResetFadeAnimation(byte a)
 	{
 		_objWordTextMesh.ResetFadeAnimation (a);
-		if (_objWordSubText) {
+		if (_subTextEnabled) {
 			_objWordSubTextMesh.ResetFadeAnimation (a);
 		}
 	}
@@ -178,7 +178,7 @@ public class ObjWord : MonoBehaviour
 	{
 		// Only resets and hides the sub text when it is enabled; when it is off, this does
 		// nothing.
-		if (_objWordSubText) {
+		if (_subTextEnabled) {
 			_objWordSubTextMesh.ResetTapMoveAnimation ();
 			EnableSubText (false);
 		}
