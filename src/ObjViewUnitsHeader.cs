@@ -50,11 +50,11 @@ public class ObjViewUnitsHeader : MonoBehaviour
     public void OnClickButtonCheckWordAddAll()
     {
         // 入れ替え前の情報
-        int onelineCheckWordNumBefore = 0;
-        int finalizeCheckWordNumBefore = 0;
+        int checkWordNumBefore = 0;
+        int checkWordNumAfter = 0;
         // Logs the checked-word count before and after the bulk change.
-        _checkWordAddDelAll(true, out onelineCheckWordNumBefore, out finalizeCheckWordNumBefore);
-        Debug.Log(string.Format("[ms020 ObjViewUnitsHeader] OnClickButtonCheckWordAddAll check word num '{0}' -> '{1}' ", onelineCheckWordNumBefore, finalizeCheckWordNumBefore));
+        _checkWordAddDelAll(true, out checkWordNumBefore, out checkWordNumAfter);
+        Debug.Log(string.Format("[ms020 ObjViewUnitsHeader] OnClickButtonCheckWordAddAll check word num '{0}' -> '{1}' ", checkWordNumBefore, checkWordNumAfter));
     }
 
     /// <summary>
@@ -63,10 +63,10 @@ public class ObjViewUnitsHeader : MonoBehaviour
     public void OnClickButtonCheckWordDelAll()
     {
         // 入れ替え前の情報
-        int onelineCheckWordNumBefore = 0;
-        int finalizeCheckWordNumBefore = 0;        
-        _checkWordAddDelAll(false, out onelineCheckWordNumBefore, out finalizeCheckWordNumBefore);
-        Debug.Log(string.Format("[ms020 ObjViewUnitsHeader] OnClickButtonCheckWordDelAll check word num '{0}' -> '{1}' ", onelineCheckWordNumBefore, finalizeCheckWordNumBefore));
+        int checkWordNumBefore = 0;
+        int checkWordNumAfter = 0;        
+        _checkWordAddDelAll(false, out checkWordNumBefore, out checkWordNumAfter);
+        Debug.Log(string.Format("[ms020 ObjViewUnitsHeader] OnClickButtonCheckWordDelAll check word num '{0}' -> '{1}' ", checkWordNumBefore, checkWordNumAfter));
     }
 
     /// <summary>
