@@ -91,7 +91,7 @@ public class ObjViewUnitsHeader : MonoBehaviour
         {
             // Writing mode uses a separate range of stage keys, offset by 50000 from the same
             // area.
-            stage += 50000;
+            stage += CtrlQuestion.ThresholdWritingModeStageId;
         }
         List<CtrlWordDataHistory.ItemWordDataHistory> itemCheckWordsBefore = ctrlWordDataHistory.GetQueryListItemCheckWordDataHistory(stage);
         preCheckWords = itemCheckWordsBefore.Count;
