@@ -261,13 +261,13 @@ public class ObjWordEn : MonoBehaviour
 	/// </summary>
 	public int GetMaskCharNum()
 	{
-		int num = 0;
+		int maskCharNum = 0;
 		for (int i = 0, len = _maskText.Length; i < len; ++i) {
 			if (_maskText [i] == MaskCharcter) {
-				++num;
+				++maskCharNum;
 			}
 		}
-		return num;
+		return maskCharNum;
 	}
 
 	public char GetCharFromEnWordText(int index){
@@ -306,13 +306,13 @@ public class ObjWordEn : MonoBehaviour
 	/// </summary>
 	public char GetMaskCharIndex(int index)
 	{
-		int jsonTextIndex = 0;
+		int maskedIndex = 0;
 		for (int i = 0, len = _maskText.Length; i < len; ++i) {
 			if (_maskText [i] == MaskCharcter) {
-				if (jsonTextIndex == index) {
+				if (maskedIndex == index) {
 					return _enWordText [i];
 				}
-				jsonTextIndex++;
+				maskedIndex++;
 			}
 		}
 		return MaskCharcter;
