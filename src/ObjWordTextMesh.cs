@@ -92,8 +92,8 @@ public class ObjWordTextMesh : MonoBehaviour
         }
         // One random character always gets the full upward speed, so at least one letter visibly
         // jumps.
-        int     chosenWord = Random.Range( 0, count );
-        _speedByEachCharacterArray[ chosenWord ].Set( 0f, _animationMaxSpeed, 0f ); 
+        int     chosenCharIndex = Random.Range( 0, count );
+        _speedByEachCharacterArray[ chosenCharIndex ].Set( 0f, _animationMaxSpeed, 0f ); 
     }
 
     // fadeIn : true--alpha 0->255 to, false-- 255 to 0 for.
@@ -230,7 +230,7 @@ public class ObjWordTextMesh : MonoBehaviour
 
         TMP_TextInfo    textInfo    = m_TextComponent.textInfo;
         int             count       = textInfo.characterCount;
-        int  finishedCount= 0;
+        int  changedCount= 0;
         bool changed = false;
         for( int i = 0; i < count; ++i )
         {
@@ -240,14 +240,14 @@ public class ObjWordTextMesh : MonoBehaviour
                 changed = _addCharacterVertexColorAlpha( i, v , speed );
                 if( changed )
                 {
-                    ++finishedCount;
+                    ++changedCount;
                 }
             }
         }
         
         // The fade ends only when no vertex changed on this step, i.e. all reached 0 or 255; it
         // still returns true that last time.
-        if( 0 == finishedCount )
+        if( 0 == changedCount )
         {
             _fadeAnimationEnable = false;
         }
@@ -279,13 +279,13 @@ public class ObjWordTextMesh : MonoBehaviour
 
         // Speed is a fraction of full alpha; 1/30 gives (int)8.5 = 8 units per step. Speeds below
         // 1/255 truncate to 0 and never change alpha.
-        int  set = (int)( addAlpha * 255f );
+        int  alphaStep = (int)( addAlpha * 255f );
         int  current =  colors[ vertexIndex + vertexLocalIndex].a;
         // Returning false at the limit is what lets the fade detect completion.
-        if( 0 < set && current == 255 ) return false; // 加算で255になるなら、もう加算しない, 加算で0になるなら、もう加算しないということでfalseを返す
+        if( 0 < alphaStep && current == 255 ) return false; // 加算で255になるなら、もう加算しない, 加算で0になるなら、もう加算しないということでfalseを返す
 
-        if( 0 > set && current == 0 ) return false; // 加算で255になるなら、もう加算しない, 加算で0になるなら、もう加算しないということでfalseを返す
-        current += set;
+        if( 0 > alphaStep && current == 0 ) return false; // 加算で255になるなら、もう加算しない, 加算で0になるなら、もう加算しないということでfalseを返す
+        current += alphaStep;
         // Clamped so a step overshooting the range lands exactly on 0 or 255.
         if( 255 < current ) current = 255;
         if( 0 > current ) current = 0;
