@@ -45,13 +45,13 @@ public class ObjWordParticle : MonoBehaviour
 	{
 		// Records each system's authored particle count as its maximum; the array needs at least
 		// three entries.
-		PlaygroundParticlesC playGround = this._particles[0];
-		PlaygroundParticlesC burst = this._particles[1];
-		PlaygroundParticlesC burstRed = this._particles[2];
+		PlaygroundParticlesC burstJp = this._particles[0];
+		PlaygroundParticlesC lights = this._particles[1];
+		PlaygroundParticlesC burst = this._particles[2];
 
-		this._particleMaxNumList.Add( playGround.particleCount );
+		this._particleMaxNumList.Add( burstJp.particleCount );
+		this._particleMaxNumList.Add( lights.particleCount );
 		this._particleMaxNumList.Add( burst.particleCount );
-		this._particleMaxNumList.Add( burstRed.particleCount );
 	}
 
 
