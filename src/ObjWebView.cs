@@ -17,8 +17,8 @@ public class ObjWebView : MonoBehaviour
 		// Looked up lazily under the "Root" object, so the first call needs that object and a
 		// child named ObjWebView in the scene.
 		if (!_instance) {
-			GameObject obj = GameObject.Find ("Root");
-			_instance = obj.FindDeep ("ObjWebView", true).GetComponent<ObjWebView> ();
+			GameObject root = GameObject.Find ("Root");
+			_instance = root.FindDeep ("ObjWebView", true).GetComponent<ObjWebView> ();
 		}
 		return _instance;
 	}
