@@ -153,7 +153,7 @@ public class ObjToggleGroup : MonoBehaviour
         // that count.
         ObjToggle[] toggles = this.transform.GetComponentsInChildren<ObjToggle>(true);
         ObjToggle toggle = toggles[FirstSelectToggleIndex];
-        Toggle t = toggle.gameObject.GetComponent<Toggle>();
+        Toggle uiToggle = toggle.gameObject.GetComponent<Toggle>();
 
         // Waits one frame so toggle positions are laid out before the marker is placed.
         yield return null;
@@ -185,7 +185,7 @@ public class ObjToggleGroup : MonoBehaviour
         // 最初の要素までまってから選択状態に
         yield return new WaitForSeconds(delay);
         // Setting isOn raises OnValueChanged, which runs SetOnToggle and the marker move.
-        t.isOn = true;
+        uiToggle.isOn = true;
         _isFirstRun = false;
 
         yield return null;
