@@ -101,8 +101,7 @@ public class ObjTips : MonoBehaviour
     /// <returns></returns>
     private ETips _getDisplayTipsIndex()
     {
-        int indexStore = CtrlSaveData.GetInstance().LoadTipsIndex();
-        return _checkMaxIndex((ETips)indexStore);
+        return _checkMaxIndex((ETips)CtrlSaveData.GetInstance().LoadTipsIndex());
     }
 
     /// <summary>

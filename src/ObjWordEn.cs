@@ -581,10 +581,8 @@ public class ObjWordEn : MonoBehaviour
 			CtrlOffScreen.CtrlShakeCamera.Shake(3f);
 			GameSystem.GetInstance ().StartSlowMotion (1f);
 
-			int damage = CtrlTimer.GetInstance ().PenaltyDamage ();
-			CtrlGameUi.GetInstance ().SetDamageLabel (this.transform.position, damage);
-			float animationRate = CtrlTimer.GetInstance().GetGameTimeProgressRate();
-			ObjMoon.GetInstance().SetInGameAnimationRate(animationRate);
+			CtrlGameUi.GetInstance ().SetDamageLabel (this.transform.position, CtrlTimer.GetInstance ().PenaltyDamage ());
+			ObjMoon.GetInstance().SetInGameAnimationRate(CtrlTimer.GetInstance().GetGameTimeProgressRate());
 		}
 	}
 

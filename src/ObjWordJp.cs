@@ -500,8 +500,7 @@ public class ObjWordJp : MonoBehaviour, IPointerClickHandler
 		if (false == Mathf.Approximately(this._boxCollider2DDefaultWidth, size_x)) isChange = true;
 		if (false == Mathf.Approximately(this._boxCollider2DDefaultHeight, size_y)) isChange = true;
 		if (true == isChange) {			
-			Vector2 new_size = new Vector2(this._boxCollider2DDefaultWidth, this._boxCollider2DDefaultHeight);			
-			SetSizeBoxCollider(new_size);
+			SetSizeBoxCollider(new Vector2(this._boxCollider2DDefaultWidth, this._boxCollider2DDefaultHeight));
 		}
 	}
 	public void DisableBoxCollider(){

@@ -236,8 +236,7 @@ public class ObjWordTextMesh : MonoBehaviour
         {
             for( int v = 0; v < 4; ++v )
             {
-                float speed = _fadeSpeedByEachVertexArray[ i * 4 + v ];
-                changed = _addCharacterVertexColorAlpha( i, v , speed );
+                changed = _addCharacterVertexColorAlpha( i, v , _fadeSpeedByEachVertexArray[ i * 4 + v ] );
                 if( changed )
                 {
                     ++changedCount;
