@@ -120,8 +120,7 @@ public class ObjMsgBoxDefault : MonoBehaviour
 	{
 		Close();
 		Debug.LogError("LockAll : Shop");
-		ObjMenuBase menuShop = ObjMenuShop.GetInstance();
-		CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, menuShop, false);
+		CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuShop.GetInstance(), false);
 	}
 	
 	// メニュー画面ルート解放情報
@@ -163,8 +162,7 @@ public class ObjMsgBoxDefault : MonoBehaviour
 	{
 		Close();
 		CtrlMenu.GetInstance().SwapBackMenu = ObjMenuResult.GetInstance();
-		ObjMenuBase menuShop = ObjMenuShop.GetInstance();
-		CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, menuShop, false);
+		CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuShop.GetInstance(), false);
 	}
 
 	public void OpenOtherApp()

@@ -68,8 +68,7 @@ public class ObjMsgBoxEditRankingName : MonoBehaviour
 		_nameText = _inputField.text;
 		CtrlSaveData.GetInstance().SaveLeadersName(_nameText);
 		
-		int score = CtrlQuestion.GetInstance().GetRankingStagePlayInfoHighScore();
-		CtrlRankingBackend.GetInstance().SendRanking(score, _nameText);
+		CtrlRankingBackend.GetInstance().SendRanking(CtrlQuestion.GetInstance().GetRankingStagePlayInfoHighScore(), _nameText);
 		Close();
 	}
 }

@@ -91,8 +91,7 @@ public class ObjMsgBoxExamStageContinue : MonoBehaviour
 	{
 		Close();
 		CtrlModal.GetInstance().IsModalActiveToClose();
-		ObjMenuBase shop = ObjMenuShop.GetInstance();
-		CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, shop, false);
+		CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuShop.GetInstance(), false);
 	}
 
 	private void _buttonAction2()

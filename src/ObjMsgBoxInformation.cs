@@ -176,8 +176,7 @@ public class ObjMsgBoxInformation : MonoBehaviour
     private void _buttonActionShop()
     {
         Close();
-        var menu = ObjMenuShop.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, menu);
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuShop.GetInstance());
     }
 
     private void _buttonActionSns()

@@ -48,22 +48,19 @@ public class ObjMsgBoxMenuShortCut : MonoBehaviour
     public void ButtonOnTitle()
     {
         Close();
-        var next = ObjMenuTitle.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, next);
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuTitle.GetInstance());
     }
 
     public void ButtonOnMode()
     {
         Close();
-        var next = (ObjMenuBase)ObjMenuSelectMode.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, next);
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuSelectMode.GetInstance());
     }
 
     public void ButtonOnCategory()
     {
         Close();
-        var next = (ObjMenuBase)ObjMenuCategory.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, next);
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuCategory.GetInstance());
     }
 
     /// <summary>
@@ -83,8 +80,7 @@ public class ObjMsgBoxMenuShortCut : MonoBehaviour
             return;
         }
         
-        var next = (ObjMenuBase)ObjMenuPractice.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, next);
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuPractice.GetInstance());
     }
 
     public void ButtonOnBrushUp()
@@ -94,15 +90,13 @@ public class ObjMsgBoxMenuShortCut : MonoBehaviour
         // so the brush-up menu starts from that id.
         CtrlGameUi.GetInstance().SetCategoryLabel(string.Empty);
         CtrlQuestion.GetInstance().CurrentCategoryId = 900000;
-        var next = (ObjMenuBase)ObjMenuBrushUp.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, next);
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuBrushUp.GetInstance());
     }
 
     public void ButtonOnRanking()
     {
         Close();
-        var next = (ObjMenuBase)ObjMenuRanking.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, next);
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuRanking.GetInstance());
     }
     #endregion Public
     #endregion Method

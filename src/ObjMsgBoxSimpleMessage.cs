@@ -110,8 +110,7 @@ public class ObjMsgBoxSimpleMessage : MonoBehaviour
     /// </summary>
     public void SetMessage(int msgIndex, string arg0)
     {
-        string str = string.Format(_msgTexts[msgIndex], arg0);
-        ObjMsgBoxBase.SetText(str);
+        ObjMsgBoxBase.SetText(string.Format(_msgTexts[msgIndex], arg0));
     }
 
     /// <summary>
@@ -121,8 +120,7 @@ public class ObjMsgBoxSimpleMessage : MonoBehaviour
     public void OpenLoadFileError(string message)
     {
         _active = true;
-        string str = string.Format(_msgTexts[(int)EMessageIndex.LoadFileError], message);
-        ObjMsgBoxBase.SetText(str);
+        ObjMsgBoxBase.SetText(string.Format(_msgTexts[(int)EMessageIndex.LoadFileError], message));
         ObjMsgBoxBase.SetButtonActive(0, true);
         ObjMsgBoxBase.SetButtonActive(1, false);
         ObjMsgBoxBase.SetButtonActive(2, false);
@@ -142,8 +140,7 @@ public class ObjMsgBoxSimpleMessage : MonoBehaviour
     private void _buttonShop()
     {
         Close();
-        var menu = (ObjMenuBase)ObjMenuShop.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, menu);
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuShop.GetInstance());
     }
 
     public void _buttonActionCloseRankingSignIn()

@@ -84,8 +84,7 @@ public class ObjMsgBoxSlowMode : MonoBehaviour
         Close();
         // Any open modal is closed before the menu changes, so none stays on top of the shop.
         CtrlModal.GetInstance().IsModalActiveToClose();
-        var menu = ObjMenuShop.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, menu);
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuShop.GetInstance());
     }
 
     /// <summary>
@@ -97,8 +96,7 @@ public class ObjMsgBoxSlowMode : MonoBehaviour
         // state left by the last Open.
         if (_toggleGroup.gameObject.activeSelf == true)
         {
-            var index = CtrlWordSpeed.GetInstance().CurrentIndex();
-            _toggleGroup.FirstSelectToggle(index, 0.1f);
+            _toggleGroup.FirstSelectToggle(CtrlWordSpeed.GetInstance().CurrentIndex(), 0.1f);
         }
     }
     #endregion Private
