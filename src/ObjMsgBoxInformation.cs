@@ -12,7 +12,7 @@ public class ObjMsgBoxInformation : MonoBehaviour
 
     private static ObjMsgBoxInformation              _instance;
     private        System.Text.StringBuilder         _builder;
-    private        int                               _msgBoxBaseOptionValue = -1;
+    private        int                               _savedScreenColor = -1;
     #endregion Param
 
 
@@ -113,12 +113,12 @@ public class ObjMsgBoxInformation : MonoBehaviour
                 ObjMsgBoxBase.SetButtonAction(5, _buttonActionSettingVisual);
                 break;
             // Here the music plays first, then the current saved screen colour is kept in
-            // _msgBoxBaseOptionValue before data._option2 is shown as a preview; the order
+            // _savedScreenColor before data._option2 is shown as a preview; the order
             // matters, because reading the saved colour after the preview call could pick up the
             // previewed value instead.
             case ObjMenuInformation.EInformationType.ButtonSnsAndScreenColor:
                 _playBgm(data._option);
-                _msgBoxBaseOptionValue = CtrlSaveData.GetInstance().LoadScreenColor();
+                _savedScreenColor = CtrlSaveData.GetInstance().LoadScreenColor();
                 ObjModalSettingVisual.GetInstance().OnClickButtonScreenColor(data._option2);
                 ObjMsgBoxBase.SetButtonActive(0, true);
                 ObjMsgBoxBase.SetButtonActive(4, true);
@@ -197,7 +197,7 @@ public class ObjMsgBoxInformation : MonoBehaviour
     /// </summary>
     private void _buttonActionScreenColor()
     {
-        ObjModalSettingVisual.GetInstance().OnClickButtonScreenColor(_msgBoxBaseOptionValue);
+        ObjModalSettingVisual.GetInstance().OnClickButtonScreenColor(_savedScreenColor);
     }
 
     #endregion Private
