@@ -235,18 +235,18 @@ public class ObjMsgBoxBase : ObjMenuBase
     /// 指定したボタンを活性化する
     /// </summary>
     /// <param name="buttonIndex">Button index.</param>
-    /// <param name="flag">If set to <c>true</c> flag.</param>
-    public void SetButtonActive(int buttonIndex, bool flag)
+    /// <param name="active">If set to <c>true</c> active.</param>
+    public void SetButtonActive(int buttonIndex, bool active)
     {
-        _buttons[buttonIndex].gameObject.SetActive(flag);
+        _buttons[buttonIndex].gameObject.SetActive(active);
 
         // 活性状態にして最初のアニメーションを再生しておく
-        if (flag)
+        if (active)
         {
             ObjMenuButton objMenuButton = _buttons[buttonIndex].gameObject.GetComponent<ObjMenuButton>();
             if (objMenuButton)
             {
-                objMenuButton.SetEnable(flag);
+                objMenuButton.SetEnable(active);
                 objMenuButton.StartAnimation(0.0f, 0.0f, 0.0f);
             }
         }

@@ -121,18 +121,18 @@ public class ObjMsgBoxDataMoveDownload : MonoBehaviour
 	/// The flag comes first and the index defaults to 0, the opposite order to
 	/// ObjMsgBoxBase.SetButtonActive.
 	/// </summary>
-	public void SetButtonActive(bool f,int index = 0)
+	public void SetButtonActive(bool active,int index = 0)
 	{
-		this.ObjMsgBoxBase.SetButtonActive(index,f);
+		this.ObjMsgBoxBase.SetButtonActive(index,active);
 	}
 
 	/// <summary>
 	/// インプットフィールド操作
-	/// <param name="f">インプットのるのブールを入れる</param>
+	/// <param name="active">インプットのるのブールを入れる</param>
 	/// </summary>
-	public void SetInputFieldActive(bool f)
+	public void SetInputFieldActive(bool active)
 	{
-		_inputFieldRoot.SetActive(f);
+		_inputFieldRoot.SetActive(active);
 	}
 
 	public enum EMessageIndex : int

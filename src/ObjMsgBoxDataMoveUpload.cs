@@ -118,19 +118,19 @@ public class ObjMsgBoxDataMoveUpload : MonoBehaviour
 	/// <summary>
 	/// ボタンのアクティブ状態を設定する
 	/// </summary>
-	/// <param name="f">If set to <c>true</c> f.</param>
-	public void SetButtonActive(bool f)
+	/// <param name="active">If set to <c>true</c> active.</param>
+	public void SetButtonActive(bool active)
 	{
-		this.ObjMsgBoxBase.SetButtonActive(0,f);
+		this.ObjMsgBoxBase.SetButtonActive(0,active);
 	}
 
 	/// <summary>
 	/// インプットフィールド操作
-	/// <param name="f">インプットのるのブールを入れる</param>
+	/// <param name="active">インプットのるのブールを入れる</param>
 	/// </summary>
-	public void SetInputFieldActive(bool f)
+	public void SetInputFieldActive(bool active)
 	{
-		_inputFieldRoot.SetActive(f);
+		_inputFieldRoot.SetActive(active);
 	}
 
 	public enum EMessageIndex : int

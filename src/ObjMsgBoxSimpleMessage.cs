@@ -91,9 +91,9 @@ public class ObjMsgBoxSimpleMessage : MonoBehaviour
         ObjMsgBoxBase.Open();
     }
 
-    public void SetButtonActive(bool f)
+    public void SetButtonActive(bool active)
     {
-        ObjMsgBoxBase.SetButtonActive(0, f);
+        ObjMsgBoxBase.SetButtonActive(0, active);
     }
 
     /// <summary>

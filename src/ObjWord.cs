@@ -49,9 +49,9 @@ public class ObjWord : MonoBehaviour
 		this.gameObject.SetActive (true);
 	}
 
-	public void EnableSubText(bool f) {
-		_subTextEnabled = f;
-		_objWordSubTextMesh.gameObject.SetActive (f);
+	public void EnableSubText(bool enable) {
+		_subTextEnabled = enable;
+		_objWordSubTextMesh.gameObject.SetActive (enable);
 	}
 
 	/// <summary>
@@ -98,12 +98,12 @@ public class ObjWord : MonoBehaviour
 	/// <summary>
 	/// アクティブの変更
 	/// </summary>
-	public void ChangeActive(bool f)
+	public void ChangeActive(bool active)
 	{
-		gameObject.SetActive (f);
-		_objWordTextMesh.gameObject.SetActive( f );
+		gameObject.SetActive (active);
+		_objWordTextMesh.gameObject.SetActive( active );
 		if (_subTextEnabled) {
-			_objWordSubTextMesh.gameObject.SetActive (f);
+			_objWordSubTextMesh.gameObject.SetActive (active);
 		}
 	}
 

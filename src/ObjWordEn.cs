@@ -337,10 +337,10 @@ public class ObjWordEn : MonoBehaviour
 		return false;
 	}
 
-	public void ChangeActive(bool f)
+	public void ChangeActive(bool active)
 	{
-		gameObject.SetActive (f);
-		ObjWord.ChangeActive (f);
+		gameObject.SetActive (active);
+		ObjWord.ChangeActive (active);
 	}
 
 	public void Entry(CtrlInputArea parentObj, Vector3 pos, float moveDuration, bool playTts, bool playTtsFlash = false)

@@ -111,10 +111,10 @@ public class ObjWordJp : MonoBehaviour, IPointerClickHandler
 	//--------------------
 	//アクティブ処理
 
-	public void ChangeActive(bool f)
+	public void ChangeActive(bool active)
 	{
-		this.gameObject.SetActive( f );
-		this.ObjWord.ChangeActive( f );
+		this.gameObject.SetActive( active );
+		this.ObjWord.ChangeActive( active );
 	}
 
 
