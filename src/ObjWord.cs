@@ -166,11 +166,11 @@ public class ObjWord : MonoBehaviour
 	/// <summary>
 	/// フェードアニメーションのリセット
 	/// </summary>
-	public void ResetFadeAnimation(byte a)
+	public void ResetFadeAnimation(byte alpha)
 	{
-		_objWordTextMesh.ResetFadeAnimation (a);
+		_objWordTextMesh.ResetFadeAnimation (alpha);
 		if (_subTextEnabled) {
-			_objWordSubTextMesh.ResetFadeAnimation (a);
+			_objWordSubTextMesh.ResetFadeAnimation (alpha);
 		}
 	}
 

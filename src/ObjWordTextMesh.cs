@@ -166,9 +166,9 @@ public class ObjWordTextMesh : MonoBehaviour
         m_TextComponent.UpdateVertexData();
     }
     /// <summary>
-    /// Stops any fade and snaps every vertex of every character to alpha a.
+    /// Stops any fade and snaps every vertex of every character to the given alpha.
     /// </summary>
-    public void ResetFadeAnimation( byte a )
+    public void ResetFadeAnimation( byte alpha )
     {
         TMP_TextInfo    textInfo    = m_TextComponent.textInfo;
         int             count       = textInfo.characterCount;
@@ -176,7 +176,7 @@ public class ObjWordTextMesh : MonoBehaviour
         {
             for( int v = 0; v < 4; ++v )
             {
-                _setCharacterVertexColorAlpha( i, v, a );
+                _setCharacterVertexColorAlpha( i, v, alpha );
             }
         }
         
@@ -292,7 +292,7 @@ public class ObjWordTextMesh : MonoBehaviour
         return true;
     }
     // 255 max...
-    void _setCharacterVertexColorAlpha( int characterIndex, int vertexLocalIndex, byte a )
+    void _setCharacterVertexColorAlpha( int characterIndex, int vertexLocalIndex, byte alpha )
     {
         TMP_TextInfo    textInfo    = m_TextComponent.textInfo;
         // No visibility check here; an invisible character's vertexIndex may point at another
@@ -301,7 +301,7 @@ public class ObjWordTextMesh : MonoBehaviour
         int     materialIndex       = textInfo.characterInfo[ characterIndex ].materialReferenceIndex;
         Color32[] colors            = textInfo.meshInfo[ materialIndex ].colors32;
 
-        colors[vertexIndex + vertexLocalIndex].a = a;
+        colors[vertexIndex + vertexLocalIndex].a = alpha;
     }
     
 }
