@@ -2,14 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// Shared wrapper for a main text mesh and an optional sub text; every call that also touches the
-/// sub text checks _objWordSubText first.
+/// sub text checks _subTextEnabled first.
 /// </summary>
 public class ObjWord : MonoBehaviour
 {
 	[SerializeField] private ObjWordTextMesh _objWordTextMesh;
 	[SerializeField] private TMPro.TextMeshPro _textmeshPro;
 
-	bool _objWordSubText;
+	bool _subTextEnabled;
 	[SerializeField] private ObjWordTextMesh _objWordSubTextMesh;
 	[SerializeField] private TMPro.TextMeshPro _subTextmeshPro;
 
@@ -49,9 +49,9 @@ public class ObjWord : MonoBehaviour
 		this.gameObject.SetActive (true);
 	}
 
-	public void EnableSubText(bool f) {
-		_objWordSubText = f;
-		_objWordSubTextMesh.gameObject.SetActive (f);
+	public void EnableSubText(bool enable) {
+		_subTextEnabled = enable;
+		_objWordSubTextMesh.gameObject.SetActive (enable);
 	}
 
 	/// <summary>
@@ -98,12 +98,12 @@ public class ObjWord : MonoBehaviour
 	/// <summary>
 	/// アクティブの変更
 	/// </summary>
-	public void ChangeActive(bool f)
+	public void ChangeActive(bool active)
 	{
-		gameObject.SetActive (f);
-		_objWordTextMesh.gameObject.SetActive( f );
-		if (_objWordSubText) {
-			_objWordSubTextMesh.gameObject.SetActive (f);
+		gameObject.SetActive (active);
+		_objWordTextMesh.gameObject.SetActive( active );
+		if (_subTextEnabled) {
+			_objWordSubTextMesh.gameObject.SetActive (active);
 		}
 	}
 
@@ -113,7 +113,7 @@ public class ObjWord : MonoBehaviour
 	public void ChangeTag(string tag)
 	{
 		_objWordTextMesh.gameObject.tag = tag;
-		if (_objWordSubText) {
+		if (_subTextEnabled) {
 			_objWordSubTextMesh.gameObject.tag = tag;
 		}
 	}
@@ -125,7 +125,7 @@ public class ObjWord : MonoBehaviour
 	{
 		this.gameObject.layer = LayerMask.NameToLayer (layer);
 		_objWordTextMesh.gameObject.layer = LayerMask.NameToLayer (layer);
-		if (_objWordSubText) {
+		if (_subTextEnabled) {
 			_objWordSubTextMesh.gameObject.layer = _objWordTextMesh.gameObject.layer;
 		}
 	}
@@ -136,7 +136,7 @@ public class ObjWord : MonoBehaviour
 	public void StartTapMoveAnimation()
 	{
 		_objWordTextMesh.StartTapMoveAnimation ();
-		if (_objWordSubText) {
+		if (_subTextEnabled) {
 			_objWordSubTextMesh.StartTapMoveAnimation ();
 		}
 	}
@@ -147,7 +147,7 @@ public class ObjWord : MonoBehaviour
 	public void ResetTapMoveAnimation()
 	{
 		_objWordTextMesh.ResetTapMoveAnimation ();
-		if (_objWordSubText) {
+		if (_subTextEnabled) {
 			_objWordSubTextMesh.ResetTapMoveAnimation ();
 		}
 	}
@@ -158,7 +158,7 @@ public class ObjWord : MonoBehaviour
 	public void StartFadeAnimation(bool fadeIn, bool fastFade)
 	{
 		_objWordTextMesh.StartFadeAnimation (fadeIn, fastFade);
-		if (_objWordSubText) {
+		if (_subTextEnabled) {
 			_objWordSubTextMesh.StartFadeAnimation (fadeIn, fastFade);
 		}
 	}
@@ -166,11 +166,11 @@ public class ObjWord : MonoBehaviour
 	/// <summary>
 	/// フェードアニメーションのリセット
 	/// </summary>
-	public void ResetFadeAnimation(byte a)
+	public void ResetFadeAnimation(byte alpha)
 	{
-		_objWordTextMesh.ResetFadeAnimation (a);
-		if (_objWordSubText) {
-			_objWordSubTextMesh.ResetFadeAnimation (a);
+		_objWordTextMesh.ResetFadeAnimation (alpha);
+		if (_subTextEnabled) {
+			_objWordSubTextMesh.ResetFadeAnimation (alpha);
 		}
 	}
 
@@ -178,7 +178,7 @@ public class ObjWord : MonoBehaviour
 	{
 		// Only resets and hides the sub text when it is enabled; when it is off, this does
 		// nothing.
-		if (_objWordSubText) {
+		if (_subTextEnabled) {
 			_objWordSubTextMesh.ResetTapMoveAnimation ();
 			EnableSubText (false);
 		}

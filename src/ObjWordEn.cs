@@ -261,13 +261,13 @@ public class ObjWordEn : MonoBehaviour
 	/// </summary>
 	public int GetMaskCharNum()
 	{
-		int num = 0;
+		int maskCharNum = 0;
 		for (int i = 0, len = _maskText.Length; i < len; ++i) {
 			if (_maskText [i] == MaskCharcter) {
-				++num;
+				++maskCharNum;
 			}
 		}
-		return num;
+		return maskCharNum;
 	}
 
 	public char GetCharFromEnWordText(int index){
@@ -306,13 +306,13 @@ public class ObjWordEn : MonoBehaviour
 	/// </summary>
 	public char GetMaskCharIndex(int index)
 	{
-		int jsonTextIndex = 0;
+		int maskedIndex = 0;
 		for (int i = 0, len = _maskText.Length; i < len; ++i) {
 			if (_maskText [i] == MaskCharcter) {
-				if (jsonTextIndex == index) {
+				if (maskedIndex == index) {
 					return _enWordText [i];
 				}
-				jsonTextIndex++;
+				maskedIndex++;
 			}
 		}
 		return MaskCharcter;
@@ -337,10 +337,10 @@ public class ObjWordEn : MonoBehaviour
 		return false;
 	}
 
-	public void ChangeActive(bool f)
+	public void ChangeActive(bool active)
 	{
-		gameObject.SetActive (f);
-		ObjWord.ChangeActive (f);
+		gameObject.SetActive (active);
+		ObjWord.ChangeActive (active);
 	}
 
 	public void Entry(CtrlInputArea parentObj, Vector3 pos, float moveDuration, bool playTts, bool playTtsFlash = false)
@@ -581,10 +581,8 @@ public class ObjWordEn : MonoBehaviour
 			CtrlOffScreen.CtrlShakeCamera.Shake(3f);
 			GameSystem.GetInstance ().StartSlowMotion (1f);
 
-			int damage = CtrlTimer.GetInstance ().PenaltyDamage ();
-			CtrlGameUi.GetInstance ().SetDamageLabel (this.transform.position, damage);
-			float animationRate = CtrlTimer.GetInstance().GetGameTimeProgressRate();
-			ObjMoon.GetInstance().SetInGameAnimationRate(animationRate);
+			CtrlGameUi.GetInstance ().SetDamageLabel (this.transform.position, CtrlTimer.GetInstance ().PenaltyDamage ());
+			ObjMoon.GetInstance().SetInGameAnimationRate(CtrlTimer.GetInstance().GetGameTimeProgressRate());
 		}
 	}
 

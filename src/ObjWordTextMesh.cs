@@ -92,8 +92,8 @@ public class ObjWordTextMesh : MonoBehaviour
         }
         // One random character always gets the full upward speed, so at least one letter visibly
         // jumps.
-        int     chosenWord = Random.Range( 0, count );
-        _speedByEachCharacterArray[ chosenWord ].Set( 0f, _animationMaxSpeed, 0f ); 
+        int     chosenCharIndex = Random.Range( 0, count );
+        _speedByEachCharacterArray[ chosenCharIndex ].Set( 0f, _animationMaxSpeed, 0f ); 
     }
 
     // fadeIn : true--alpha 0->255 to, false-- 255 to 0 for.
@@ -166,9 +166,9 @@ public class ObjWordTextMesh : MonoBehaviour
         m_TextComponent.UpdateVertexData();
     }
     /// <summary>
-    /// Stops any fade and snaps every vertex of every character to alpha a.
+    /// Stops any fade and snaps every vertex of every character to the given alpha.
     /// </summary>
-    public void ResetFadeAnimation( byte a )
+    public void ResetFadeAnimation( byte alpha )
     {
         TMP_TextInfo    textInfo    = m_TextComponent.textInfo;
         int             count       = textInfo.characterCount;
@@ -176,7 +176,7 @@ public class ObjWordTextMesh : MonoBehaviour
         {
             for( int v = 0; v < 4; ++v )
             {
-                _setCharacterVertexColorAlpha( i, v, a );
+                _setCharacterVertexColorAlpha( i, v, alpha );
             }
         }
         
@@ -230,24 +230,23 @@ public class ObjWordTextMesh : MonoBehaviour
 
         TMP_TextInfo    textInfo    = m_TextComponent.textInfo;
         int             count       = textInfo.characterCount;
-        int  finishedCount= 0;
+        int  changedCount= 0;
         bool changed = false;
         for( int i = 0; i < count; ++i )
         {
             for( int v = 0; v < 4; ++v )
             {
-                float speed = _fadeSpeedByEachVertexArray[ i * 4 + v ];
-                changed = _addCharacterVertexColorAlpha( i, v , speed );
+                changed = _addCharacterVertexColorAlpha( i, v , _fadeSpeedByEachVertexArray[ i * 4 + v ] );
                 if( changed )
                 {
-                    ++finishedCount;
+                    ++changedCount;
                 }
             }
         }
         
         // The fade ends only when no vertex changed on this step, i.e. all reached 0 or 255; it
         // still returns true that last time.
-        if( 0 == finishedCount )
+        if( 0 == changedCount )
         {
             _fadeAnimationEnable = false;
         }
@@ -279,13 +278,13 @@ public class ObjWordTextMesh : MonoBehaviour
 
         // Speed is a fraction of full alpha; 1/30 gives (int)8.5 = 8 units per step. Speeds below
         // 1/255 truncate to 0 and never change alpha.
-        int  set = (int)( addAlpha * 255f );
+        int  alphaStep = (int)( addAlpha * 255f );
         int  current =  colors[ vertexIndex + vertexLocalIndex].a;
         // Returning false at the limit is what lets the fade detect completion.
-        if( 0 < set && current == 255 ) return false; // 加算で255になるなら、もう加算しない, 加算で0になるなら、もう加算しないということでfalseを返す
+        if( 0 < alphaStep && current == 255 ) return false; // 加算で255になるなら、もう加算しない, 加算で0になるなら、もう加算しないということでfalseを返す
 
-        if( 0 > set && current == 0 ) return false; // 加算で255になるなら、もう加算しない, 加算で0になるなら、もう加算しないということでfalseを返す
-        current += set;
+        if( 0 > alphaStep && current == 0 ) return false; // 加算で255になるなら、もう加算しない, 加算で0になるなら、もう加算しないということでfalseを返す
+        current += alphaStep;
         // Clamped so a step overshooting the range lands exactly on 0 or 255.
         if( 255 < current ) current = 255;
         if( 0 > current ) current = 0;
@@ -293,7 +292,7 @@ public class ObjWordTextMesh : MonoBehaviour
         return true;
     }
     // 255 max...
-    void _setCharacterVertexColorAlpha( int characterIndex, int vertexLocalIndex, byte a )
+    void _setCharacterVertexColorAlpha( int characterIndex, int vertexLocalIndex, byte alpha )
     {
         TMP_TextInfo    textInfo    = m_TextComponent.textInfo;
         // No visibility check here; an invisible character's vertexIndex may point at another
@@ -302,7 +301,7 @@ public class ObjWordTextMesh : MonoBehaviour
         int     materialIndex       = textInfo.characterInfo[ characterIndex ].materialReferenceIndex;
         Color32[] colors            = textInfo.meshInfo[ materialIndex ].colors32;
 
-        colors[vertexIndex + vertexLocalIndex].a = a;
+        colors[vertexIndex + vertexLocalIndex].a = alpha;
     }
     
 }
