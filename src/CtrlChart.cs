@@ -102,7 +102,7 @@ public class CtrlChart : MonoBehaviour {
     /// Hide(true) hides and Hide(false) shows again; ignored unless Create ran since the last
     /// Clear, or when the state would not change.
     /// </summary>
-    public void Hide(bool f)
+    public void Hide(bool hide)
     {
         // 表示中のみ可能
         if(!_isActive)
@@ -111,30 +111,30 @@ public class CtrlChart : MonoBehaviour {
         }
 
         // すでにもう同じ状態ならﾘﾀｰﾝ
-        if (_isHiding && f)
+        if (_isHiding && hide)
         {
             return;
         }
 
         // すでにもう同じ状態ならﾘﾀｰﾝ
-        if (!_isHiding && !f)
+        if (!_isHiding && !hide)
         {
             return;
         }
 
         // 非表示にする場合でチャートが非表示の場合は処理しない
-        if (!_objChartPanel.activeSelf && f)
+        if (!_objChartPanel.activeSelf && hide)
         {
             return;
         }
 
         // チャートのUIを表示...データは保持されている
-        _objChartPanel.SetActive(!f);
+        _objChartPanel.SetActive(!hide);
         // This object is turned off as well; Hide(false) still works because methods can be called
         // on inactive components.
-        gameObject.SetActive(!f);
+        gameObject.SetActive(!hide);
 
-        _isHiding = f;
+        _isHiding = hide;
     }
 
 

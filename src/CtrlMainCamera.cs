@@ -20,17 +20,17 @@ public class CtrlMainCamera : MonoBehaviour {
 	}
 	
 	//ブルーム(FxProでのやつ、他に２種類あるので注意)ON/OFF切り替え
-	public void SetFxPro( bool f ){
+	public void SetFxPro( bool enable ){
 		// The FxPro component on this object is looked up each call rather than taken from the
 		// _fxPro field.
 		FxPro fx = this.GetComponent<FxPro>();
-		fx.enabled = f;
+		fx.enabled = enable;
 	}
 
 	//ブルーム(FxProでのやつ、他に２種類あるので注意)発光範囲調整
-	public void SetFxProIntensity( float f ){
+	public void SetFxProIntensity( float intensity ){
 		FxPro fx = this.GetComponent<FxPro>();
-		fx.BloomParams.BloomIntensity = f;
+		fx.BloomParams.BloomIntensity = intensity;
 		// Init is called again so the new intensity takes effect.
 		fx.Init( false );
 	}
@@ -41,10 +41,10 @@ public class CtrlMainCamera : MonoBehaviour {
 	}
 
 	//ブルーム切り替え
-	public void SetBloom( bool f ){
-		_bloom.enabled = f;
+	public void SetBloom( bool enable ){
+		_bloom.enabled = enable;
 		// Bloom and FxPro are kept mutually exclusive: enabling one disables the other.
-		SetFxPro( !f );
+		SetFxPro( !enable );
 	}
 
 	public bool GetBloom(){

@@ -73,10 +73,10 @@ using DG.Tweening;
 	/*
 	 * 表示オブジェクトの切り替え
 	 */
-	public void ChangeActive(bool f)
+	public void ChangeActive(bool active)
 	{
-		_canvasModal.gameObject.SetActive(f);
-		_overlayModal.gameObject.SetActive(f);
+		_canvasModal.gameObject.SetActive(active);
+		_overlayModal.gameObject.SetActive(active);
 	}
 
 	/*

@@ -387,9 +387,9 @@ public class CtrlScreen : MonoBehaviour
         return false;
     }
 
-	public void SetBloomSetting(bool f)
+	public void SetBloomSetting(bool enable)
 	{
-		CtrlMainCamera.GetInstance().SetFxPro(f);
+		CtrlMainCamera.GetInstance().SetFxPro(enable);
 	}
 
     // 球体のブルーム値.

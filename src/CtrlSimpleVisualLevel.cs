@@ -29,11 +29,11 @@ public class CtrlSimpleVisualLevel : MonoBehaviour
         return _instance;
 	}
 
-	public void DisableDoTweenAnimation(bool f)
+	public void DisableDoTweenAnimation(bool disable)
 	{
         foreach(var animation in _disableDoTweenAnimations)
         {
-            if (f)
+            if (disable)
             {
                 // Playing backwards returns each listed tween toward its start, and autoplay is
                 // switched off after.
@@ -45,11 +45,11 @@ public class CtrlSimpleVisualLevel : MonoBehaviour
             }
 
             // Autoplayを殺す.
-            animation.autoPlay = !f;
+            animation.autoPlay = !disable;
         }
 
         // 無効時はAnimationのコンポーネント自体を削除.
-        if (f)
+        if (disable)
         {
             foreach (var rootObj in _disableDoTweenAnimationRoots)
             {
@@ -78,14 +78,14 @@ public class CtrlSimpleVisualLevel : MonoBehaviour
         }
 	}
 
-    public void DisableShinyReflect(GameObject root, bool f)
+    public void DisableShinyReflect(GameObject root, bool disable)
     {
 		var animations = root.GetComponentsInChildren<_2dxFX_AL_Shiny_Reflect>(true);
         foreach(var shinyReflect in animations)
         {
-            shinyReflect.enabled = !f;
+            shinyReflect.enabled = !disable;
             // Hides the object itself as well as turning off the component.
-            shinyReflect.gameObject.SetActive(!f);
+            shinyReflect.gameObject.SetActive(!disable);
         }
 	}
 	//--------------------------------------------------------------------------

@@ -409,11 +409,11 @@ public class CtrlTutorial : MonoBehaviour
   /// <summary>
   /// 入力エリア有効化設定
   /// </summary>
-  private void _setActiveInputArea(bool f , int index)
+  private void _setActiveInputArea(bool active , int index)
   {
     // index selects which input area; steps 0 and 2 use 0, step 1 uses 0 and 1.
     var area = GameSystem.GetInstance().CtrlInputArea( index );
-    if (f)
+    if (active)
     {
       // Activated before StartStage; on disable, Finish runs before deactivation.
       area.gameObject.SetActive(true);
