@@ -51,8 +51,7 @@ public class ObjMenuSelectMode : ObjMenuBase {
 	}
 
 	public override void ChangePrev() {
-        ObjMenuBase objMenu = CtrlMenu.GetInstance().PopMenuObj();
-        CtrlMenu.GetInstance().ChangeMenu(this, objMenu, true);
+        CtrlMenu.GetInstance().ChangeMenu(this, CtrlMenu.GetInstance().PopMenuObj(), true);
     }
 
     public void OnClickButtonModeReading() {
@@ -77,8 +76,7 @@ public class ObjMenuSelectMode : ObjMenuBase {
     }
 
     private void _changeNext() {
-        ObjMenuBase objMenu = ObjMenuCategory.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(this, objMenu, false);
+        CtrlMenu.GetInstance().ChangeMenu(this, ObjMenuCategory.GetInstance(), false);
     }
 
 

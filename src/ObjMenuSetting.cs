@@ -52,8 +52,7 @@ public class ObjMenuSetting : ObjMenuBase {
 
     public override void ChangePrev()
     {
-        ObjMenuBase objMenu = CtrlMenu.GetInstance().PopMenuObj();
-        CtrlMenu.GetInstance().ChangeMenu(this, objMenu, true);
+        CtrlMenu.GetInstance().ChangeMenu(this, CtrlMenu.GetInstance().PopMenuObj(), true);
     }
 
     //-------------------------------------------------------------------------

@@ -139,8 +139,7 @@ public class ObjMenuTitle : ObjMenuBase
         }
         else
         {
-            ObjMenuBase menu = ObjMenuSelectMode.GetInstance();
-            CtrlMenu.GetInstance().ChangeMenu(this, menu, false);
+            CtrlMenu.GetInstance().ChangeMenu(this, ObjMenuSelectMode.GetInstance(), false);
         }
     }
 
@@ -160,8 +159,7 @@ public class ObjMenuTitle : ObjMenuBase
     /// </summary>
     public void OnClickButtonSetting()
     {
-        ObjMenuBase menu = ObjMenuSetting.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, menu, false);
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuSetting.GetInstance(), false);
     }
 
     /// <summary>
@@ -169,8 +167,7 @@ public class ObjMenuTitle : ObjMenuBase
     /// </summary>
     public void OnClickButtonShop()
     {
-        ObjMenuBase menu = ObjMenuShop.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, menu, false);
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuShop.GetInstance(), false);
     }
     public void OnClickButtonYinSi()
     {
@@ -181,8 +178,7 @@ public class ObjMenuTitle : ObjMenuBase
     /// </summary>
     public void OnClickButtonMyViewUnits()
     {
-        ObjMenuBase menu = ObjMenuViewUnits.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, menu, false);
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuViewUnits.GetInstance(), false);
     }
 
     /// <summary>
@@ -190,8 +186,7 @@ public class ObjMenuTitle : ObjMenuBase
     /// </summary>
     public void OnClickButtonInformation()
     {
-        ObjMenuBase menu = ObjMenuInformation.GetInstance();
-        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, menu, false);
+        CtrlMenu.GetInstance().ChangeMenu(CtrlMenu.GetInstance().NewMenu, ObjMenuInformation.GetInstance(), false);
     }
 
     /// <summary>
